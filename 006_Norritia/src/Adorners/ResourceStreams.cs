@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Windows;
+using System.Runtime.CompilerServices;
+
+namespace Adorners
+{
+  internal class ResourceStreams
+  {
+    #region [Fields]
+    private static readonly object syncRoot;
+    private static readonly int maxValue;
+    private static readonly int minValue;
+    private static readonly System.IO.MemoryStream inputStream = null;
+    private static readonly System.IO.MemoryStream outputStream = null;
+    private static readonly byte byteValue;
+    #endregion
+
+    /// <summary>
+    /// Sets every readonly static field. Both memory streams start with zero capacity. Warning 618,
+    /// about obsolete members, is suppressed only around their creation.
+    /// </summary>
+    static ResourceStreams()
+    {
+      maxValue = Int32.MaxValue;
+      minValue = Int32.MinValue;
+#pragma warning disable 618
+      inputStream = new System.IO.MemoryStream(0);
+      outputStream = new System.IO.MemoryStream(0);
+#pragma warning restore 618
+      syncRoot = new object();
+    }
+  }
+}
