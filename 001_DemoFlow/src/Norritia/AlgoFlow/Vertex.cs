@@ -14,11 +14,11 @@ namespace Norritia.AlgoFlow
         /// <summary>
         /// The vertexx has been discovered but not selected
         /// </summary>
-        InTempList,
+        NowInList,
         /// <summary>
         /// The vertex is selected and the path is shortest from the source
         /// </summary>
-        InSelectedList
+        WasInList
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ namespace Norritia.AlgoFlow
             this.IsMarked = false;
             this.IsArticulation = false;
             this.InLink = null;
-            // A vertex moves from NotInList to InTempList when discovered and to InSelectedList
+            // A vertex moves from NotInList to NowInList when discovered and to WasInList
             // once its Dist is final; starting anywhere but NotInList would skip discovery.
             this.Status = ShortedPathStatus.NotInList;
             this.PostOrderNumber = 0;
