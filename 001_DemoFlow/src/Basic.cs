@@ -31,8 +31,8 @@ namespace DemoFlow
             fillBrush = XamlReader.Load(XmlReader.Create(new StringReader(
                 @"<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'><LinearGradientBrush.GradientStops><GradientStop Color='White' Offset='0' /><GradientStop Color='Red' Offset='1' /></LinearGradientBrush.GradientStops></LinearGradientBrush>")
                                                                           )) as System.Windows.Media.Brush; 
-            // The template is applied before CreateDiagram so that Diagram.Visual is there to
-            // receive the nodes.
+            // The template is applied before CreateDiagram so that the item visuals exist when the
+            // nodes are added and can take the shadow effect below.
             this.addflow.ApplyTemplate();
             this.CreateDiagram();
         }
@@ -54,14 +54,14 @@ namespace DemoFlow
             addflow.AddNode(380, 140, 40, 40, "12");
             addflow.AddNode(300, 300, 40, 40, "13");
             addflow.AddNode(460, 40, 40, 40, "14");
-            // Indexes below assume Children holds the nodes in the order they were added, so
+            // Indexes below assume Items holds the nodes in the order they were added, so
             // nodes[i] is the node with text i.
-            var nodes = this.addflow.Diagram.Visual.Children.OfType<Node>().ToArray();
+            var nodes = this.addflow.Items.OfType<Node>().ToArray();
             // One effect instance is shared by all nodes, so changing it later changes every node.
             var effect_Shadow = new System.Windows.Media.Effects.DropShadowEffect();
             effect_Shadow.Color = System.Windows.Media.Colors.Navy;
             effect_Shadow.Direction = 45;
-            foreach (var node in nodes) node.Effect = effect_Shadow;
+            foreach (var node in nodes) node.Visual.Effect = effect_Shadow;
             // Node 0 is both source and target here: 3 and 6 link back into it, so it has in and
             // out links.
             addflow.AddLink(nodes[0], nodes[1]); addflow.AddLink(nodes[0], nodes[2]); addflow.AddLink(nodes[0], nodes[5]); addflow.AddLink(nodes[0], nodes[13]); 
@@ -165,9 +165,7 @@ namespace DemoFlow
         void CommandAllItemsOnClick(object sender, RoutedEventArgs args)
         {
             ResetColors();
-            // Items are taken from the visual children, so anything there that is not an Item is
-            // skipped.
-            IEnumerable<Item> items = this.addflow.Diagram.Visual.Children.OfType<Item>();
+            IEnumerable<Item> items = this.addflow.Items.OfType<Item>();
             foreach (Item item in items)
             {
                 item.Stroke = System.Windows.Media.Brushes.Red;
@@ -183,14 +181,14 @@ namespace DemoFlow
         void CommandAllNodesOnClick(object sender, RoutedEventArgs args)
         {
             ResetColors();
-            IEnumerable<Node> nodes = this.addflow.Diagram.Visual.Children.OfType<Node>();
+            IEnumerable<Node> nodes = this.addflow.Items.OfType<Node>();
             foreach (Node node in nodes) { node.Fill = fillBrush; }
         }
 
         void CommandAllLinksOnClick(object sender, RoutedEventArgs args)
         {
             ResetColors();
-            IEnumerable<Link> links = this.addflow.Diagram.Visual.Children.OfType<Link>();
+            IEnumerable<Link> links = this.addflow.Items.OfType<Link>();
             foreach (Link link in links) { link.Stroke = System.Windows.Media.Brushes.Red; }
         }
 
@@ -235,7 +233,7 @@ namespace DemoFlow
         void ResetColors()
         {
             // Original colors
-            var items = this.addflow.Diagram.Visual.Children.OfType<Item>().ToArray();
+            var items = this.addflow.Items.OfType<Item>().ToArray();
             foreach (Item item in items)
             {
                 item.Stroke = System.Windows.Media.Brushes.MidnightBlue;

@@ -74,7 +74,7 @@ namespace DemoFlow
       addflow.NodeModel.Fill = Brushes.Lavender;
       addflow.NodeModel.Stroke = Brushes.Orange;
       addflow.NodeModel.StrokeThickness = 3;
-      addflow.NodeModel.TextPosition = TextPosition.Lower;
+      addflow.NodeModel.TextPosition = TextPosition.CenterBottom;
       addflow.NodeModel.TextMargin = new Thickness(0, 10, 0, 10);
       addflow.NodeModel.Geometry = new RectangleGeometry(new Rect(0, 0, 64, 64));
       // Nodes cannot move or resize vertically, so each one stays inside the lane its Tag names.
@@ -82,8 +82,8 @@ namespace DemoFlow
       addflow.NodeModel.IsYSizeable = false;
       // Free connection mode lets the pinned link points set below sit anywhere on the node
       // border.
-      addflow.NodeModel.OutConnectionMode = ConnectionMode.FreeMode;
-      addflow.NodeModel.InConnectionMode = ConnectionMode.FreeMode;
+      addflow.NodeModel.OutConnectionMode = ConnectionMode.Anywhere;
+      addflow.NodeModel.InConnectionMode = ConnectionMode.Anywhere;
 
       addflow.LinkModel.StrokeThickness = 3;
 

@@ -127,7 +127,7 @@ namespace DemoFlow
         /// </summary>
         /// <param name="sender">source of the event</param>
         /// <param name="e">event arguments</param>
-        private void addflow_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void addflow_SelectionChanged(object sender, Norritia.WPF.Flow.SelectionChangedEventArgs e)
         {
             this.ValidateSomeButtons();
         }

@@ -22,6 +22,7 @@ namespace DemoFlow
         {
             this.InitializeComponent();
             this.Cost = cost;
+            this.costTextbox.Text = cost.ToString();
             // Focus starts in the text box so the user can type the cost straight away. The OK
             // button is the default, so Enter confirms.
             this.costTextbox.Focus();

@@ -45,13 +45,13 @@ namespace DemoFlow
 			// are what shows.
 			node2.Image = GetGeometryImage();
 			node2.Geometry = new RectangleGeometry(new Rect(0,0,64,64));
-			node2.TextPosition = TextPosition.UnderImage;
+			node2.TextPosition = TextPosition.CenterBottom;
 			// The 20 bottom margin leaves room for the text placed under the image.
 			node2.ImageMargin = new Thickness(0,0,0,20);
 
 			Node node3 = new Node(300, 250, 120, 120, "", addflow);
 			addflow.AddNode(node3);
-			Path path = new Path();
+			System.Windows.Shapes.Path path = new System.Windows.Shapes.Path();
 			// FindResource throws if no "France" style is found, and path.Data is empty until the
 			// style sets it.
 			path.Style = this.FindResource("France") as Style;

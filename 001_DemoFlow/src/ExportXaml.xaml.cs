@@ -37,8 +37,8 @@ namespace DemoFlow
 			Node node = new Node(100, 20, 80, 70, "Ellipse", addflow);
 			addflow.AddNode(node);
 			node.Fill = Brushes.LightYellow;
-			node.TextPosition = TextPosition.Under;
-			node.ImagePosition = ImagePosition.Center;
+			node.TextPosition = TextPosition.CenterBottom;
+			node.ImagePosition = ImagePosition.CenterMiddle;
 
 			node = new Node(300, 25, 60, 60, "or", addflow);
 			addflow.AddNode(node);

@@ -14,7 +14,7 @@ namespace DemoFlow {
 
 		public FlowChart() {
 			InitializeComponent();
-			addflow.MouseSelection = Norritia.WPF.Flow.MouseSelection.Type3;
+			addflow.MouseSelection = Norritia.WPF.Flow.MouseSelection.Node;
 			// Registering for the event
 			addflow.NodeCreated += new AddFlow.NodeCreatedEventHandler(addflow_NodeCreated);
 			// Register the Loaded event
@@ -94,11 +94,11 @@ namespace DemoFlow {
 			// Links with rounded corners and a custom arrow
 			addflow.LinkModel.RoundedCornerSize = 6;
 			addflow.LinkModel.ArrowGeometryDst = Geometry.Parse("M3,4L0,0 12,4 0,8z");
-			addflow.LinkModel.LineStyle = LineStyle.OrthoU;
+			addflow.LinkModel.LineStyle = LineStyle.HVH;
 			// Display the text on the link, oriented by the angle of the link
-			addflow.LinkModel.TextPlacementMode = TextPlacementMode.OnLink;
+			addflow.LinkModel.TextPlacementMode = TextPlacementMode.MiddleSegment;
 			addflow.LinkModel.IsOrientedText = true;
-			addflow.LinkModel.BackMode = BackMode.Type1;
+			addflow.LinkModel.BackMode = BackMode.Opaque;
 
 			addflow.BeginUpdate();
 

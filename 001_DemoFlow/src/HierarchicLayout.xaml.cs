@@ -4,9 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Linq;
 
 using Norritia.WPF.Flow;
-using Norritia.WPF.Flow.SaveLoad;
 using Norritia.WPF.Flow.Layout;
-using Norritia.WPF.Flow.Applications;
 
 namespace DemoFlow
 {
@@ -94,7 +92,7 @@ namespace DemoFlow
             double layerdist = double.Parse(textBoxHFlowLayerDistance.Text);
             // Whole number passed to the layout; the page starts with 0.
             int layerwidth = int.Parse(textBoxHFlowLayerWidth.Text);
-            Orientation orientation = (Orientation)comboBoxHFlowOrientation.SelectedIndex;
+            Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxHFlowOrientation.SelectedIndex;
             // Groups the whole rearrangement so that a single undo reverts it.
             addflow.TaskManager.BeginAction(1002);
             LayoutFlow.HierarchicLayout(addflow, layerdist, vertexdist,

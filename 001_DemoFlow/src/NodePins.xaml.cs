@@ -42,10 +42,10 @@ namespace DemoFlow
 			};
 
 			// Authorize user to add new links
-			addflow.NodeModel.OutConnectionMode = ConnectionMode.All;
-			addflow.NodeModel.InConnectionMode = ConnectionMode.All;
+			addflow.NodeModel.OutConnectionMode = ConnectionMode.Pin;
+			addflow.NodeModel.InConnectionMode = ConnectionMode.Pin;
 
-			addflow.LinkModel.LineStyle = LineStyle.CurveHVAndVH;
+			addflow.LinkModel.LineStyle = LineStyle.Bezier;
 			addflow.LinkModel.Stroke = Brushes.Navy;
 			// Path data for a closed arrow head about 12 wide and 8 high.
 			addflow.LinkModel.ArrowGeometryDst = Geometry.Parse( "M3,4L0,0 12,4 0,8z" );

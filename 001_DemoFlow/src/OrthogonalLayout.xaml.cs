@@ -5,9 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Linq;
 
 using Norritia.WPF.Flow;
-using Norritia.WPF.Flow.SaveLoad;
 using Norritia.WPF.Flow.Layout;
-using Norritia.WPF.Flow.Applications;
 
 namespace DemoFlow
 {
@@ -128,9 +126,9 @@ namespace DemoFlow
         {         
             double xmargin = double.Parse(textBoxOFlowXMargin.Text);
             double ymargin = double.Parse(textBoxOFlowYMargin.Text);
-            // The cast relies on the combo items North, South, West, East being listed in the same
+            // The cast relies on the combo items North, East, South, West being listed in the same
             // order as the Orientation values.
-            Orientation orientation = (Orientation)comboBoxOFlowOrientation.SelectedIndex;
+            Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxOFlowOrientation.SelectedIndex;
             double xgrid = double.Parse(textBoxOFlowXGrid.Text);
             double ygrid = double.Parse(textBoxOFlowYGrid.Text);
             // The text is parsed as a short, so anything outside -32768 to 32767 throws before the

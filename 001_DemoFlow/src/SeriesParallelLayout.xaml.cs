@@ -5,9 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Linq;
 
 using Norritia.WPF.Flow;
-using Norritia.WPF.Flow.SaveLoad;
 using Norritia.WPF.Flow.Layout;
-using Norritia.WPF.Flow.Applications;
 
 namespace DemoFlow
 {
@@ -79,7 +77,7 @@ namespace DemoFlow
             double layerdist = double.Parse(textBoxSPFlowLayerDistance.Text);
             // Both casts rely on the combo items being listed in the same order as the matching
             // enum values.
-            Orientation orientation = (Orientation)comboBoxSPFlowOrientation.SelectedIndex;
+            Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxSPFlowOrientation.SelectedIndex;
             SPDrawingStyle style = (SPDrawingStyle)comboBoxSPFlowDrawingStyle.SelectedIndex;
             addflow.TaskManager.BeginAction(1002);
             try

@@ -5,9 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Linq;
 
 using Norritia.WPF.Flow;
-using Norritia.WPF.Flow.SaveLoad;
 using Norritia.WPF.Flow.Layout;
-using Norritia.WPF.Flow.Applications;
 
 namespace DemoFlow
 {
@@ -33,7 +31,7 @@ namespace DemoFlow
             double ymargin = double.Parse(textBoxTFlowYMargin.Text);
             double vertexdist = double.Parse(textBoxTFlowVertexDistance.Text);
             double layerdist = double.Parse(textBoxTFlowLayerDistance.Text);
-            Orientation orientation = (Orientation)comboBoxTFlowOrientation.SelectedIndex;
+            Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxTFlowOrientation.SelectedIndex;
             // Item 0 is Layered and item 1 is Radial; the cast relies on the TreeDrawingStyle
             // values having that same order.
             TreeDrawingStyle drawingstyle = (TreeDrawingStyle)comboBoxTFlowDrawingStyle.SelectedIndex;

@@ -51,10 +51,10 @@ namespace DemoFlow
 			Link link1 = new Link(node1, node2, "link 1", addflow);
 			// Origin and destination are the same node, so this link loops back on node2.
 			Link link2 = new Link(node2, node2, "link 2", addflow);
-			link2.LineStyle = LineStyle.LinearBezier;
+			link2.LineStyle = LineStyle.Bezier;
 			link2.ArrowGeometryDst = Geometry.Parse("M0,0 8,4 0,8 Z");
 			Link link3 = new Link(node2, node3, "link 3", addflow);
-			link3.LineStyle = LineStyle.Segment;
+			link3.LineStyle = LineStyle.Polyline;
 			// A closed path through the point at (12,4), inside a 12 by 8 box; starting at (3,4)
 			// cuts a notch into its back.
 			link3.ArrowGeometryDst = Geometry.Parse("M3,4 L0,0 12,4 0,8 z");

@@ -16,7 +16,7 @@ using System.Printing;
 
 namespace DemoFlow
 {
-    public partial class MainWindow : NavigationWindow
+    public partial class MainWindow : Window
     {
         public static readonly DependencyProperty AddFlowProperty = DependencyProperty.Register("AddFlow",
             typeof(AddFlow),
@@ -32,6 +32,7 @@ namespace DemoFlow
         }
         public MainWindow()
         {
+            InitializeComponent();
             this.strAppTitle = GetAppTitle();
         }
         private string strAppTitle;
@@ -94,7 +95,7 @@ namespace DemoFlow
             if (this.AddFlow != null)
             {
                 this.Title = this.strAppTitle + ": " + (string)page.FindResource("PageTitle");
-                this.SelectModeMenuItem.IsChecked = this.AddFlow.MouseSelection == MouseSelection.Default;
+                this.SelectModeMenuItem.IsChecked = this.AddFlow.MouseSelection == MouseSelection.Node;
                 this.ZoomModeMenuItem.IsChecked = this.AddFlow.MouseSelection == MouseSelection.Zoom;
                 this.PanModeMenuItem.IsChecked = this.AddFlow.MouseSelection == MouseSelection.Pan;
             }
@@ -254,15 +255,15 @@ namespace DemoFlow
         /// </summary>
         void SelectModeOnClick(object sender, RoutedEventArgs args)
         {
-            if (AddFlow.MouseSelection == MouseSelection.Default)
+            if (AddFlow.MouseSelection == MouseSelection.Node)
             {
                 AddFlow.MouseSelection = MouseSelection.None;
             }
             else
             {
-                AddFlow.MouseSelection = MouseSelection.Default;
+                AddFlow.MouseSelection = MouseSelection.Node;
             }
-            SelectModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Default);
+            SelectModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Node);
             PanModeMenuItem.IsChecked = false;
             ZoomModeMenuItem.IsChecked = false;
         }
@@ -309,7 +310,7 @@ namespace DemoFlow
                 RedoMenuItem.Header = "_Redo " + ActionName(AddFlow.TaskManager.RedoCode);
             else
                 RedoMenuItem.Header = "_Redo";
-            SelectModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Default);
+            SelectModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Node);
             ZoomModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Zoom);
             PanModeMenuItem.IsChecked = (AddFlow.MouseSelection == MouseSelection.Pan);
         }
@@ -367,7 +368,7 @@ namespace DemoFlow
         /// The switch cases follow the ComboBoxItem order in the XAML; reordering those items
         /// changes which mode each one picks.
         /// </summary>
-        void ComboBoxMouseSelections_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        void ComboBoxMouseSelections_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             if (this.AddFlow != null)
             {
@@ -381,13 +382,13 @@ namespace DemoFlow
                             AddFlow.MouseSelection = MouseSelection.None;
                             break;
                         case 1:
-                            AddFlow.MouseSelection = MouseSelection.Drag;
+                            AddFlow.MouseSelection = MouseSelection.Selection;
                             break;
                         case 2:
-                            AddFlow.MouseSelection = MouseSelection.Crossing;
+                            AddFlow.MouseSelection = MouseSelection.Selection2;
                             break;
                         case 3:
-                            AddFlow.MouseSelection = MouseSelection.Default;
+                            AddFlow.MouseSelection = MouseSelection.Node;
                             break;
                         case 4:
                             AddFlow.MouseSelection = MouseSelection.Zoom;
@@ -396,7 +397,7 @@ namespace DemoFlow
                             AddFlow.MouseSelection = MouseSelection.Pan;
                             break;
                         case 6:
-                            AddFlow.MouseSelection = MouseSelection.Custom;
+                            AddFlow.MouseSelection = MouseSelection.DrawRectangle;
                             break;
                     }
                 }
@@ -414,7 +415,7 @@ namespace DemoFlow
                 Title = "Untitled - " + strAppTitle;
                 return;
             }
-            Title = Path.GetFileName(strLoadedFile) + " - " + strAppTitle;
+            Title = System.IO.Path.GetFileName(strLoadedFile) + " - " + strAppTitle;
         }
         /// <summary>
         /// Returns true only when a file was chosen and written. strLoadedFile is updated before
@@ -479,17 +480,16 @@ namespace DemoFlow
         {
             switch (code)
             {
-                case Norritia.WPF.Flow.Action.ChangeOrigin: return "change of link origin";
-                case Norritia.WPF.Flow.Action.ChangeDestination: return "change of link destination";
+                case Norritia.WPF.Flow.Action.Org: return "change of link origin";
+                case Norritia.WPF.Flow.Action.Dst: return "change of link destination";
                 case Norritia.WPF.Flow.Action.Paste: return "paste";
-                case Norritia.WPF.Flow.Action.ChangeItemProperties: return "change of item properties";
-                case Norritia.WPF.Flow.Action.FitNode: return "moving or resizing of nodes";
-                case Norritia.WPF.Flow.Action.ChangeZOrder: return "change of ZOrder";
-                case Norritia.WPF.Flow.Action.NodeSlewing: return "rotation of nodes";
-                case Norritia.WPF.Flow.Action.NewLink: return "link creation";
-                case Norritia.WPF.Flow.Action.NewNode: return "node creation";
-                case Norritia.WPF.Flow.Action.Delete: return "selection delete";
-                case Norritia.WPF.Flow.Action.ChangeVertex: return "link stretching";
+                case Norritia.WPF.Flow.Action.ItemLayout: return "moving or resizing of nodes";
+                case Norritia.WPF.Flow.Action.ZOrder: return "change of ZOrder";
+                case Norritia.WPF.Flow.Action.NodeRotate: return "rotation of nodes";
+                case Norritia.WPF.Flow.Action.LinkAdd: return "link creation";
+                case Norritia.WPF.Flow.Action.NodeAdd: return "node creation";
+                case Norritia.WPF.Flow.Action.DeleteSel: return "selection delete";
+                case Norritia.WPF.Flow.Action.LinkStretch: return "link stretching";
             }
             return "";
         }

@@ -38,7 +38,7 @@ namespace DemoFlow
 				MainWindow.AddGlow (selectedItem, 5, Colors.Black);
 				selectedItem.Foreground = new SolidColorBrush (Colors.Red);
 			}
-			else {
+			else if (selectedItem != null) {
 				selectedItem.Foreground = new SolidColorBrush (Colors.Black);
 				selectedItem = null;
 			}

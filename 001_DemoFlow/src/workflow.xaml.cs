@@ -112,12 +112,12 @@ namespace DemoFlow
 			addflow.LinkModel.Stroke = Brushes.DarkGreen;
 			addflow.LinkModel.ArrowGeometryDst = Geometry.Parse ("M8,4 0,0 M8,4 0,8");
 			addflow.LinkModel.ArrowGeometryMid = Geometry.Parse ("M0,0 4,2 0,4 Z");
-			addflow.LinkModel.TextPlacementMode = TextPlacementMode.Middle;
+			addflow.LinkModel.TextPlacementMode = TextPlacementMode.MiddleLine;
 			
 			Node node = new Node (70, 4, 87, 64, "Order Entry", addflow);
 			node.Fill = Brushes.LightYellow;
-			node.TextPosition = TextPosition.ToTheRight;
-			node.ImagePosition = ImagePosition.ToTheLeft;
+			node.TextPosition = TextPosition.RightMiddle;
+			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = phoneIcon.Source;
 			node.Visual.Effect = dse;
 			addflow.AddNode (node);
@@ -164,8 +164,8 @@ namespace DemoFlow
 			node = new Node (2, 485, 100, 50, "Letter of regret", addflow);
 			node.Fill = Brushes.Gold;						 
 			node.Visual.Effect = dse;
-			node.TextPosition = TextPosition.ToTheRight;
-			node.ImagePosition = ImagePosition.ToTheLeft;
+			node.TextPosition = TextPosition.RightMiddle;
+			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = mailIcon.Source;
 			addflow.AddNode (node);
 									
@@ -183,8 +183,8 @@ namespace DemoFlow
 			node.Stroke = Brushes.DarkGreen;
 			node.Fill = Brushes.LightYellow;
 			node.TextMargin = new Thickness (5);
-			node.TextPosition = TextPosition.ToTheRight;
-			node.ImagePosition = ImagePosition.ToTheLeft;
+			node.TextPosition = TextPosition.RightMiddle;
+			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = archiveIcon.Source;
 			node.Visual.Effect = dse;
 			addflow.AddNode (node);
@@ -265,7 +265,7 @@ namespace DemoFlow
 			// dashed, straight and end in a circle.
 			addflow.LinkModel.Stroke = Brushes.Black;
 			addflow.LinkModel.ArrowGeometryDst = PredefinedGeometry.GetLinkArrowGeometry (LinkArrowStyle.Circle, 4, 4);
-			addflow.LinkModel.LineStyle = LineStyle.Straight;
+			addflow.LinkModel.LineStyle = LineStyle.Polyline;
 			addflow.LinkModel.DashStyle = DashStyles.Dash;
 			
 			// Jane

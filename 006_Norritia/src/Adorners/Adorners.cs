@@ -365,6 +365,55 @@ namespace Adorners
                 this.UpdateAdorner();
             }
         }
+
+        /// <summary>
+        /// Finds the node under endPoint, the topmost hit-testable one whose bounds (turned with
+        /// the node) contain it, makes it toNode and marks it IsLinkingOver. Once the pointer is
+        /// off the source node a self-link is allowed on return. The preview runs from orgPoint
+        /// to endPoint, all in diagram coordinates (the control's own coordinates).
+        /// </summary>
+        private void UpdateAdorner()
+        {
+            Point point = this.endPoint;
+            Node node = null;
+            for (int i = this.view.Items.Count - 1; i >= 0; i--)
+            {
+                Node candidate = this.view.Items[i] as Node;
+                if (candidate != null && candidate.IsHitTestVisible)
+                {
+                    Point local = BorderPointExtractor.hv(point, BorderPointExtractor.ia(candidate.Bounds), -candidate.RotationAngle);
+                    if (candidate.Bounds.Contains(local))
+                    {
+                        node = candidate;
+                        break;
+                    }
+                }
+            }
+
+            if (node != this.toNode)
+            {
+                if (this.toNode != null)
+                    this.toNode.IsLinkingOver = false;
+                this.toNode = node;
+                if (node != null)
+                    node.IsLinkingOver = true;
+            }
+
+            if (node != this.fromNode)
+                this.canReflex = true;
+
+            Point start = this.orgPoint;
+            this.points.Clear();
+            this.points.Add(this.endPoint);
+
+            PathFigure figure = new PathFigure();
+            figure.StartPoint = start;
+            figure.Segments.Add(new PolyLineSegment(this.points, true));
+            this.geometry.Figures.Clear();
+            this.geometry.Figures.Add(figure);
+
+            this.InvalidateVisual();
+        }
     }
 
 }

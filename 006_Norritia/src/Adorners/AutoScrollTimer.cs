@@ -28,10 +28,38 @@ namespace Adorners
             this.timer.Tick += new System.EventHandler(state.OnTick);
         }
 
+        /// <summary>
+        /// Starts the delay for the item (a double click on it); a new start replaces the pending
+        /// item and restarts the delay.
+        /// </summary>
+        internal void Start(Norritia.WPF.Flow.ContentItem item)
+        {
+            this.timer.Stop();
+            this.contentItem = item;
+            this.timer.Start();
+        }
+
         private sealed partial class TimerState
         {
             public Norritia.WPF.Flow.AddFlow flow;
             public AutoScrollTimer owner;
+
+            /// <summary>
+            /// The click-to-edit delay has elapsed: the timer is stopped, so it fires once, and
+            /// the in-place edit starts if the item is still editable.
+            /// </summary>
+            public void OnTick(object sender, System.EventArgs e)
+            {
+                this.owner.timer.Stop();
+                Norritia.WPF.Flow.ContentItem item = this.owner.contentItem;
+                if (item != null)
+                {
+                    if (item.IsEditable)
+                    {
+                        item.BeginEdit();
+                    }
+                }
+            }
         }
     }
 }

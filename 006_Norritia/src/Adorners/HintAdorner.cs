@@ -33,6 +33,16 @@ namespace Adorners
 			Canvas.SetTop(textBlock, 0.0);
 		}
 
+		/// <summary>
+		/// The evaluation notice, read through FlowResources, whose base name and key come from
+		/// the hidden string table; while that table and the resources are absent the lookup
+		/// throws, as the brush read from ez(970) does.
+		/// </summary>
+		private string GetHintText()
+		{
+			return FlowResources.Evaluation;
+		}
+
 		protected override int VisualChildrenCount
 		{
 			get

@@ -10,5 +10,13 @@ namespace Adorners
 		public LicenseValidator()
 		{
 		}
+
+		/// <summary>
+		/// The rule that accepts a licence key is not in this repository, so no key is accepted.
+		/// </summary>
+		internal static bool nw(string key)
+		{
+			return false;
+		}
 	}
 }

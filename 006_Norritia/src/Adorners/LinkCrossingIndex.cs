@@ -80,6 +80,22 @@ namespace Adorners {
 				}
 				return result;
 			}
+			internal bool IsVertex() {
+				return kind == CrossingKind.Vertex;
+			}
+			internal bool IsSingle() {
+				return kind == CrossingKind.Single;
+			}
+			/// <summary>
+			/// The end of Segment that is not Point; used by the comparer, so it is read only for
+			/// entries that have a single segment.
+			/// </summary>
+			internal System.Windows.Point GetOtherPoint() {
+				if(Segment.StartPoint == Point) {
+					return Segment.EndPoint;
+				}
+				return Segment.StartPoint;
+			}
 			internal enum CrossingKind : int {
 				Vertex = 0,
 				Single = 1,

@@ -31,5 +31,23 @@ namespace Adorners
 #pragma warning restore 618
       syncRoot = new object();
     }
+
+    /// <summary>
+    /// Reads the whole stream as it is and decodes nothing; the id is not used. A null stream,
+    /// as when the resource is missing, gives an empty array, so the type initializers that call
+    /// this never throw.
+    /// </summary>
+    internal static byte[] ReadBytes(int id, System.IO.Stream stream)
+    {
+      if (stream == null)
+      {
+        return new byte[0];
+      }
+      using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())
+      {
+        stream.CopyTo(memoryStream);
+        return memoryStream.ToArray();
+      }
+    }
   }
 }

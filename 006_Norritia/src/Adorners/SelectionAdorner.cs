@@ -130,6 +130,56 @@ namespace Adorners
         }
 
         /// <summary>
+        /// Places the box between startPoint and endPoint, in control coordinates like the canvas.
+        /// </summary>
+        private void rd()
+        {
+            Rect rect = new Rect(this.startPoint, this.endPoint);
+            Canvas.SetLeft(this.selectionRectangle, rect.Left);
+            Canvas.SetTop(this.selectionRectangle, rect.Top);
+            this.selectionRectangle.Width = rect.Width;
+            this.selectionRectangle.Height = rect.Height;
+        }
+
+        /// <summary>
+        /// Selects the items in the box and deselects the others. The box is in diagram
+        /// coordinates, the control's own. With
+        /// MouseSelection.Selection2 an item only has to touch the box; otherwise it must lie fully
+        /// inside. Unselectable items are left as they are. A link is measured by its points.
+        /// </summary>
+        private void re(AddFlow addFlow)
+        {
+            Rect box = new Rect(this.startPoint, this.endPoint);
+            bool touching = addFlow.MouseSelection == MouseSelection.Selection2;
+            foreach (Item item in addFlow.Items.ToArray())
+            {
+                if (!item.IsSelectable)
+                {
+                    continue;
+                }
+                Rect bounds = item.Bounds;
+                Link link = item as Link;
+                if (link != null)
+                {
+                    bounds = Rect.Empty;
+                    foreach (Point point in link.Points)
+                    {
+                        bounds.Union(point);
+                    }
+                    if (bounds.IsEmpty)
+                    {
+                        continue;
+                    }
+                }
+                bool inBox = touching ? box.IntersectsWith(bounds) : box.Contains(bounds);
+                if (item.IsSelected != inBox)
+                {
+                    item.IsSelected = inBox;
+                }
+            }
+        }
+
+        /// <summary>
         /// On each auto-scroll tick the box and the live selection are refreshed, because the
         /// content moves under the pointer while it stays still.
         /// </summary>

@@ -845,6 +845,49 @@ namespace Adorners
 			hoverTimer.Interval = new System.TimeSpan( ToolTipService.GetInitialShowDelay( toolTip ) * 10000 );
 			hoverTimer.Tick += HovTimerOnTick;
 		}
+
+		/// <summary>
+		/// The pointer rests on an item (or on none): the tooltip closes and, for another item,
+		/// the hover delay starts again.
+		/// </summary>
+		internal void Hover( AddFlow addFlow, object item, Point position )
+		{
+			lastPosition = position;
+			if( item == hoveredObject )
+				return;
+			hoverTimer.Stop();
+			toolTip.IsOpen = false;
+			hoveredObject = item;
+			toolTip.PlacementTarget = addFlow;
+			if( item != null )
+				hoverTimer.Start();
+		}
+
+		/// <summary>
+		/// The hover delay has elapsed: the timer is stopped and the tooltip opens for
+		/// hoveredObject at lastPosition, relative to the tooltip's placement target. The content
+		/// is the item's Tooltip; a content provider, when set, gets the tooltip (its Tag is the
+		/// hovered object) and may replace it. Nothing opens without content.
+		/// </summary>
+		void HovTimerOnTick( object sender, System.EventArgs e )
+		{
+			hoverTimer.Stop();
+			if( hoveredObject == null )
+				return;
+
+			var item = hoveredObject as Item;
+			toolTip.Tag = hoveredObject;
+			toolTip.Content = item != null ? item.Tooltip : null;
+			if( contentProvider != null )
+				contentProvider( toolTip );
+			if( toolTip.Content == null )
+				return;
+
+			toolTip.Placement = System.Windows.Controls.Primitives.PlacementMode.Relative;
+			toolTip.HorizontalOffset = lastPosition.X;
+			toolTip.VerticalOffset = lastPosition.Y;
+			toolTip.IsOpen = true;
+		}
 	}
 
 	partial class ZoomingAdorner : Adorner
@@ -960,6 +1003,27 @@ namespace Adorners
 		{
 			var scrollPoint = addFlow.AutoScrollManager.cb( addFlow, false );
 			vr();
+		}
+
+		/// <summary>
+		/// Places the box between startPoint and currentPoint, in control coordinates.
+		/// </summary>
+		void vr()
+		{
+			var rect = new Rect( startPoint, currentPoint );
+			Canvas.SetLeft( zoomingBox, rect.Left );
+			Canvas.SetTop( zoomingBox, rect.Top );
+			zoomingBox.Width = rect.Width;
+			zoomingBox.Height = rect.Height;
+		}
+
+		/// <summary>
+		/// Zooms so that the box, in diagram coordinates, fills the viewport; a box without width
+		/// or height is ignored.
+		/// </summary>
+		void vs( AddFlow flow )
+		{
+			flow.ZoomRectangle( new Rect( startPoint, currentPoint ) );
 		}
 	}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Norritia.WPF.Flow;
 using System.Windows;
 using Norritia.WPF.Flow.Layout;
@@ -29,6 +30,25 @@ namespace Support
                 {
                     return this._levelCount2;
                 }
+            }
+
+            /// <summary>
+            /// Puts every vertex into the partition of its Rank and counts the rows and the widest
+            /// row.
+            /// </summary>
+            private void Initialize2()
+            {
+                this._levelCount2 = 0;
+                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes2)
+                    this._levelCount2 = Math.Max(this._levelCount2, vertex.Rank + 1);
+                this.Partitions = new List<OrthogonalLayout.GridVertex>[this._levelCount2];
+                for (Int32 i = 0; i < this._levelCount2; i++)
+                    this.Partitions[i] = new List<OrthogonalLayout.GridVertex>();
+                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes2)
+                    this.Partitions[vertex.Rank].Add(vertex);
+                this._maxLevelNodeCount2 = 0;
+                foreach (List<OrthogonalLayout.GridVertex> level in this.Partitions)
+                    this._maxLevelNodeCount2 = Math.Max(this._maxLevelNodeCount2, level.Count);
             }
         }
 
@@ -143,5 +163,420 @@ namespace Support
         static Int32 _linkCount = 0;
 	    static Int32 _areaHeight = 0;
         static Int32 _areaWidth = 0;
+
+        /// <summary>
+        /// Number of down and up sweeps that order the rows.
+        /// </summary>
+        private const Int32 SweepCount = 3;
+
+        static List<OrthogonalLayout.GridEdge> _edges = new List<OrthogonalLayout.GridEdge>();
+        static Dictionary<OrthogonalLayout.GridVertex, double> _place = new Dictionary<OrthogonalLayout.GridVertex, double>();
+
+        /// <summary>
+        /// Orthogonal grid layout with the default grid, node size ratio and margins.
+        /// </summary>
+        /// <param name="addflow">Add flow instance</param>
+        internal static void DoGraph(AddFlow addflow)
+        {
+            OrthogonalLayout.DoGraph(addflow, Orientation.North, new Size(DefaultGridSize, DefaultGridSize), DefaultNodeSizeRatio, new Size(DefaultMarginSize, DefaultMarginSize));
+        }
+
+        /// <summary>
+        /// Orthogonal grid layout. The nodes go into rows by longest path (cycles broken) and
+        /// into columns ordered by barycenter sweeps; a link that spans several rows gets dummy
+        /// cells on the rows between. The largest node takes nodeSizeRatio percent of a cell, whose
+        /// sides are rounded up to whole grid steps (two at least), node centres are on grid points, and the links run vertically
+        /// through their cells and horizontally on the free grid lines between the rows.
+        /// </summary>
+        /// <param name="addflow">Add flow instance</param>
+        /// <param name="orientation">Side of the first row</param>
+        /// <param name="gridSize">Grid step</param>
+        /// <param name="nodeSizeRatio">Percent of a cell taken by the largest node, 2 to 99</param>
+        /// <param name="marginSize">Margin size</param>
+        internal static void DoGraph(AddFlow addflow, Orientation orientation, Size gridSize, Int32 nodeSizeRatio, Size marginSize)
+        {
+            if (addflow == null)
+                throw new ArgumentNullException("addflow");
+            if (gridSize.Width <= 0.0 || gridSize.Height <= 0.0)
+                throw new ArgumentException(Resources2.GridSizeMustBePositive);
+            if (nodeSizeRatio < 2 || nodeSizeRatio > 99)
+                throw new ArgumentException(Resources2.NodeSizeRatioValidRange);
+            LayoutState.CheckMargin(marginSize);
+
+            _orientation = orientation;
+            _gridSize = gridSize;
+            _nodeSizeRatio = nodeSizeRatio;
+            _mainMarginSizeTopLeft = marginSize;
+            _nodes = addflow.Items.OfType<Node>().ToList();
+
+            OrthogonalLayout.BuildGraph(addflow);
+            if (_realNodes.Count == 0)
+                return;
+            OrthogonalLayout.BreakCycles();
+            OrthogonalLayout.AssignRanks();
+            OrthogonalLayout.InsertDummies();
+            List<OrthogonalLayout.GridVertex> all = new List<OrthogonalLayout.GridVertex>(_realNodes);
+            all.AddRange(_virtualNodes);
+            _levels = new OrthogonalLayout.GridLayerBuilder(all);
+            _areaHeight = _levels.CurrentLayer;
+            OrthogonalLayout.OrderRows();
+            OrthogonalLayout.AssignColumns();
+
+            Size grid = LayoutState.LogicalSize(_gridSize, _orientation);
+            double maxWidth = 0.0;
+            double maxHeight = 0.0;
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                Size size = LayoutState.LogicalSize(vertex.Node.Size, _orientation);
+                maxWidth = Math.Max(maxWidth, size.Width);
+                maxHeight = Math.Max(maxHeight, size.Height);
+            }
+            // Example: a 60 wide node at ratio 50 needs a 120 cell, 3 steps of a 40 grid.
+            _stretchSize = new Size(grid.Width * Math.Max(2.0, Math.Ceiling(maxWidth * 100.0 / _nodeSizeRatio / grid.Width)),
+                                    grid.Height * Math.Max(2.0, Math.Ceiling(maxHeight * 100.0 / _nodeSizeRatio / grid.Height)));
+
+            List<Node> nodes = new List<Node>();
+            List<Rect> rects = new List<Rect>();
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                Point center = OrthogonalLayout.CenterOf(vertex);
+                Size size = LayoutState.LogicalSize(vertex.Node.Size, _orientation);
+                nodes.Add(vertex.Node);
+                rects.Add(new Rect(center.X - size.Width / 2.0, center.Y - size.Height / 2.0, size.Width, size.Height));
+            }
+            OrthogonalLayout.Route(grid);
+            List<Link> links = new List<Link>();
+            List<List<Point>> routes = new List<List<Point>>();
+            foreach (OrthogonalLayout.GridEdge edge in _edges)
+            {
+                links.Add(edge.Link);
+                routes.Add(edge.Route);
+            }
+            LayoutState.Arrange(nodes, rects, links, routes, _orientation, _mainMarginSizeTopLeft);
+        }
+
+        private static Point CenterOf(OrthogonalLayout.GridVertex vertex)
+        {
+            return new Point(vertex.Column * _stretchSize.Width, vertex.Row * _stretchSize.Height);
+        }
+
+        /// <summary>
+        /// One vertex per node, one edge per link between two different nodes; a reflexive link
+        /// is left as it is.
+        /// </summary>
+        private static void BuildGraph(AddFlow addflow)
+        {
+            _realNodes = new List<OrthogonalLayout.GridVertex>();
+            _virtualNodes = new List<OrthogonalLayout.GridVertex>();
+            _edges = new List<OrthogonalLayout.GridEdge>();
+            _place = new Dictionary<OrthogonalLayout.GridVertex, double>();
+            Dictionary<Node, OrthogonalLayout.GridVertex> map = new Dictionary<Node, OrthogonalLayout.GridVertex>();
+            foreach (Node node in _nodes)
+            {
+                OrthogonalLayout.GridVertex vertex = new OrthogonalLayout.GridVertex();
+                vertex.Node = node;
+                _realNodes.Add(vertex);
+                map[node] = vertex;
+                _place[vertex] = LayoutState.ToLogical(new Point(node.Bounds.Left + node.Bounds.Width / 2.0, node.Bounds.Top + node.Bounds.Height / 2.0), _orientation).X;
+            }
+            foreach (Link link in addflow.Items.OfType<Link>())
+            {
+                if (link.Org == null || link.Dst == null || link.Org == link.Dst || !map.ContainsKey(link.Org) || !map.ContainsKey(link.Dst))
+                    continue;
+                OrthogonalLayout.GridEdge edge = new OrthogonalLayout.GridEdge();
+                edge.Link = link;
+                edge.Source = map[link.Org];
+                edge.Target = map[link.Dst];
+                edge.Source.OutEdges.Add(edge);
+                edge.Target.InEdges.Add(edge);
+                edge.Source.AllEdges.Add(edge);
+                edge.Target.AllEdges.Add(edge);
+                _edges.Add(edge);
+            }
+            _linkCount = _edges.Count;
+        }
+
+        /// <summary>
+        /// Depth-first search from the vertices without incoming edges; an edge back to a vertex
+        /// on the current path (Depth 1) is reversed.
+        /// </summary>
+        private static void BreakCycles()
+        {
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                if (vertex.InEdges.Count == 0 && !vertex.Visited)
+                    OrthogonalLayout.Visit(vertex);
+            }
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                if (!vertex.Visited)
+                    OrthogonalLayout.Visit(vertex);
+            }
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                vertex.InEdges.Clear();
+                vertex.OutEdges.Clear();
+            }
+            foreach (OrthogonalLayout.GridEdge edge in _edges)
+            {
+                if (edge.IsReversed)
+                {
+                    OrthogonalLayout.GridVertex source = edge.Source;
+                    edge.Source = edge.Target;
+                    edge.Target = source;
+                }
+                edge.Source.OutEdges.Add(edge);
+                edge.Target.InEdges.Add(edge);
+            }
+        }
+
+        private static void Visit(OrthogonalLayout.GridVertex vertex)
+        {
+            vertex.Visited = true;
+            vertex.Depth = 1;
+            foreach (OrthogonalLayout.GridEdge edge in vertex.OutEdges)
+            {
+                if (edge.Target.Depth == 1)
+                    edge.IsReversed = true;
+                else if (!edge.Target.Visited)
+                {
+                    edge.Target.Parent = vertex;
+                    edge.Target.ParentEdge = edge;
+                    OrthogonalLayout.Visit(edge.Target);
+                }
+            }
+            vertex.Depth = 2;
+        }
+
+        /// <summary>
+        /// Longest path from the roots, in topological order.
+        /// </summary>
+        private static void AssignRanks()
+        {
+            Dictionary<OrthogonalLayout.GridVertex, Int32> inDegree = new Dictionary<OrthogonalLayout.GridVertex, Int32>();
+            Queue<OrthogonalLayout.GridVertex> queue = new Queue<OrthogonalLayout.GridVertex>();
+            _acyclicRoots = new List<OrthogonalLayout.GridVertex>();
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                vertex.Rank = 0;
+                inDegree[vertex] = vertex.InEdges.Count;
+                if (vertex.InEdges.Count == 0)
+                {
+                    _acyclicRoots.Add(vertex);
+                    queue.Enqueue(vertex);
+                }
+            }
+            while (queue.Count > 0)
+            {
+                OrthogonalLayout.GridVertex vertex = queue.Dequeue();
+                foreach (OrthogonalLayout.GridEdge edge in vertex.OutEdges)
+                {
+                    edge.Target.Rank = Math.Max(edge.Target.Rank, vertex.Rank + 1);
+                    if (--inDegree[edge.Target] == 0)
+                        queue.Enqueue(edge.Target);
+                }
+            }
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+            {
+                vertex.Row = vertex.Rank;
+                vertex.Level = vertex.Rank;
+            }
+        }
+
+        /// <summary>
+        /// Gives each edge that spans several rows a dummy vertex on each row between (its
+        /// Vertices), and splits it into one-row segments (its Neighbors) for the ordering.
+        /// </summary>
+        private static void InsertDummies()
+        {
+            foreach (OrthogonalLayout.GridEdge edge in _edges)
+            {
+                OrthogonalLayout.GridVertex previous = edge.Source;
+                Int32 span = edge.Target.Rank - edge.Source.Rank;
+                if (span > 1)
+                {
+                    edge.Source.OutEdges.Remove(edge);
+                    edge.Target.InEdges.Remove(edge);
+                }
+                for (Int32 rank = edge.Source.Rank + 1; rank <= edge.Target.Rank; rank++)
+                {
+                    OrthogonalLayout.GridVertex next = edge.Target;
+                    if (rank < edge.Target.Rank)
+                    {
+                        next = new OrthogonalLayout.GridVertex();
+                        next.IsDummy = true;
+                        next.Rank = rank;
+                        next.Row = rank;
+                        next.Level = rank;
+                        next.Tag = edge;
+                        _place[next] = _place[edge.Source] + (_place[edge.Target] - _place[edge.Source]) * (rank - edge.Source.Rank) / span;
+                        _virtualNodes.Add(next);
+                        edge.Vertices.Add(next);
+                    }
+                    OrthogonalLayout.GridEdge segment = edge;
+                    if (span > 1)
+                    {
+                        segment = new OrthogonalLayout.GridEdge();
+                        segment.Link = edge.Link;
+                        segment.Tag = edge;
+                        segment.Source = previous;
+                        segment.Target = next;
+                        segment.IsReversed = edge.IsReversed;
+                        previous.OutEdges.Add(segment);
+                        next.InEdges.Add(segment);
+                    }
+                    edge.Neighbors.Add(segment);
+                    previous = next;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Orders each row by the current places, then by the barycenter of the neighbours in
+        /// the row above (down sweeps) or below (up sweeps).
+        /// </summary>
+        private static void OrderRows()
+        {
+            for (Int32 row = 0; row < _levels.CurrentLayer; row++)
+                OrthogonalLayout.SortRow(row, v => _place[v]);
+            for (Int32 sweep = 0; sweep < SweepCount; sweep++)
+            {
+                for (Int32 row = 1; row < _levels.CurrentLayer; row++)
+                    OrthogonalLayout.SortRow(row, v => v.InEdges.Count == 0 ? v.Position : v.InEdges.Average(e => e.Source.Position));
+                for (Int32 row = _levels.CurrentLayer - 2; row >= 0; row--)
+                    OrthogonalLayout.SortRow(row, v => v.OutEdges.Count == 0 ? v.Position : v.OutEdges.Average(e => e.Target.Position));
+            }
+        }
+
+        private static void SortRow(Int32 row, Func<OrthogonalLayout.GridVertex, double> key)
+        {
+            List<OrthogonalLayout.GridVertex> members = _levels.Partitions[row].OrderBy(key).ThenBy(v => v.Position).ToList();
+            for (Int32 i = 0; i < members.Count; i++)
+                members[i].Position = i;
+            _levels.Partitions[row] = members;
+        }
+
+        /// <summary>
+        /// Columns: one per cell in order, then moved towards the neighbours' columns without
+        /// changing the order, rounded to whole columns.
+        /// </summary>
+        private static void AssignColumns()
+        {
+            foreach (List<OrthogonalLayout.GridVertex> row in _levels.Partitions)
+            {
+                foreach (OrthogonalLayout.GridVertex vertex in row)
+                    _place[vertex] = vertex.Position;
+            }
+            for (Int32 pass = 0; pass < 2 * SweepCount; pass++)
+            {
+                Boolean downward = pass % 2 == 0;
+                for (Int32 k = 0; k < _levels.CurrentLayer; k++)
+                {
+                    List<OrthogonalLayout.GridVertex> row = _levels.Partitions[downward ? k : _levels.CurrentLayer - 1 - k];
+                    double[] desired = new double[row.Count];
+                    double[] separation = new double[row.Count];
+                    for (Int32 j = 0; j < row.Count; j++)
+                    {
+                        List<OrthogonalLayout.GridEdge> edges = downward ? row[j].InEdges : row[j].OutEdges;
+                        desired[j] = (edges.Count == 0) ? _place[row[j]] : edges.Average(e => _place[downward ? e.Source : e.Target]);
+                        separation[j] = 1.0;
+                    }
+                    double[] placed = LayoutState.PackLayer(desired, separation);
+                    for (Int32 j = 0; j < row.Count; j++)
+                        _place[row[j]] = placed[j];
+                }
+            }
+            Int32 least = Int32.MaxValue;
+            foreach (List<OrthogonalLayout.GridVertex> row in _levels.Partitions)
+            {
+                for (Int32 j = 0; j < row.Count; j++)
+                {
+                    row[j].Column = (Int32)Math.Round(_place[row[j]]);
+                    if (j > 0 && row[j].Column <= row[j - 1].Column)
+                        row[j].Column = row[j - 1].Column + 1;
+                    least = Math.Min(least, row[j].Column);
+                }
+            }
+            _areaWidth = 0;
+            foreach (List<OrthogonalLayout.GridVertex> row in _levels.Partitions)
+            {
+                foreach (OrthogonalLayout.GridVertex vertex in row)
+                {
+                    vertex.Column -= least;
+                    _areaWidth = Math.Max(_areaWidth, vertex.Column + 1);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Routes each edge row by row: down from the cell centre to a free grid line between the
+        /// rows, along it to the next cell's column, then on down. In each gap the horizontal runs
+        /// share the free grid lines so that runs on one line do not overlap, as far as there are
+        /// lines.
+        /// </summary>
+        private static void Route(Size grid)
+        {
+            Int32 rows = _levels.CurrentLayer;
+            double[] halfHeights = new double[rows];
+            foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
+                halfHeights[vertex.Row] = Math.Max(halfHeights[vertex.Row], LayoutState.LogicalSize(vertex.Node.Size, _orientation).Height / 2.0);
+
+            List<OrthogonalLayout.GridEdge>[] gaps = new List<OrthogonalLayout.GridEdge>[rows];
+            for (Int32 row = 0; row < rows; row++)
+                gaps[row] = new List<OrthogonalLayout.GridEdge>();
+            foreach (OrthogonalLayout.GridEdge edge in _edges)
+            {
+                foreach (OrthogonalLayout.GridEdge segment in edge.Neighbors)
+                {
+                    if (segment.Source.Column != segment.Target.Column)
+                    {
+                        segment.Rank = Math.Min(segment.Source.Column, segment.Target.Column);
+                        gaps[segment.Source.Row].Add(segment);
+                    }
+                }
+            }
+
+            Dictionary<OrthogonalLayout.GridEdge, double> lines = new Dictionary<OrthogonalLayout.GridEdge, double>();
+            for (Int32 row = 0; row + 1 < rows; row++)
+            {
+                double top = row * _stretchSize.Height + halfHeights[row];
+                double bottom = (row + 1) * _stretchSize.Height - halfHeights[row + 1];
+                List<double> free = new List<double>();
+                for (double y = Math.Floor(top / grid.Height + 1.0) * grid.Height; y < bottom; y += grid.Height)
+                    free.Add(y);
+                if (free.Count == 0)
+                    free.Add((top + bottom) / 2.0);
+
+                List<OrthogonalLayout.GridEdge> segments = gaps[row];
+                segments.Sort(new OrthogonalLayout.GridEdgeRankComparer());
+                Int32[] lastRight = Enumerable.Repeat(Int32.MinValue, free.Count).ToArray();
+                for (Int32 i = 0; i < segments.Count; i++)
+                {
+                    OrthogonalLayout.GridEdge segment = segments[i];
+                    Int32 right = Math.Max(segment.Source.Column, segment.Target.Column);
+                    Int32 line = Array.FindIndex(lastRight, r => r < segment.Rank);
+                    if (line < 0)
+                        line = i % free.Count;
+                    lastRight[line] = Math.Max(lastRight[line], right);
+                    lines[segment] = free[line];
+                }
+            }
+
+            foreach (OrthogonalLayout.GridEdge edge in _edges)
+            {
+                edge.Route = new List<Point>();
+                foreach (OrthogonalLayout.GridEdge segment in edge.Neighbors)
+                {
+                    if (!lines.ContainsKey(segment))
+                        continue;
+                    Point source = OrthogonalLayout.CenterOf(segment.Source);
+                    Point target = OrthogonalLayout.CenterOf(segment.Target);
+                    edge.Route.Add(new Point(source.X, lines[segment]));
+                    edge.Route.Add(new Point(target.X, lines[segment]));
+                }
+                if (edge.IsReversed)
+                    edge.Route.Reverse();
+            }
+        }
     }    
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Norritia.WPF.Flow;
 using System.Windows;
 using Norritia.WPF.Flow.Layout;
@@ -32,6 +33,25 @@ namespace Support
                     return this._levelCnt1;
                 }
             }            
+
+            /// <summary>
+            /// Puts every vertex into the partition of its Layer and counts the levels and the
+            /// widest level.
+            /// </summary>
+            private void Initialize()
+            {
+                this._levelCnt1 = 0;
+                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._mLevelNodes1)
+                    this._levelCnt1 = Math.Max(this._levelCnt1, vertex.Layer + 1);
+                this.Partitions = new List<SymmetricLayoutEngine.SymmetricVertex>[this._levelCnt1];
+                for (Int32 i = 0; i < this._levelCnt1; i++)
+                    this.Partitions[i] = new List<SymmetricLayoutEngine.SymmetricVertex>();
+                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._mLevelNodes1)
+                    this.Partitions[vertex.Layer].Add(vertex);
+                this._maxLevelNodeCnt = 0;
+                foreach (List<SymmetricLayoutEngine.SymmetricVertex> level in this.Partitions)
+                    this._maxLevelNodeCnt = Math.Max(this._maxLevelNodeCnt, level.Count);
+            }
         };
 
         /// <summary>
@@ -146,5 +166,299 @@ namespace Support
         /// across calls until they are removed.
         /// </summary>
         public static event StepEventHandler Step2;
+
+        /// <summary>
+        /// Symmetric layout with the default distance and margins.
+        /// </summary>
+        /// <param name="addflow">Add flow instance</param>
+        internal static void DoGraph(AddFlow addflow)
+        {
+            SymmetricLayoutEngine.DoGraph(addflow, DefaultDistance, new Size(DefaultMarginSize, DefaultMarginSize));
+        }
+
+        /// <summary>
+        /// Symmetric layout from the current positions; unmoveable nodes keep their place, and no
+        /// step event is sent.
+        /// </summary>
+        /// <param name="addflow">Add flow instance</param>
+        /// <param name="distance">Distance between vertices</param>
+        /// <param name="marginSize">Margin size</param>
+        internal static void DoGraph(AddFlow addflow, double distance, Size marginSize)
+        {
+            SymmetricLayoutEngine.DoGraph(addflow, distance, marginSize, true, false, false);
+        }
+
+        /// <summary>
+        /// Force-directed (spring) layout. Every pair of vertices repels, every link pulls its
+        /// ends together; the vertices move step by step until the largest move is below
+        /// Tolerance or MaxIterations is reached. Lengths are counted in units such that linked
+        /// vertices settle about BasicUnit units apart, that is, distance plus the mean node
+        /// size.
+        /// </summary>
+        /// <param name="addflow">Add flow instance</param>
+        /// <param name="distance">Distance between vertices</param>
+        /// <param name="marginSize">Margin size</param>
+        /// <param name="unmoveableNodesAccepted">When true, a node that is not IsXMoveable (IsYMoveable) keeps its X (Y)</param>
+        /// <param name="randomStart">When true, starts from random places instead of the current ones</param>
+        /// <param name="sendStepEvent">When true, raises Step2 after each step; a handler stops the layout with Cancel</param>
+        internal static void DoGraph(AddFlow addflow, double distance, Size marginSize, Boolean unmoveableNodesAccepted, Boolean randomStart, Boolean sendStepEvent)
+        {
+            if (addflow == null)
+                throw new ArgumentNullException("addflow");
+            if (distance <= 0.0)
+                throw new ArgumentException(Resources2.DistanceMustBePositive);
+            LayoutState.CheckMargin(marginSize);
+
+            _mainDistance = distance;
+            _mainMarginSizeTopLeft = marginSize;
+            _mainLocationNodeAccepted = unmoveableNodesAccepted;
+            _mainRandomDefaultAccepted = randomStart;
+            _mainSendCondition = sendStepEvent;
+            _nodes = addflow.Items.OfType<Node>().ToList();
+
+            SymmetricLayoutEngine.BuildGraph(addflow);
+            if (_realNodes.Count == 0)
+                return;
+            SymmetricLayoutEngine.StartPositions();
+            SymmetricLayoutEngine.Iterate();
+            SymmetricLayoutEngine.WriteBack(addflow);
+        }
+
+        /// <summary>
+        /// One vertex per node, neighbours from the links (both directions, once). CanMove tells
+        /// whether X may change and MoveAllowed whether Y may change.
+        /// </summary>
+        private static void BuildGraph(AddFlow addflow)
+        {
+            _realNodes = new List<SymmetricLayoutEngine.SymmetricVertex>();
+            _virtualNodes = new List<SymmetricLayoutEngine.SymmetricVertex>();
+            Dictionary<Node, SymmetricLayoutEngine.SymmetricVertex> map = new Dictionary<Node, SymmetricLayoutEngine.SymmetricVertex>();
+            double extent = 0.0;
+            foreach (Node node in _nodes)
+            {
+                SymmetricLayoutEngine.SymmetricVertex vertex = new SymmetricLayoutEngine.SymmetricVertex();
+                vertex.Index = _realNodes.Count;
+                vertex.Node = node;
+                vertex.BoxSize = node.Size;
+                vertex.Location = node.Location;
+                vertex.Mass = 1.0;
+                vertex.CanMove = !_mainLocationNodeAccepted || node.IsXMoveable;
+                vertex.MoveAllowed = !_mainLocationNodeAccepted || node.IsYMoveable;
+                extent += Math.Max(node.Size.Width, node.Size.Height);
+                _realNodes.Add(vertex);
+                map[node] = vertex;
+            }
+            if (_realNodes.Count == 0)
+                return;
+            foreach (Link link in addflow.Items.OfType<Link>())
+            {
+                if (link.Org == null || link.Dst == null || link.Org == link.Dst || !map.ContainsKey(link.Org) || !map.ContainsKey(link.Dst))
+                    continue;
+                SymmetricLayoutEngine.SymmetricVertex org = map[link.Org];
+                SymmetricLayoutEngine.SymmetricVertex dst = map[link.Dst];
+                if (!org.Neighbors.Contains(dst))
+                {
+                    org.Neighbors.Add(dst);
+                    dst.Neighbors.Add(org);
+                }
+            }
+            _basicUnit = (_mainDistance + extent / _realNodes.Count) / BasicUnit;
+        }
+
+        /// <summary>
+        /// Start positions in units: the current centres, or with randomStart rings around a
+        /// random centre, one ring per breadth-first level of each connected part, at random
+        /// angles. Held axes keep the current centre.
+        /// </summary>
+        private static void StartPositions()
+        {
+            foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
+            {
+                vertex.Position = new Point((vertex.Location.X + vertex.BoxSize.Width / 2.0) / _basicUnit, (vertex.Location.Y + vertex.BoxSize.Height / 2.0) / _basicUnit);
+                vertex.Displacement = 0.0;
+                vertex.Energy = 0.0;
+            }
+            if (!_mainRandomDefaultAccepted)
+                return;
+
+            if (_random == null)
+                _random = new Random();
+            foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
+                vertex.Layer = -1;
+            foreach (SymmetricLayoutEngine.SymmetricVertex first in _realNodes)
+            {
+                if (first.Layer >= 0)
+                    continue;
+                first.Layer = 0;
+                Queue<SymmetricLayoutEngine.SymmetricVertex> queue = new Queue<SymmetricLayoutEngine.SymmetricVertex>();
+                queue.Enqueue(first);
+                while (queue.Count > 0)
+                {
+                    SymmetricLayoutEngine.SymmetricVertex vertex = queue.Dequeue();
+                    foreach (SymmetricLayoutEngine.SymmetricVertex neighbor in vertex.Neighbors)
+                    {
+                        if (neighbor.Layer < 0)
+                        {
+                            neighbor.Layer = vertex.Layer + 1;
+                            queue.Enqueue(neighbor);
+                        }
+                    }
+                }
+            }
+            _levels = new SymmetricLayoutEngine.SymmetricLayerBuilder(_realNodes);
+            _distribution = new int[_levels.CurrentLayer];
+            _startx = _realNodes.Average(v => v.Position.X);
+            _starty = _realNodes.Average(v => v.Position.Y);
+            for (Int32 layer = 0; layer < _levels.CurrentLayer; layer++)
+            {
+                _distribution[layer] = _levels.Partitions[layer].Count;
+                for (Int32 column = 0; column < _distribution[layer]; column++)
+                {
+                    SymmetricLayoutEngine.SymmetricVertex vertex = _levels.Partitions[layer][column];
+                    vertex.Column = column;
+                    double angle = _random.NextDouble() * 2.0 * Math.PI;
+                    double radius = (layer + _random.NextDouble()) * BasicUnit;
+                    if (vertex.CanMove)
+                        vertex.Position.X = _startx + radius * Math.Cos(angle);
+                    if (vertex.MoveAllowed)
+                        vertex.Position.Y = _starty + radius * Math.Sin(angle);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The force loop. Repulsion RepulsionFactor / d^2 between every pair, attraction
+        /// AttractionFactor * (d - UnitScale) along the links; a move is SpringFactor times the
+        /// force, at most the step. The step grows back towards MaxStep while the energy falls,
+        /// and shrinks by DampingFactor (down to MinStep) when it rises.
+        /// </summary>
+        private static void Iterate()
+        {
+            Int32 n = _realNodes.Count;
+            Vector[] forces = new Vector[n];
+            _stepOrNot = MaxStep;
+            double lastEnergy = double.MaxValue;
+            for (_iterationCount = 0; _iterationCount < MaxIterations; _iterationCount++)
+            {
+                for (Int32 i = 0; i < n; i++)
+                    forces[i] = new Vector(0.0, 0.0);
+                for (Int32 i = 0; i < n; i++)
+                {
+                    SymmetricLayoutEngine.SymmetricVertex v = _realNodes[i];
+                    for (Int32 j = i + 1; j < n; j++)
+                    {
+                        SymmetricLayoutEngine.SymmetricVertex w = _realNodes[j];
+                        Vector delta = v.Position - w.Position;
+                        double d = delta.Length;
+                        if (d < MinStep)
+                        {
+                            // Vertices on the same place part in a direction given by their indexes.
+                            delta = new Vector(Math.Cos(i + j), Math.Sin(i + j)) * MinStep;
+                            d = MinStep;
+                        }
+                        Vector force = delta / d * (RepulsionFactor / (d * d));
+                        if (v.Neighbors.Contains(w))
+                            force -= delta / d * (AttractionFactor * (d - UnitScale));
+                        forces[i] += force;
+                        forces[j] -= force;
+                    }
+                }
+
+                double energy = 0.0;
+                double largest = 0.0;
+                _moveCount = 0;
+                for (Int32 i = 0; i < n; i++)
+                {
+                    SymmetricLayoutEngine.SymmetricVertex v = _realNodes[i];
+                    Vector move = forces[i] * (SpringFactor / v.Mass);
+                    if (!v.CanMove)
+                        move.X = 0.0;
+                    if (!v.MoveAllowed)
+                        move.Y = 0.0;
+                    if (move.Length > _stepOrNot * UnitScale)
+                        move *= _stepOrNot * UnitScale / move.Length;
+                    v.Position += move;
+                    v.Displacement = move.Length;
+                    v.Energy = forces[i].LengthSquared;
+                    energy += v.Energy;
+                    largest = Math.Max(largest, v.Displacement);
+                    if (v.Displacement > 0.0)
+                        _moveCount++;
+                }
+                if (energy < lastEnergy)
+                    _stepOrNot = Math.Min(MaxStep, _stepOrNot / DampingFactor);
+                else
+                    _stepOrNot = Math.Max(MinStep, _stepOrNot * DampingFactor);
+                lastEnergy = energy;
+
+                if (_mainSendCondition && Step2 != null)
+                {
+                    StepEventArgs args = new StepEventArgs(_iterationCount);
+                    Step2(null, args);
+                    if (args.Cancel != null && args.Cancel.Cancel)
+                        break;
+                }
+                if (largest < Tolerance)
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Moves the nodes and draws the links straight. Without held nodes the drawing goes to
+        /// the margin; with held nodes these keep their place, and the moving nodes are shifted
+        /// together only as far as needed to stay inside the margin.
+        /// </summary>
+        private static void WriteBack(AddFlow addflow)
+        {
+            Boolean held = _realNodes.Any(v => !v.CanMove || !v.MoveAllowed);
+            List<Node> nodes = new List<Node>();
+            List<Rect> rects = new List<Rect>();
+            _minx = double.MaxValue;
+            _miny = double.MaxValue;
+            _maxx = double.MinValue;
+            _maxy = double.MinValue;
+            foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
+            {
+                Point location = new Point(vertex.Position.X * _basicUnit - vertex.BoxSize.Width / 2.0, vertex.Position.Y * _basicUnit - vertex.BoxSize.Height / 2.0);
+                if (!vertex.CanMove)
+                    location.X = vertex.Location.X;
+                if (!vertex.MoveAllowed)
+                    location.Y = vertex.Location.Y;
+                vertex.Location = location;
+                _minx = Math.Min(_minx, location.X);
+                _miny = Math.Min(_miny, location.Y);
+                _maxx = Math.Max(_maxx, location.X + vertex.BoxSize.Width);
+                _maxy = Math.Max(_maxy, location.Y + vertex.BoxSize.Height);
+            }
+            _ux = _mainMarginSizeTopLeft.Width - _minx;
+            _vx = _mainMarginSizeTopLeft.Height - _miny;
+            if (held)
+            {
+                _ux = Math.Max(0.0, _mainMarginSizeTopLeft.Width - _realNodes.Where(v => v.CanMove).Select(v => v.Location.X).DefaultIfEmpty(double.MaxValue).Min());
+                _vx = Math.Max(0.0, _mainMarginSizeTopLeft.Height - _realNodes.Where(v => v.MoveAllowed).Select(v => v.Location.Y).DefaultIfEmpty(double.MaxValue).Min());
+            }
+            foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
+            {
+                Point location = vertex.Location;
+                if (vertex.CanMove)
+                    location.X += _ux;
+                if (vertex.MoveAllowed)
+                    location.Y += _vx;
+                nodes.Add(vertex.Node);
+                rects.Add(new Rect(location, vertex.BoxSize));
+            }
+            _mainLayoutSize = new Rect(_minx, _miny, _maxx - _minx, _maxy - _miny);
+
+            List<Link> links = new List<Link>();
+            List<List<Point>> routes = new List<List<Point>>();
+            foreach (Link link in addflow.Items.OfType<Link>())
+            {
+                if (link.Org == null || link.Dst == null || link.Org == link.Dst || !_nodes.Contains(link.Org) || !_nodes.Contains(link.Dst))
+                    continue;
+                links.Add(link);
+                routes.Add(new List<Point>());
+            }
+            LayoutState.Apply(nodes, rects, links, routes);
+        }
     }
 }

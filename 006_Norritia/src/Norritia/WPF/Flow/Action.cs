@@ -90,6 +90,11 @@ namespace Norritia.WPF.Flow
         /// <summary>
         /// The Z deep of a node has been modified
         /// </summary>
-        ZOrder = -21
+        ZOrder = -21,
+        /// <summary>
+        /// Items have been pasted. It is positive because TaskManager.BeginAction refuses
+        /// negative codes.
+        /// </summary>
+        Paste = 1
     }
 }

@@ -477,8 +477,8 @@ namespace Norritia.WPF.Flow
             // Draw background and border
             this.DrawOutline(dc, bounds, baseGeometry);
 
-            // Draw text and image
-            if (this.IsClipContent)
+            // Draw text and image; MarginRight text lies outside the outline, so it is not clipped.
+            if (this.IsClipContent && this.TextPosition != TextPosition.MarginRight)
             {
                 // Content is clipped to the shape geometry, not the bounding rectangle, so text
                 // and image stay inside the outline.
@@ -569,6 +569,9 @@ namespace Norritia.WPF.Flow
                 tbounds.Y += this.TextMargin.Top;
                 tbounds.Width = Math.Max(0, tbounds.Width - this.TextMargin.Left - this.TextMargin.Right);
                 tbounds.Height = Math.Max(0, tbounds.Height - this.TextMargin.Top - this.TextMargin.Bottom);
+                // MarginRight moves the text box beside the item, starting at its right border.
+                if (this.TextPosition == TextPosition.MarginRight)
+                    tbounds.X = bounds.Right + this.TextMargin.Left;
 
                 // since the bounds does not define the real text, we need to evaluate first the real possible text bounds
                 FormattedText formattedText = CreateFormattedText(text, tbounds);
@@ -669,6 +672,7 @@ namespace Norritia.WPF.Flow
                 case TextPosition.LeftMiddle:
                 case TextPosition.RightMiddle:
                 case TextPosition.CenterMiddle:
+                case TextPosition.MarginRight:
                     {
                         // Centred text never starts above the top: 30 high in a 20 high box gives
                         // offset 5 negative, clamped to the top.
@@ -722,6 +726,7 @@ namespace Norritia.WPF.Flow
                 case TextPosition.LeftTop:
                 case TextPosition.LeftMiddle:
                 case TextPosition.LeftBottom:
+                case TextPosition.MarginRight:
                     {
                         formattedText.TextAlignment = TextAlignment.Left;
                         break;

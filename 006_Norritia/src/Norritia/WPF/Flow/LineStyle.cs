@@ -18,11 +18,11 @@ namespace Norritia.WPF.Flow
         /// </summary>
         Spline,
         /// <summary>
-        /// Polyline saved in Database. Not available for link.
+        /// Database diagram line: a horizontal stub out of each node, joined by a straight segment
         /// </summary>
         Database,
         /// <summary>
-        /// User defined Polyline. Not available for link.
+        /// Horizontal and vertical segments (HVH or VHV, along the longer distance), rebuilt from the ends
         /// </summary>
         Orthogonal,
         /// <summary>

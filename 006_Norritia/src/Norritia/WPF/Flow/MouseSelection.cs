@@ -32,6 +32,10 @@ namespace Norritia.WPF.Flow
         /// <summary>
         /// Mouse down create a rectangle programatically. DrawRectangleStart is raised.
         /// </summary>
-        DrawRectangle
+        DrawRectangle,
+        /// <summary>
+        /// Mouse down does nothing.
+        /// </summary>
+        None
     }
 }

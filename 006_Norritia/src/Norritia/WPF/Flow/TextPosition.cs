@@ -43,5 +43,9 @@ namespace Norritia.WPF.Flow
         /// Bottom center
         /// </summary>
         CenterBottom,
+        /// <summary>
+        /// Middle, outside the node on its right
+        /// </summary>
+        MarginRight,
     }
 }
