@@ -193,7 +193,7 @@ namespace DemoFlow
         }
         void UndoCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = AddFlow.TaskManager.CanUndo;
+            args.CanExecute = AddFlow != null && AddFlow.TaskManager.CanUndo;
         }
         void UndoOnExecuted(object sender, ExecutedRoutedEventArgs args)
         {
@@ -201,7 +201,7 @@ namespace DemoFlow
         }
         void RedoCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = AddFlow.TaskManager.CanRedo;
+            args.CanExecute = AddFlow != null && AddFlow.TaskManager.CanRedo;
         }
         void RedoOnExecuted(object sender, ExecutedRoutedEventArgs args)
         {
@@ -210,7 +210,7 @@ namespace DemoFlow
 
         void DeleteCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
+            args.CanExecute = AddFlow != null && AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
         }
         void DeleteOnExecuted(object sender, ExecutedRoutedEventArgs args)
         {
@@ -218,7 +218,7 @@ namespace DemoFlow
         }
         void CutCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
+            args.CanExecute = AddFlow != null && AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
         }
         void CutOnExecuted(object sender, ExecutedRoutedEventArgs args)
         {
@@ -226,7 +226,7 @@ namespace DemoFlow
         }
         void CopyCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
-            args.CanExecute = AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
+            args.CanExecute = AddFlow != null && AddFlow.IsEnabled && AddFlow.SelectedItems.Count > 0;
         }
         void CopyOnExecuted(object sender, ExecutedRoutedEventArgs args)
         {

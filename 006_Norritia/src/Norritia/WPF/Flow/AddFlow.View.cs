@@ -42,6 +42,13 @@ namespace Norritia.WPF.Flow
             base.MeasureOverride(constraint);
             if (this.updateCount == 0)
             {
+                // A link drawn again may cross other links: with jumps shown, every link is
+                // drawn again so that the jumps follow.
+                if (this.CanShowJumps && this.Items.Any(item => item is Link && item.MeasureNeeded))
+                {
+                    foreach (Link link in this.Items.OfType<Link>())
+                        link.MeasureNeeded = true;
+                }
                 foreach (Item item in this.Items)
                 {
                     if (item.MeasureNeeded)

@@ -60,9 +60,11 @@ namespace Norritia.WPF.Flow {
 		/// <summary>Forces the re-drawing of the item</summary>
 		public void Refresh() {
 			// Marks the item stale and asks the owner to re-measure; with no owner yet, the flag
-			// stays set and is honoured on the first layout.
+			// stays set and is honoured on the first layout. A change of an item in a diagram
+			// marks the diagram as changed.
 			MeasureNeeded = true;
 			if (AddFlow != null) {
+				AddFlow.IsChanged = true;
 				AddFlow.InvalidateMeasure();
 			}
 		}

@@ -204,6 +204,8 @@ namespace Norritia.WPF.Flow
                             }
                         }
                         this.Refresh();
+                        // Docked captions follow the node, as NodeLayoutTask places them on undo.
+                        this.ArrangeCaptions();
                         if (this.IsSelected && (contentAdorner != null))
                         {
                             contentAdorner.mi(base.AddFlow);
@@ -275,6 +277,8 @@ namespace Norritia.WPF.Flow
                             }
                         }
                         this.Refresh();
+                        // Docked captions follow the node, as NodeLayoutTask places them on undo.
+                        this.ArrangeCaptions();
                         if (this.IsSelected && (contentAdorner != null))
                         {
                             contentAdorner.mi(base.AddFlow);
