@@ -24,7 +24,8 @@ namespace DemoFlow
 			addflow.CanEditContentItem = false;
 			addflow.NodeModel.Geometry = new RectangleGeometry(new Rect(0, 0, 64, 64));
 			addflow.NodeModel.Text = "Double click me!";
-			addflow.AddNode(new Node(100, 100, 200, 80, null, addflow));
+			// The text argument replaces the model's text, so the model's text is passed.
+			addflow.AddNode(new Node(100, 100, 200, 80, addflow.NodeModel.Text, addflow));
 		}
 
 		void addflow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

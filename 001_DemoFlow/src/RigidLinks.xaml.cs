@@ -173,7 +173,9 @@ namespace DemoFlow
             {
               SetIsVisited(node, true);
               Point pt = node.Location;
-              node.Location = new Point(pt.X + dx, pt.Y + dy);
+              // Node.Location throws on a negative coordinate, so a node pushed past the left or
+              // top edge stops there, as the dragged node does.
+              node.Location = new Point(Math.Max(0, pt.X + dx), Math.Max(0, pt.Y + dy));
               MoveNodesLinkedViaRigidLinks(node, dx, dy);
             }
           }

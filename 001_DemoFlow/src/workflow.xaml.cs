@@ -275,13 +275,13 @@ namespace DemoFlow
 			link = AddLink (addflow, nodes[14], nodes[4]);
 
 			link = AddLink (addflow, nodes[14], nodes[5]);
-			// Moves existing points of the link by index to reshape its route.
-			link.SetPoint (new Point (301, 171), 1);
-			link.SetPoint (new Point (280, 200), 2);
+			// A new polyline link has its two ends only, so the bends are added, in order.
+			link.AddPoint (new Point (301, 171));
+			link.AddPoint (new Point (280, 200));
 
 			// Jane
 			link = AddLink (addflow, nodes[13], nodes[3]);
-			link.SetPoint (new Point (5, 164), 2);
+			link.AddPoint (new Point (5, 164));
 
 			// Lydia
 			link = AddLink (addflow, nodes[15], nodes[8]);
@@ -345,10 +345,11 @@ namespace DemoFlow
 			Rect rc = new Rect (addflow.Origin, addflow.Extent);            
 			rcFrame = new Rect (m, m, pageWidth - mrc, pageHeight - mrc);
 			
-			// Truncates and adds one. For example, a width of 1500 with a frame of 680 gives 3
-			// columns. An exact multiple still adds a spare column.
-			pageCountX = (int) (rc.Width / rcFrame.Width) + 1;
-			pageCountY = (int) (rc.Height / rcFrame.Height) + 1;
+			// The pages start at the diagram's 0,0, so they must reach the right and bottom of the
+			// extent. Truncates and adds one. For example, a right edge of 1500 with a frame of 680
+			// gives 3 columns. An exact multiple still adds a spare column.
+			pageCountX = (int) (rc.Right / rcFrame.Width) + 1;
+			pageCountY = (int) (rc.Bottom / rcFrame.Height) + 1;
 			PageSize = new Size (pageWidth, pageHeight);
 			drawing = dv.Drawing;
 		}

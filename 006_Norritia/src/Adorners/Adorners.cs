@@ -318,12 +318,13 @@ namespace Adorners
                     if (this.view.Items.Contains(link))
                     {
                         // For pin connections the first and last points are set to the pin anchors
-                        // after adding, overriding the points computed when the link was built.
+                        // after adding, overriding the points computed when the link was built. They
+                        // are set undo-free (pv), so the recorded LinkAdd stays the last action.
                         if (link.Org != null)
                         {
                             if (link.Org.OutConnectionMode == ConnectionMode.Pin)
                             {
-                                link.SetPoint(0, this.orgPoint);
+                                link.pv(0, this.orgPoint);
                                 this.view.NeedLayoutUpdate = true;
 
                                 if (link.IsSelected)
@@ -338,7 +339,7 @@ namespace Adorners
                             {
                                 // The last index depends on the current point count, so it is read
                                 // after the add has set the points.
-                                link.SetPoint(link.CountPoints() - 1, this.dstPoint);
+                                link.pv(link.CountPoints() - 1, this.dstPoint);
                                 this.view.NeedLayoutUpdate = true;
 
                                 if (link.IsSelected)

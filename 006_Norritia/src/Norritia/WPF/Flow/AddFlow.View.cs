@@ -549,12 +549,14 @@ namespace Norritia.WPF.Flow
                 this.IsMoving = true;
                 this.RemovePinAdorner();
                 this.moveStartLocations = new Dictionary<ContentItem, Point>();
-                foreach (ContentItem contentItem in this.SelectedItems.OfType<ContentItem>())
+                this.otherStartLocations = new Dictionary<ContentItem, Point>();
+                foreach (ContentItem contentItem in this.Items.OfType<ContentItem>())
                 {
                     Caption caption = contentItem as Caption;
-                    if (caption != null && caption.Owner != null)
-                        continue;
-                    this.moveStartLocations[contentItem] = contentItem.Location;
+                    if (!contentItem.IsSelected || (caption != null && caption.Owner != null))
+                        this.otherStartLocations[contentItem] = contentItem.Location;
+                    else
+                        this.moveStartLocations[contentItem] = contentItem.Location;
                 }
                 this.savedSkipUndo = this.TaskManager.SkipUndo;
                 this.TaskManager.SkipUndo = true;
@@ -604,6 +606,13 @@ namespace Norritia.WPF.Flow
                 this.TaskManager.SkipUndo = this.savedSkipUndo;
                 Dictionary<ContentItem, Point> starts = this.moveStartLocations;
                 this.moveStartLocations = null;
+                // Items that a SelectedItemsLayouting handler moved along are recorded too.
+                foreach (KeyValuePair<ContentItem, Point> pair in this.otherStartLocations)
+                {
+                    if (pair.Key.AddFlow == this && pair.Key.Location != pair.Value)
+                        starts[pair.Key] = pair.Value;
+                }
+                this.otherStartLocations = null;
                 if (this.TaskManager.IsRecording)
                 {
                     this.TaskManager.SkipUndo = true;

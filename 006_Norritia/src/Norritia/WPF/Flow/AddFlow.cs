@@ -69,6 +69,7 @@ namespace Norritia.WPF.Flow
         private Point moveStart;
         private bool isMoveCandidate;
         private Dictionary<ContentItem, Point> moveStartLocations;
+        private Dictionary<ContentItem, Point> otherStartLocations;
         private bool savedSkipUndo;
         private bool isPanning;
         private Point panStart;
@@ -77,6 +78,8 @@ namespace Norritia.WPF.Flow
         static AddFlow()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(AddFlow), new FrameworkPropertyMetadata(typeof(AddFlow)));
+            // The control draws its background itself (OnRender), so a new background redraws it.
+            BackgroundProperty.OverrideMetadata(typeof(AddFlow), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.AffectsRender));
         }
 
         public AddFlow()

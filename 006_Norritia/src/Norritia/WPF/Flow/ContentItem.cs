@@ -822,7 +822,7 @@ namespace Norritia.WPF.Flow
                         case DockStyle.Top:
                             {
                                 // size 
-                                size = new Size(width - left - right, savedCaptionHeight);
+                                size = new Size(Math.Max(0, width - left - right), savedCaptionHeight);
 
                                 // location
                                 location = new Point(x + left, y + top);
@@ -834,7 +834,7 @@ namespace Norritia.WPF.Flow
                         case DockStyle.Bottom:
                             {
                                 // size  
-                                size = new Size(width - left - right, savedCaptionHeight);
+                                size = new Size(Math.Max(0, width - left - right), savedCaptionHeight);
 
                                 // location
                                 location = new Point(x + left, y + height - bottom - savedCaptionHeight);
@@ -846,7 +846,7 @@ namespace Norritia.WPF.Flow
                         case DockStyle.Left:
                             {
                                 // size 
-                                size = new Size(savedCaptionWidth, height - top - bottom);
+                                size = new Size(savedCaptionWidth, Math.Max(0, height - top - bottom));
 
                                 // location
                                 location = new Point(x + left, y + top);
@@ -858,7 +858,7 @@ namespace Norritia.WPF.Flow
                         case DockStyle.Right:
                             {
                                 // size 
-                                size = new Size(savedCaptionWidth, height - top - bottom);
+                                size = new Size(savedCaptionWidth, Math.Max(0, height - top - bottom));
 
                                 // location
                                 location = new Point(x + width - right - savedCaptionWidth, y + top);
@@ -870,7 +870,7 @@ namespace Norritia.WPF.Flow
                         case DockStyle.Fill:
                             {
                                 // size 
-                                size = new Size(width - left - right , height - top - bottom);
+                                size = new Size(Math.Max(0, width - left - right), Math.Max(0, height - top - bottom));
 
                                 // location
                                 location = new Point(x + left, y + top);
@@ -879,9 +879,11 @@ namespace Norritia.WPF.Flow
                             }
                     }
 
-                    caption.Location = location;
-                    // Earlier docks can use up all the space; negative sizes clamp to zero.
-                    caption.Size = new Size(Math.Max(0, size.Width), Math.Max(0, size.Height));
+                    // Earlier docks can use up all the space: sizes clamp to zero (Size throws on a
+                    // negative one) and, on a small item near the edge, the location to the
+                    // positive quadrant (Location throws otherwise).
+                    caption.Location = new Point(Math.Max(0, location.X), Math.Max(0, location.Y));
+                    caption.Size = size;
 
                 }
             }

@@ -425,10 +425,13 @@ namespace Norritia.WPF.Flow {
 			AddFlow.Items.Remove(this);
 			AddFlow.Items.Insert(index, this);
 			// Visual children are only kept in list order when not virtualizing; otherwise the
-			// drawing order comes from Items alone.
+			// drawing order comes from Items alone. A page may add visuals of its own to Visual
+			// (lanes, titles), so the visual goes just below that of the item now above it, or on
+			// top, rather than at index.
 			if(!AddFlow.IsVirtualizing) {
 				AddFlow.Visual.Children.Remove(Visual);
-				AddFlow.Visual.Children.Insert(index, Visual);
+				int next = (index + 1 < AddFlow.Items.Count) ? AddFlow.Visual.Children.IndexOf(AddFlow.Items[index + 1].Visual) : -1;
+				AddFlow.Visual.Children.Insert((next >= 0) ? next : AddFlow.Visual.Children.Count, Visual);
 			}
 			Refresh();
 		}

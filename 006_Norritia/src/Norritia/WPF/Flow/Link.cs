@@ -46,6 +46,11 @@ namespace Norritia.WPF.Flow
         /// </summary>
         private const double StubLength = 20.0;
 
+        /// <summary>
+        /// Radius of the hop drawn where a segment crosses a link below it.
+        /// </summary>
+        private const double JumpRadius = 4.5;
+
         public Link(Node org, Node dst, string text, AddFlow addflow)
             : this(org, dst, -1, -1, text, addflow)
         {
@@ -429,7 +434,8 @@ namespace Norritia.WPF.Flow
                 base.AddFlow.TaskManager.SubmitTask(new LinkStretchTask(this));
             }
             this.points.Insert(Math.Max(this.points.Count - 1, 0), point);
-            this.OnPointsChanged();
+            // The ends are aimed again at the new bends (ps ends with OnPointsChanged).
+            this.ps();
         }
 
         /// <summary>
@@ -580,8 +586,9 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>
-        /// Skipped until the link belongs to a view. Draws the line, the arrows and the text, then
-        /// takes the drawn area as Bounds.
+        /// Skipped until the link belongs to a view. Draws the line, with its jumps when the view
+        /// shows them, the arrows and the text, then takes the drawn area as Bounds. Arrows and
+        /// text are placed on the route without jumps.
         /// </summary>
         internal override void Draw()
         {
@@ -596,6 +603,11 @@ namespace Norritia.WPF.Flow
             {
                 PathGeometry geometry = this.GetRouteGeometry();
                 List<Point> route = GetFlattenedPoints(geometry);
+                List<double>[] jumps = this.GetJumps();
+                if (jumps != null)
+                {
+                    geometry = this.GetRouteGeometry(jumps);
+                }
 
                 Pen pen = new Pen(base.Stroke, base.StrokeThickness);
                 pen.DashStyle = base.DashStyle;
@@ -959,6 +971,15 @@ namespace Norritia.WPF.Flow
         /// </summary>
         private PathGeometry GetRouteGeometry()
         {
+            return this.GetRouteGeometry(null);
+        }
+
+        /// <summary>
+        /// The drawn line with the hops of jumps (see GetJumps) on the straight-segment styles; a
+        /// bend gives way to the hops next to it, so its rounding shrinks only there.
+        /// </summary>
+        private PathGeometry GetRouteGeometry(List<double>[] jumps)
+        {
             int count = this.points.Count;
             PathFigure figure = new PathFigure();
             figure.StartPoint = this.points[0];
@@ -1008,6 +1029,20 @@ namespace Norritia.WPF.Flow
                             // A bend takes at most half of each neighbouring segment, so bends
                             // never overlap.
                             double radius = Math.Min(this.roundedCornerSize, Math.Min(toPrevious.Length, toNext.Length) / 2.0);
+                            if (jumps != null)
+                            {
+                                List<double> before = jumps[i - 1];
+                                List<double> after = jumps[i];
+                                if (before != null)
+                                {
+                                    radius = Math.Min(radius, toPrevious.Length - before[before.Count - 1]);
+                                }
+                                if (after != null)
+                                {
+                                    radius = Math.Min(radius, after[0]);
+                                }
+                                AddJumps(figure, jumps[i - 1], previous, corner);
+                            }
                             if (radius > 0.0)
                             {
                                 toPrevious.Normalize();
@@ -1020,6 +1055,10 @@ namespace Norritia.WPF.Flow
                                 figure.Segments.Add(new LineSegment(corner, true));
                             }
                         }
+                        if (jumps != null)
+                        {
+                            AddJumps(figure, jumps[count - 2], this.points[count - 2], this.points[count - 1]);
+                        }
                         figure.Segments.Add(new LineSegment(this.points[count - 1], true));
                         break;
                     }
@@ -1027,6 +1066,130 @@ namespace Norritia.WPF.Flow
             PathGeometry geometry = new PathGeometry();
             geometry.Figures.Add(figure);
             return geometry;
+        }
+
+        /// <summary>
+        /// Hops along each segment of this link, or null when there are none (or the view shows
+        /// no jumps): one hop where the segment crosses a straight segment of a link below this
+        /// one in Items, ends that only touch left out. An entry holds the start and end
+        /// distances of each hop from the start of its segment, in pairs and in order; hops that
+        /// would overlap are merged into one, and a hop that would pass an end of its segment is
+        /// left out. Bezier and Spline links neither jump nor are jumped over.
+        /// </summary>
+        private List<double>[] GetJumps()
+        {
+            if (!base.AddFlow.CanShowJumps || (this.lineStyle == LineStyle.Bezier) || (this.lineStyle == LineStyle.Spline))
+            {
+                return null;
+            }
+            const double epsilon = 1e-6;
+            int count = this.points.Count;
+            List<double>[] crossings = null;
+            foreach (Item item in base.AddFlow.Items)
+            {
+                if (item == this)
+                {
+                    break;
+                }
+                Link link = item as Link;
+                if ((link == null) || (link.lineStyle == LineStyle.Bezier) || (link.lineStyle == LineStyle.Spline))
+                {
+                    continue;
+                }
+                for (int i = 0; i < count - 1; i++)
+                {
+                    Point p = this.points[i];
+                    Vector r = this.points[i + 1] - p;
+                    for (int j = 0; j < link.points.Count - 1; j++)
+                    {
+                        Point q = link.points[j];
+                        Vector s = link.points[j + 1] - q;
+                        double denominator = Vector.CrossProduct(r, s);
+                        if (denominator == 0.0)
+                        {
+                            continue;
+                        }
+                        Vector w = q - p;
+                        double t = Vector.CrossProduct(w, s) / denominator;
+                        double u = Vector.CrossProduct(w, r) / denominator;
+                        if ((t > epsilon) && (t < 1.0 - epsilon) && (u > epsilon) && (u < 1.0 - epsilon))
+                        {
+                            if (crossings == null)
+                            {
+                                crossings = new List<double>[count - 1];
+                            }
+                            if (crossings[i] == null)
+                            {
+                                crossings[i] = new List<double>();
+                            }
+                            crossings[i].Add(t * r.Length);
+                        }
+                    }
+                }
+            }
+            if (crossings == null)
+            {
+                return null;
+            }
+            List<double>[] jumps = new List<double>[count - 1];
+            bool any = false;
+            for (int i = 0; i < count - 1; i++)
+            {
+                if (crossings[i] == null)
+                {
+                    continue;
+                }
+                crossings[i].Sort();
+                double length = (this.points[i + 1] - this.points[i]).Length;
+                List<double> hops = new List<double>();
+                foreach (double distance in crossings[i])
+                {
+                    double start = distance - JumpRadius;
+                    double end = distance + JumpRadius;
+                    if ((start < 0.0) || (end > length))
+                    {
+                        continue;
+                    }
+                    if ((hops.Count > 0) && (start <= hops[hops.Count - 1]))
+                    {
+                        hops[hops.Count - 1] = end;
+                    }
+                    else
+                    {
+                        hops.Add(start);
+                        hops.Add(end);
+                    }
+                }
+                if (hops.Count > 0)
+                {
+                    jumps[i] = hops;
+                    any = true;
+                }
+            }
+            return any ? jumps : null;
+        }
+
+        /// <summary>
+        /// Adds the hops of the segment from start to end (start and end distances in pairs, or
+        /// null): a line to each hop, then a half ellipse, a semicircle for a single crossing,
+        /// bulging up, or to the left on a vertical segment.
+        /// </summary>
+        private static void AddJumps(PathFigure figure, List<double> hops, Point start, Point end)
+        {
+            if (hops == null)
+            {
+                return;
+            }
+            Vector direction = end - start;
+            direction.Normalize();
+            double angle = Math.Atan2(direction.Y, direction.X) * 180.0 / Math.PI;
+            SweepDirection sweep = ((direction.X > 0.0) || ((direction.X == 0.0) && (direction.Y < 0.0))) ? SweepDirection.Clockwise : SweepDirection.Counterclockwise;
+            for (int k = 0; k < hops.Count; k += 2)
+            {
+                figure.Segments.Add(new LineSegment(start + direction * hops[k], true));
+                Size size = new Size((hops[k + 1] - hops[k]) / 2.0, JumpRadius);
+                figure.Segments.Add(new ArcSegment(start + direction * hops[k + 1], size, angle, false, sweep, true));
+            }
         }
 
         private List<Point> GetFlattenedRoute()
