@@ -585,8 +585,9 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>
-        /// False while events are restricted to user actions and no user action runs, or while a
-        /// selection change is masked.
+        /// False while events are restricted to user actions and no user action runs (a mouse
+        /// press or move on the control, or a node drawn with the mouse), or while a selection
+        /// change is masked.
         /// </summary>
         internal bool CanSendSelectionChangedEvent
         {
@@ -594,7 +595,7 @@ namespace Norritia.WPF.Flow
             {
                 if (this.IgnoreNextSelectionChange)
                     return false;
-                if (this.IsInteractiveEventsOnly && this.interactionCount == 0)
+                if (this.IsInteractiveEventsOnly && this.interactionCount == 0 && !this.IsAddingInteractively)
                     return false;
                 return this.canSendSelectionChangedEvent;
             }
