@@ -314,10 +314,7 @@ namespace Support
         {
             if (addflow == null)
                 throw new ArgumentNullException("addflow");
-            if (layerDistance <= 0.0)
-                throw new ArgumentException(Resources2.LayerDistanceMustBePositive);
-            if (vertexDistance <= 0.0)
-                throw new ArgumentException(Resources2.VertexDistanceMustBePositive);
+            LayoutState.CheckDistances(layerDistance, vertexDistance);
             LayoutState.CheckMargin(marginSize);
             if (layerWidth < 0)
                 throw new ArgumentException(Resources2.LayerWidthMustBePositive);
@@ -740,6 +737,17 @@ namespace Support
                     result[k] = mean + offset[k];
             }
             return result;
+        }
+
+        /// <summary>
+        /// Throws when the layer or the vertex distance is not greater than 0.
+        /// </summary>
+        internal static void CheckDistances(double layerDistance, double vertexDistance)
+        {
+            if (layerDistance <= 0.0)
+                throw new ArgumentException(Resources2.LayerDistanceMustBePositive);
+            if (vertexDistance <= 0.0)
+                throw new ArgumentException(Resources2.VertexDistanceMustBePositive);
         }
 
         /// <summary>

@@ -123,10 +123,7 @@ namespace Support
         {
             if (addflow == null)
                 throw new ArgumentNullException("addflow");
-            if (layerDistance <= 0.0)
-                throw new ArgumentException(Resources2.LayerDistanceMustBePositive);
-            if (vertexDistance <= 0.0)
-                throw new ArgumentException(Resources2.VertexDistanceMustBePositive);
+            LayoutState.CheckDistances(layerDistance, vertexDistance);
             if (vertexSize.Width <= 0.0 || vertexSize.Height <= 0.0)
                 throw new ArgumentException(Resources2.NodeSizeMustBePositive);
             LayoutState.CheckMargin(marginSize);

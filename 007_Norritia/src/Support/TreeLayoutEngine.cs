@@ -94,10 +94,7 @@ namespace Support
         {
             if (addflow == null)
                 throw new ArgumentNullException("addflow");
-            if (layerDistance <= 0.0)
-                throw new ArgumentException(Resources2.LayerDistanceMustBePositive);
-            if (vertexDistance <= 0.0)
-                throw new ArgumentException(Resources2.VertexDistanceMustBePositive);
+            LayoutState.CheckDistances(layerDistance, vertexDistance);
             LayoutState.CheckMargin(marginSize);
 
             _layerDistance = layerDistance;
