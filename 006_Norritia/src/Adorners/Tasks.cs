@@ -400,12 +400,14 @@ namespace Adorners
 
 	/// <summary>
 	/// Records a change to a link's route points. The points captured at construction are those
-	/// from before the stretch, so the task must be created before the points are edited.
+	/// from before the stretch, so the task must be created before the points are edited. The
+	/// node bounds that the ends were placed against are swapped with them.
 	/// </summary>
 	class LinkStretchTask : Task
 	{
 		double savedHorizontalOffset, savedVerticalOffset;
 		internal PointCollection savedPoints = new PointCollection();
+		Rect savedOrgBounds, savedDstBounds;
 
 		private LinkStretchTask()
 		{
@@ -418,6 +420,8 @@ namespace Adorners
 			AddFlow = link.AddFlow;
 			foreach( var p in link.Points )
 				savedPoints.Add( p );
+			savedOrgBounds = link.orgBounds;
+			savedDstBounds = link.dstBounds;
 			if( AddFlow != null )
 			{
 				savedHorizontalOffset = AddFlow.HorizontalOffset;
@@ -451,8 +455,15 @@ namespace Adorners
 			// The fresh copy replaces savedPoints instead of being copied into it, so the saved
 			// list never aliases link.Points.
 			savedPoints = currentPoints;
+			var currentOrgBounds = link.orgBounds;
+			var currentDstBounds = link.dstBounds;
+			link.orgBounds = savedOrgBounds;
+			link.dstBounds = savedDstBounds;
+			savedOrgBounds = currentOrgBounds;
+			savedDstBounds = currentDstBounds;
 			AddFlow.L = true;
 			link.Refresh();
+			link.ArrangeCaptions();
 			// A selected link is deselected and then reselected so that its handles are rebuilt
 			// for the restored points.
 			if( link.IsSelected )
@@ -729,6 +740,7 @@ namespace Adorners
 			foreach( var p in currentPoints )
 				savedPoints.Add( p );
 			AddFlow.L = true;
+			link.ArrangeCaptions();
 			if( link.IsSelected )
 			{
 				link.OnDeselected( AddFlow );

@@ -552,8 +552,10 @@ namespace Norritia.WPF.Flow
                 this.otherStartLocations = new Dictionary<ContentItem, Point>();
                 foreach (ContentItem contentItem in this.Items.OfType<ContentItem>())
                 {
+                    // An owned caption is left to its owner when docked, or when the owner (for
+                    // a link, one of its nodes) moves with it, so that it moves once.
                     Caption caption = contentItem as Caption;
-                    if (!contentItem.IsSelected || (caption != null && caption.Owner != null))
+                    if (!contentItem.IsSelected || (caption != null && caption.Owner != null && (caption.Dock != DockStyle.None || IsMovedWith(caption.Owner))))
                         this.otherStartLocations[contentItem] = contentItem.Location;
                     else
                         this.moveStartLocations[contentItem] = contentItem.Location;
@@ -565,6 +567,7 @@ namespace Norritia.WPF.Flow
             double dy = point.Y - this.moveStart.Y;
             Dictionary<ContentItem, Point> previous = new Dictionary<ContentItem, Point>();
             this.interactionCount++;
+            this.movedLinks = new HashSet<Link>();
             foreach (KeyValuePair<ContentItem, Point> pair in this.moveStartLocations)
             {
                 ContentItem contentItem = pair.Key;
@@ -583,10 +586,27 @@ namespace Norritia.WPF.Flow
             this.RaiseSelectedItemsLayouting(args);
             if (args.Cancel.Cancel)
             {
+                this.movedLinks.Clear();
                 foreach (KeyValuePair<ContentItem, Point> pair in previous)
                     pair.Key.Location = pair.Value;
             }
+            this.movedLinks = null;
             this.interactionCount--;
+        }
+
+        private static bool IsMovedWith(Item owner)
+        {
+            Link link = owner as Link;
+            return (link != null) ? (link.Org.IsSelected || link.Dst.IsSelected) : owner.IsSelected;
+        }
+
+        /// <summary>
+        /// True, once per pass of a drag, for a link whose other node is moved by the same drag:
+        /// the first of its two nodes to move carries it whole (see Node.Location).
+        /// </summary>
+        internal bool IsCarriedLink(Link link, Node other)
+        {
+            return (this.movedLinks != null) && this.moveStartLocations.ContainsKey(other) && this.movedLinks.Add(link);
         }
 
         /// <summary>
@@ -605,7 +625,6 @@ namespace Norritia.WPF.Flow
                 this.IsMoving = false;
                 this.TaskManager.SkipUndo = this.savedSkipUndo;
                 Dictionary<ContentItem, Point> starts = this.moveStartLocations;
-                this.moveStartLocations = null;
                 // Items that a SelectedItemsLayouting handler moved along are recorded too.
                 foreach (KeyValuePair<ContentItem, Point> pair in this.otherStartLocations)
                 {
@@ -615,23 +634,26 @@ namespace Norritia.WPF.Flow
                 this.otherStartLocations = null;
                 if (this.TaskManager.IsRecording)
                 {
+                    // The end places are all read before any item goes back, because an item
+                    // going back carries the captions and links that follow it.
                     this.TaskManager.SkipUndo = true;
-                    Dictionary<ContentItem, Point> ends = new Dictionary<ContentItem, Point>();
+                    Dictionary<ContentItem, Point> ends = starts.Keys.ToDictionary(item => item, item => item.Location);
+                    this.movedLinks = new HashSet<Link>();
                     foreach (KeyValuePair<ContentItem, Point> pair in starts)
-                    {
-                        ends[pair.Key] = pair.Key.Location;
                         pair.Key.Location = pair.Value;
-                    }
                     this.TaskManager.SkipUndo = this.savedSkipUndo;
                     // Marked open with AddToLastAction, the action is not closed by the internal
                     // action that each Location setter ends.
                     this.TaskManager.BeginInternalAction(Action.ItemLayout);
                     this.TaskManager.AddToLastAction();
+                    this.movedLinks = new HashSet<Link>();
                     foreach (KeyValuePair<ContentItem, Point> pair in ends)
                         pair.Key.Location = pair.Value;
+                    this.movedLinks = null;
                     this.TaskManager.EndAction();
                     this.TaskManager.EndInternalAction();
                 }
+                this.moveStartLocations = null;
             }
             this.isMoveCandidate = false;
             if (this.IsMouseCaptured)

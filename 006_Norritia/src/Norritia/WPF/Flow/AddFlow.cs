@@ -70,6 +70,8 @@ namespace Norritia.WPF.Flow
         private bool isMoveCandidate;
         private Dictionary<ContentItem, Point> moveStartLocations;
         private Dictionary<ContentItem, Point> otherStartLocations;
+        // Links already carried in the current pass of a drag, null outside a drag.
+        private HashSet<Link> movedLinks;
         private bool savedSkipUndo;
         private bool isPanning;
         private Point panStart;

@@ -18,7 +18,8 @@ namespace Norritia.WPF.Flow
     /// two ends only (index 1 is the destination end), a Bezier link has the two ends and two
     /// control points (indexes 1 and 2), and the orthogonal styles have one point per bend (HVH: 4).
     /// A reflexive link gets two loop points (three for the orthogonal styles). SetPoint with an
-    /// index past the last point moves the last point, the destination end.
+    /// index past the last point moves the last point, the destination end; SetPoint of an inner
+    /// point aims the ends at it again, while an end set by SetPoint stays where it is set.
     /// </remarks>
     public partial class Link : Item
     {
@@ -36,9 +37,10 @@ namespace Norritia.WPF.Flow
         private bool isOrientedText;
         private bool isStretchable;
         private LinkAdorner linkAdorner;
-        // Node bounds when each end was last placed, so an Anywhere end can follow its node.
-        private Rect orgBounds = Rect.Empty;
-        private Rect dstBounds = Rect.Empty;
+        // Node bounds when each end was last placed, so an Anywhere end can follow its node;
+        // LinkStretchTask swaps them with the points.
+        internal Rect orgBounds = Rect.Empty;
+        internal Rect dstBounds = Rect.Empty;
 
         /// <summary>
         /// Length of the horizontal stub that leaves and enters the nodes in the Database style,
@@ -404,7 +406,8 @@ namespace Norritia.WPF.Flow
 
         /// <summary>
         /// Moves route point index (0 = origin end) and records the change. An index past the last
-        /// point moves the destination end.
+        /// point moves the destination end. After an inner point the ends are aimed again at their
+        /// new neighbour points, as after AddPoint.
         /// </summary>
         public void SetPoint(int index, Point point)
         {
@@ -417,6 +420,10 @@ namespace Norritia.WPF.Flow
                 base.AddFlow.TaskManager.SubmitTask(new LinkStretchTask(this));
             }
             this.pv(index, point);
+            if ((index > 0) && (index < this.points.Count - 1))
+            {
+                this.ps();
+            }
         }
 
         public void SetPoint(Point point, int index)
@@ -469,6 +476,49 @@ namespace Norritia.WPF.Flow
         {
             this.points[index] = point;
             this.OnPointsChanged();
+        }
+
+        /// <summary>
+        /// Moves the bends by offset and records the change, so that a link carried along with its
+        /// two nodes keeps its shape. The ends are left to ps.
+        /// </summary>
+        internal void MoveBends(Vector offset)
+        {
+            if ((base.AddFlow != null) && base.AddFlow.TaskManager.IsRecording)
+            {
+                base.AddFlow.TaskManager.SubmitTask(new LinkStretchTask(this));
+            }
+            for (int i = 1; i < this.points.Count - 1; i++)
+            {
+                this.points[i] += offset;
+            }
+        }
+
+        /// <summary>
+        /// Moves each caption by the change of the point at its AnchorPositionOnLink since the
+        /// caption was last placed against it (anchorPoint). As ContentItem.ArrangeCaptions, it is
+        /// not recorded: whatever changes the route, and its undo, carries the captions.
+        /// </summary>
+        internal void ArrangeCaptions()
+        {
+            if ((base.AddFlow == null) || (base.Captions == null))
+            {
+                return;
+            }
+            bool skipUndo = base.AddFlow.TaskManager.SkipUndo;
+            base.AddFlow.TaskManager.SkipUndo = true;
+            foreach (Caption caption in base.Captions)
+            {
+                Point point = this.GetPointPosition(caption.AnchorPositionOnLink);
+                Vector offset = point - caption.anchorPoint;
+                caption.anchorPoint = point;
+                if (offset.LengthSquared > 0.0)
+                {
+                    Point location = caption.Location + offset;
+                    caption.Location = new Point(Math.Max(0.0, location.X), Math.Max(0.0, location.Y));
+                }
+            }
+            base.AddFlow.TaskManager.SkipUndo = skipUndo;
         }
 
         /// <summary>
@@ -703,6 +753,7 @@ namespace Norritia.WPF.Flow
             {
                 base.AddFlow.L = true;
             }
+            this.ArrangeCaptions();
         }
 
         private static Pin GetPin(Node node, int index)
@@ -804,12 +855,15 @@ namespace Norritia.WPF.Flow
 
         /// <summary>
         /// Crossing of the segment center-target with the outline that lies nearest to target, so
-        /// inner lines of a shape are passed; center itself when target is inside.
+        /// inner lines of a shape are passed. When target is inside, the outermost crossing of the
+        /// ray from center through target, so that the route leaves on the side it heads for;
+        /// center itself when there is none.
         /// </summary>
         private static Point GetClippedBorderPoint(PointCollection border, Point center, Point target)
         {
             Point result = center;
             double best = -1.0;
+            double beyond = -1.0;
             Vector r = target - center;
             int count = border.Count;
             for (int i = 0; i < count; i++)
@@ -831,8 +885,12 @@ namespace Norritia.WPF.Flow
                     best = t;
                     result = center + r * t;
                 }
+                else if ((t > 1.0) && (u >= 0.0) && (u <= 1.0) && (t > beyond))
+                {
+                    beyond = t;
+                }
             }
-            return result;
+            return ((best < 0.0) && (beyond > 0.0)) ? center + r * beyond : result;
         }
 
         private static Point GetNearestBorderPoint(PointCollection border, Point target)
@@ -919,7 +977,9 @@ namespace Norritia.WPF.Flow
         /// Corners of a route whose segments follow pattern ('H' horizontal, 'V' vertical) from a
         /// to b. The first and last segments pass through a and b; each inner segment is spread
         /// evenly between them, or, with keep and a route of the same point count, stays where the
-        /// current route has it. Example: HVH keeps the X of its vertical segment.
+        /// current route has it. Example: HVH keeps the X of its vertical segment. A new first or
+        /// last corner that would lie inside its node moves its inner segment round both nodes,
+        /// on the nearer side, so that the route leaves and enters through the outlines.
         /// </summary>
         private List<Point> GetOrthogonalPoints(Point a, Point b, string pattern, bool keep)
         {
@@ -952,16 +1012,39 @@ namespace Norritia.WPF.Flow
                     coordinate[s] = keep ? (this.points[s].X + this.points[s + 1].X) / 2.0 : a.X + (b.X - a.X) * verticalIndex / (verticalCount + 1);
                 }
             }
+            // The corner k joins segment k - 1 and segment k; one gives its Y, the other its X.
+            Func<int, Point> corner = k => (pattern[k - 1] == 'H') ? new Point(coordinate[k], coordinate[k - 1]) : new Point(coordinate[k - 1], coordinate[k]);
+            if (!keep && (segments > 2))
+            {
+                if (IsInside(this.org.Bounds, corner(1)))
+                    coordinate[1] = this.GetDetour(coordinate[1], pattern[1] == 'H');
+                if (IsInside(this.dst.Bounds, corner(segments - 1)))
+                    coordinate[segments - 2] = this.GetDetour(coordinate[segments - 2], pattern[segments - 2] == 'H');
+            }
             List<Point> bends = new List<Point>();
             for (int k = 1; k < segments; k++)
             {
-                // The corner joins segment k - 1 and segment k; one gives its Y, the other its X.
-                if (pattern[k - 1] == 'H')
-                    bends.Add(new Point(coordinate[k], coordinate[k - 1]));
-                else
-                    bends.Add(new Point(coordinate[k - 1], coordinate[k]));
+                bends.Add(corner(k));
             }
             return bends;
+        }
+
+        private static bool IsInside(Rect bounds, Point point)
+        {
+            return (point.X > bounds.Left) && (point.X < bounds.Right) && (point.Y > bounds.Top) && (point.Y < bounds.Bottom);
+        }
+
+        /// <summary>
+        /// Place of an inner segment (a Y when horizontal) StubLength past both nodes, on the side
+        /// nearer to coordinate; past the far side when the near one would be negative.
+        /// </summary>
+        private double GetDetour(double coordinate, bool horizontal)
+        {
+            Rect org = this.org.Bounds;
+            Rect dst = this.dst.Bounds;
+            double low = (horizontal ? Math.Min(org.Top, dst.Top) : Math.Min(org.Left, dst.Left)) - StubLength;
+            double high = (horizontal ? Math.Max(org.Bottom, dst.Bottom) : Math.Max(org.Right, dst.Right)) + StubLength;
+            return ((coordinate - low <= high - coordinate) && (low >= 0.0)) ? low : high;
         }
 
         /// <summary>

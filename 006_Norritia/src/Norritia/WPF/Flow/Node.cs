@@ -194,18 +194,39 @@ namespace Norritia.WPF.Flow
                         {
                             taskManager.SubmitTask(new NodeLayoutTask(this, oldBounds));
                         }
+                        Vector offset = value - oldBounds.Location;
                         if (this.Links != null)
                         {
                             foreach (Link link in this.Links)
                             {
+                                // A loop, or a link whose other node moves in the same drag, is
+                                // carried whole, once per step.
+                                Node other = (link.Org == this) ? link.Dst : link.Org;
+                                if ((other == this) || base.AddFlow.IsCarriedLink(link, other))
+                                {
+                                    link.MoveBends(offset);
+                                }
                                 link.ps();
                                 link.qn();
                                 link.Refresh();
+                                if (link.IsSelected && (link.oc != null))
+                                {
+                                    link.oc.ku(base.AddFlow);
+                                }
                             }
                         }
                         this.Refresh();
-                        // Docked captions follow the node, as NodeLayoutTask places them on undo.
+                        // Docked captions follow the node, as NodeLayoutTask places them on undo;
+                        // the others keep their offset from it, recorded with the move.
                         this.ArrangeCaptions();
+                        foreach (Caption caption in this.Captions)
+                        {
+                            if (caption.Dock == DockStyle.None)
+                            {
+                                Point location = caption.Location + offset;
+                                caption.Location = new Point(Math.Max(0.0, location.X), Math.Max(0.0, location.Y));
+                            }
+                        }
                         if (this.IsSelected && (contentAdorner != null))
                         {
                             contentAdorner.mi(base.AddFlow);
