@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Windows.Markup;
 using System.Windows.Media;
 using System.Xml;
 using System.Xml.Linq;
@@ -14,8 +15,8 @@ namespace Norritia.WPF.XMLFlow
     /// Writes a diagram as XML and reads it back, and uses the same XML text for the clipboard.
     /// The root is AddFlow with Nodes/Node, Links/Link and Captions/Caption; links name their ends
     /// and captions their owner by index in the Node (or Link) list. Every property is written, so
-    /// the items read back do not depend on the models of the control that reads them. Brushes
-    /// other than SolidColorBrush and images are not written; those keep the model's value.
+    /// the items read back do not depend on the models of the control that reads them, brushes
+    /// included. Images are not written; those keep the model's value.
     /// </summary>
     public static class Serial
     {
@@ -237,15 +238,15 @@ namespace Norritia.WPF.XMLFlow
         }
 
         /// <summary>
-        /// A null brush is written as an empty string; a brush that is not a SolidColorBrush
-        /// gives null, so it is not written.
+        /// A null brush is written as an empty string, an opaque SolidColorBrush as its colour
+        /// and any other brush as XAML.
         /// </summary>
         private static string FormatBrush(Brush brush)
         {
             if (brush == null)
                 return "";
             SolidColorBrush solidColorBrush = brush as SolidColorBrush;
-            return solidColorBrush == null ? null : solidColorBrush.Color.ToString(CultureInfo.InvariantCulture);
+            return solidColorBrush == null || solidColorBrush.Opacity != 1 ? XamlWriter.Save(brush) : solidColorBrush.Color.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -419,7 +420,7 @@ namespace Norritia.WPF.XMLFlow
 
         private static Brush ParseBrush(string s)
         {
-            return s.Length == 0 ? null : new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
+            return s.Length == 0 ? null : s.StartsWith('<') ? (Brush)XamlReader.Parse(s) : new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
         }
 
         private static Geometry ParseGeometry(XElement xml)
