@@ -1,4 +1,5 @@
 using Norritia.WPF.Flow;
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -6,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Xml;
 using System.Xml.Linq;
 
@@ -16,7 +18,7 @@ namespace Norritia.WPF.XMLFlow
     /// The root is AddFlow with Nodes/Node, Links/Link and Captions/Caption; links name their ends
     /// and captions their owner by index in the Node (or Link) list. Every property is written, so
     /// the items read back do not depend on the models of the control that reads them, brushes
-    /// included. Images are not written; those keep the model's value.
+    /// and images included.
     /// </summary>
     public static class Serial
     {
@@ -175,6 +177,7 @@ namespace Norritia.WPF.XMLFlow
             xml.Add(new XAttribute("RotationAngle", item.RotationAngle),
                 new XAttribute("TextPosition", item.TextPosition),
                 new XAttribute("ImagePosition", item.ImagePosition),
+                new XAttribute("Image", FormatImage(item.Image)),
                 new XAttribute("TextMargin", new ThicknessConverter().ConvertToInvariantString(item.TextMargin)),
                 new XAttribute("ImageMargin", new ThicknessConverter().ConvertToInvariantString(item.ImageMargin)),
                 new XAttribute("TextTrimming", item.TextTrimming),
@@ -247,6 +250,18 @@ namespace Norritia.WPF.XMLFlow
                 return "";
             SolidColorBrush solidColorBrush = brush as SolidColorBrush;
             return solidColorBrush == null || solidColorBrush.Opacity != 1 ? XamlWriter.Save(brush) : solidColorBrush.Color.ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A null image is written as an empty string, a BitmapImage read from a URI (the pages
+        /// use pack URIs of the program's Images) as that URI and any other image as XAML.
+        /// </summary>
+        private static string FormatImage(ImageSource image)
+        {
+            if (image == null)
+                return "";
+            BitmapImage bitmapImage = image as BitmapImage;
+            return bitmapImage == null || bitmapImage.UriSource == null ? XamlWriter.Save(image) : bitmapImage.UriSource.OriginalString;
         }
 
         /// <summary>
@@ -359,6 +374,7 @@ namespace Norritia.WPF.XMLFlow
             if (xml.Attribute("RotationAngle") != null) item.RotationAngle = (double)xml.Attribute("RotationAngle");
             if ((s = (string)xml.Attribute("TextPosition")) != null) item.TextPosition = ParseEnum<TextPosition>(s);
             if ((s = (string)xml.Attribute("ImagePosition")) != null) item.ImagePosition = ParseEnum<ImagePosition>(s);
+            if ((s = (string)xml.Attribute("Image")) != null) item.Image = s.Length == 0 ? null : s.StartsWith('<') ? (ImageSource)XamlReader.Parse(s) : new BitmapImage(new Uri(s));
             if ((s = (string)xml.Attribute("TextMargin")) != null) item.TextMargin = (Thickness)new ThicknessConverter().ConvertFromInvariantString(s);
             if ((s = (string)xml.Attribute("ImageMargin")) != null) item.ImageMargin = (Thickness)new ThicknessConverter().ConvertFromInvariantString(s);
             if ((s = (string)xml.Attribute("TextTrimming")) != null) item.TextTrimming = ParseEnum<TextTrimming>(s);
