@@ -282,8 +282,8 @@ namespace Adorners
 		}
 
 		/// <summary>
-		/// TaskManager.BeginAction takes no negative code and every Action value is negative, so
-		/// the action is opened as an internal one; AddToLastAction then marks it open, so the
+		/// TaskManager.BeginAction takes no negative code and the codes opened here are negative,
+		/// so the action is opened as an internal one; AddToLastAction then marks it open, so the
 		/// Begin/EndInternalAction pairs of Location and RotationAngle leave it open until
 		/// EndAction. Nothing is opened when an action is already open.
 		/// </summary>

@@ -75,7 +75,6 @@ namespace Norritia.WPF.Flow
             dc.DrawRectangle(this.Background ?? Brushes.Transparent, null, rect);
             if (this.GridSnap && this.gridSize.Width > 0.0 && this.gridSize.Height > 0.0)
             {
-                Pen pen = new Pen(Brushes.LightGray, 1.0);
                 for (double x = 0.0; x <= rect.Width; x += this.gridSize.Width)
                 {
                     for (double y = 0.0; y <= rect.Height; y += this.gridSize.Height)

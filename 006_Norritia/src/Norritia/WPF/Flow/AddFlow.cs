@@ -261,7 +261,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Returns the node whose properties new nodes copy.</summary>
-        [Category("Models")]
+        [Category("Models"), Description("Returns the node whose properties new nodes copy")]
         public Node NodeModel
         {
             get
@@ -271,7 +271,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Returns the link whose properties new links copy.</summary>
-        [Category("Models")]
+        [Category("Models"), Description("Returns the link whose properties new links copy")]
         public Link LinkModel
         {
             get
@@ -281,7 +281,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Returns the caption whose properties new captions copy.</summary>
-        [Category("Models")]
+        [Category("Models"), Description("Returns the caption whose properties new captions copy")]
         public Caption CaptionModel
         {
             get
@@ -710,15 +710,15 @@ namespace Norritia.WPF.Flow
 
         #region Options
         /// <summary>Determines whether a drag on empty space draws a node.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether a drag on empty space draws a node")]
         public bool CanDrawNode { get; set; }
 
         /// <summary>Determines whether a double click starts the in-place edit of a node or caption.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether a double click starts the in-place edit of a node or caption")]
         public bool CanEditContentItem { get; set; }
 
         /// <summary>Determines whether links draw a jump where they cross a link drawn below them.</summary>
-        [Category("Appearance"), DefaultValue(true)]
+        [Category("Appearance"), DefaultValue(true), Description("Determines whether links draw a jump where they cross a link drawn below them")]
         public bool CanShowJumps
         {
             get
@@ -738,44 +738,44 @@ namespace Norritia.WPF.Flow
         }
         private bool canShowJumps;
 
-        /// <summary>Determines whether the events are raised only for user actions.</summary>
-        [Category("Behavior"), DefaultValue(false)]
+        /// <summary>Determines whether SelectionChanged is raised only for user actions; the other events are raised for every change.</summary>
+        [Category("Behavior"), DefaultValue(false), Description("Determines whether SelectionChanged is raised only for user actions; the other events are raised for every change")]
         public bool IsInteractiveEventsOnly { get; set; }
 
         /// <summary>Determines whether the Error event is raised.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether the Error event is raised")]
         public bool CanFireError { get; set; }
 
         /// <summary>Determines whether the user can draw a link from a node to itself.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether the user can draw a link from a node to itself")]
         public bool CanReflexLink { get; set; }
 
         /// <summary>Determines whether the user can draw several links between the same nodes.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether the user can draw several links between the same nodes")]
         public bool CanMultiLink { get; set; }
 
         /// <summary>Determines whether the user can resize the items.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether the user can resize the items")]
         public bool CanSizeItems { get; set; }
 
         /// <summary>Determines whether the user can rotate the nodes.</summary>
-        [Category("Behavior"), DefaultValue(true)]
+        [Category("Behavior"), DefaultValue(true), Description("Determines whether the user can rotate the nodes")]
         public bool CanRotateNode { get; set; }
 
         /// <summary>Determines whether the rubber band selects while it is drawn.</summary>
-        [Category("Behavior"), DefaultValue(false)]
+        [Category("Behavior"), DefaultValue(false), Description("Determines whether the rubber band selects while it is drawn")]
         public bool CanSelectOnMouseMove { get; set; }
 
         /// <summary>Style of the rubber band rectangle.</summary>
-        [Category("Appearance")]
+        [Category("Appearance"), Description("Returns/sets the style of the rubber band rectangle")]
         public Style SelectionBoxStyle { get; set; }
 
         /// <summary>Style of the zoom rectangle.</summary>
-        [Category("Appearance")]
+        [Category("Appearance"), Description("Returns/sets the style of the zoom rectangle")]
         public Style ZoomingBoxStyle { get; set; }
 
         /// <summary>What a mouse press on the diagram does.</summary>
-        [Category("Behavior"), DefaultValue(MouseSelection.Node)]
+        [Category("Behavior"), DefaultValue(MouseSelection.Node), Description("Returns/sets what a mouse press on the diagram does")]
         public MouseSelection MouseSelection
         {
             get
@@ -790,7 +790,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Size of the pins; set it before the pins are shown.</summary>
-        [Category("Pins"), DefaultValue(8.0)]
+        [Category("Pins"), DefaultValue(8.0), Description("Returns/sets the size of the pins; set it before the pins are shown")]
         public double PinSize
         {
             get
@@ -804,7 +804,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Brush that fills the pins.</summary>
-        [Category("Pins")]
+        [Category("Pins"), Description("Returns/sets the brush that fills the pins")]
         public Brush PinFill
         {
             get
@@ -818,7 +818,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Brush that draws the outline of the pins.</summary>
-        [Category("Pins")]
+        [Category("Pins"), Description("Returns/sets the brush that draws the outline of the pins")]
         public Brush PinStroke
         {
             get
@@ -832,7 +832,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Shape of the pins.</summary>
-        [Category("Pins"), DefaultValue(PinShape.Circle)]
+        [Category("Pins"), DefaultValue(PinShape.Circle), Description("Returns/sets the shape of the pins")]
         public PinShape PinShape
         {
             get
@@ -1056,7 +1056,7 @@ namespace Norritia.WPF.Flow
 
         #region Grid
         /// <summary>Determines whether interactive points snap to the grid; the grid is drawn then.</summary>
-        [Category("Grid"), DefaultValue(false)]
+        [Category("Grid"), DefaultValue(false), Description("Determines whether interactive points snap to the grid; the grid is drawn then")]
         public bool GridSnap
         {
             get
@@ -1071,7 +1071,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Size of a grid cell.</summary>
-        [Category("Grid")]
+        [Category("Grid"), Description("Returns/sets the size of a grid cell")]
         public Size GridSize
         {
             get
