@@ -37,8 +37,9 @@ namespace Adorners
             this.visuals = new VisualCollection(this);
             this.visuals.Add(this.canvas);
             this.selectionRectangle = new Rectangle();
-            // A failed resource lookup is swallowed, so the rectangle is shown with its default
-            // style and construction never throws.
+            this.selectionRectangle.Style = this.addFlow.FindResource("SelectionBox") as Style;
+            // A failed resource lookup is swallowed, so the rectangle keeps the default
+            // "SelectionBox" style and construction never throws.
             try
             {
                 this.selectionRectangle.Style = this.addFlow.SelectionBoxStyle ?? (this.addFlow.FindResource("") as Style);
