@@ -144,14 +144,14 @@ namespace Adorners
 
         /// <summary>
         /// Selects the items in the box and deselects the others. The box is in diagram
-        /// coordinates, the control's own. With
-        /// MouseSelection.Selection2 an item only has to touch the box; otherwise it must lie fully
-        /// inside. Unselectable items are left as they are. A link is measured by its points.
+        /// coordinates, the control's own. An item must lie fully inside; captions are taken only
+        /// with MouseSelection.Selection2. Unselectable items are left as they are. A link is
+        /// measured by its points.
         /// </summary>
         private void re(AddFlow addFlow)
         {
             Rect box = new Rect(this.startPoint, this.endPoint);
-            bool touching = addFlow.MouseSelection == MouseSelection.Selection2;
+            bool captions = addFlow.MouseSelection == MouseSelection.Selection2;
             foreach (Item item in addFlow.Items.ToArray())
             {
                 if (!item.IsSelectable)
@@ -172,7 +172,7 @@ namespace Adorners
                         continue;
                     }
                 }
-                bool inBox = touching ? box.IntersectsWith(bounds) : box.Contains(bounds);
+                bool inBox = box.Contains(bounds) && (captions || !(item is Caption));
                 if (item.IsSelected != inBox)
                 {
                     item.IsSelected = inBox;
