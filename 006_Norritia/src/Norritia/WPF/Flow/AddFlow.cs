@@ -449,7 +449,7 @@ namespace Norritia.WPF.Flow
             this.TaskManager.EndInternalAction();
         }
 
-        /// <summary>Removes every item. The undo stack is left to the caller.</summary>
+        /// <summary>Removes every item and empties the undo stack.</summary>
         public void Clear()
         {
             this.UnselectAll();
@@ -462,6 +462,7 @@ namespace Norritia.WPF.Flow
                 else if (item is Caption)
                     this.KF((Caption)item);
             }
+            this.TaskManager.Clear();
             this.RE();
         }
 
