@@ -43,7 +43,11 @@ namespace Adorners
 					node.Pins.Add(pin);
 					this.canvas.Children.Add(pin);
 				}
+				// Showing pins changes nothing that is saved, so the changed flag that the bound link
+				// ends set is put back.
+				bool isChanged = addFlow.IsChanged;
 				this.Node.RefreshPinPositions();
+				addFlow.IsChanged = isChanged;
 				return;
 			}
 			// A node with no layout gets a single centre pin at 50%, 50% unless a link is being
