@@ -397,7 +397,11 @@ namespace Adorners
                     this.toNode.IsLinkingOver = false;
                 this.toNode = node;
                 if (node != null)
+                {
                     node.IsLinkingOver = true;
+                    // Its pins are shown, so that the link can be dropped on one.
+                    this.view.ShowPinAdorner(node);
+                }
             }
 
             if (node != this.fromNode)

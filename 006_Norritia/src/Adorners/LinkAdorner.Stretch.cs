@@ -88,7 +88,8 @@ namespace Adorners {
 			}
 		}
 		/// <summary>
-		/// Moves the dragged point of the preview; the link itself changes on EndStretch.
+		/// Moves the dragged point of the preview; the link itself changes on EndStretch. A dragged
+		/// end shows the pins of the node under it, so that it can be dropped on one.
 		/// </summary>
 		private void Stretch(Norritia.WPF.Flow.AddFlow addFlow, System.Windows.Point p) {
 			if(stretchTask == null) {
@@ -98,6 +99,10 @@ namespace Adorners {
 				stretchPoint = p;
 				hasMoved = true;
 				UpdatePreview();
+				Node node = handleKind == HandleKind.Left ? null : GetNodeAt(addFlow, p);
+				if(node != null) {
+					addFlow.ShowPinAdorner(node);
+				}
 			}
 		}
 		/// <summary>

@@ -510,6 +510,15 @@ namespace Norritia.WPF.Flow
                     this.RemovePinAdorner();
                 return;
             }
+            this.ShowPinAdorner(node);
+        }
+
+        /// <summary>
+        /// Shows the pins of the node unless they are shown already: on hover, and on the node under
+        /// a link being drawn or a link end being moved, so that it can be dropped on a pin.
+        /// </summary>
+        internal void ShowPinAdorner(Node node)
+        {
             if (this.pinAdorner != null && this.pinAdorner.Node == node)
                 return;
             this.RemovePinAdorner();
