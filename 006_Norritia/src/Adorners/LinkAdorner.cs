@@ -30,7 +30,10 @@ namespace Adorners {
 			visuals = new System.Windows.Media.VisualCollection(this);
 			visuals.Add(canvas);
 			link = adornedLink;
-			CreateHandles(addFlow);
+			// A link that is not stretchable gets no handles, so the mouse cannot stretch it.
+			if(link.IsStretchable) {
+				CreateHandles(addFlow);
+			}
 			// The drag handlers are detached on Unloaded so removed thumbs do not keep calling
 			// into this adorner.
 			this.Unloaded += new System.Windows.RoutedEventHandler(LinkAdorner_Unloaded);
