@@ -851,9 +851,10 @@ namespace Support
 
         /// <summary>
         /// Moves each node through Location (which records the undo task) and sets the points of
-        /// each link: its Org end, the bends, its Dst end. An end is where the line from the
-        /// node's centre towards the nearest bend leaves the node's bounds; a bend that lies on
-        /// the node's bounds is the end itself.
+        /// each link: its Org end, the bends, its Dst end. The change of the points is recorded
+        /// as a LinkStretchTask, in the action that is open, so that Undo gives the link its old
+        /// route back. The ends are then placed by the link's own rule (ps): on the node's outline
+        /// towards the nearest bend.
         /// </summary>
         internal static void Apply(IList<Node> nodes, IList<Rect> rects, IList<Link> links, IList<List<Point>> routes)
         {
@@ -863,27 +864,10 @@ namespace Support
             {
                 Link link = links[i];
                 List<Point> route = new List<Point>(routes[i]);
-                Rect org = link.Org.Bounds;
-                Rect dst = link.Dst.Bounds;
-                Point first;
-                Point last;
-                if (route.Count > 0 && Rect.Inflate(org, 0.5, 0.5).Contains(route[0]))
-                {
-                    first = route[0];
-                    route.RemoveAt(0);
-                }
-                else
-                    first = LayoutState.BorderPoint(org, (route.Count > 0) ? route[0] : LayoutState.CenterOf(dst));
-                if (route.Count > 0 && Rect.Inflate(dst, 0.5, 0.5).Contains(route[route.Count - 1]))
-                {
-                    last = route[route.Count - 1];
-                    route.RemoveAt(route.Count - 1);
-                }
-                else
-                    last = LayoutState.BorderPoint(dst, (route.Count > 0) ? route[route.Count - 1] : first);
-
-                route.Insert(0, first);
-                route.Add(last);
+                route.Insert(0, LayoutState.CenterOf(link.Org.Bounds));
+                route.Add(LayoutState.CenterOf(link.Dst.Bounds));
+                if (link.AddFlow != null && link.AddFlow.TaskManager.IsRecording)
+                    link.AddFlow.TaskManager.SubmitTask(new Adorners.LinkStretchTask(link));
                 link.Points.Clear();
                 for (Int32 j = 0; j < route.Count; j++)
                 {
@@ -891,6 +875,7 @@ namespace Support
                     if (j == 0 || route[j] != route[j - 1] || j == route.Count - 1)
                         link.Points.Add(route[j]);
                 }
+                link.ps();
                 link.Refresh();
             }
         }
@@ -898,25 +883,6 @@ namespace Support
         private static Point CenterOf(Rect rect)
         {
             return new Point(rect.X + rect.Width / HalfWidthDivisor, rect.Y + rect.Height / HalfHeightDivisor);
-        }
-
-        /// <summary>
-        /// Point where the line from the centre of rect towards point leaves rect; the centre
-        /// when point is inside.
-        /// </summary>
-        private static Point BorderPoint(Rect rect, Point point)
-        {
-            Point center = LayoutState.CenterOf(rect);
-            double dx = point.X - center.X;
-            double dy = point.Y - center.Y;
-            double t = double.MaxValue;
-            if (dx != 0.0)
-                t = Math.Min(t, rect.Width / HalfWidthDivisor / Math.Abs(dx));
-            if (dy != 0.0)
-                t = Math.Min(t, rect.Height / HalfHeightDivisor / Math.Abs(dy));
-            if (t >= 1.0)
-                return center;
-            return new Point(center.X + dx * t, center.Y + dy * t);
         }
     }               
 }
