@@ -66,6 +66,10 @@ namespace Support
             internal SeriesParallelLayoutEngine.SPEdge Edge;
             internal List<SeriesParallelLayoutEngine.SPComponent> Parts = new List<SeriesParallelLayoutEngine.SPComponent>();
             internal double Width;
+            /// <summary>
+            /// Layer of the deepest vertex of the part that has a link into Sink.
+            /// </summary>
+            internal Int32 Depth;
 
             public SPComponent()
             {
@@ -301,7 +305,8 @@ namespace Support
         /// <summary>
         /// Width of a part along the layers: an edge needs none, a series the widest of its parts
         /// and its vertices, a parallel the slots of its parts (at least a vertex wide) with the
-        /// vertex distance between them.
+        /// vertex distance between them. Sets the Depth of each part and orders the parts of a
+        /// parallel.
         /// </summary>
         private static double Measure(SeriesParallelLayoutEngine.SPComponent part)
         {
@@ -311,19 +316,28 @@ namespace Support
             {
                 case SPKind.Series:
                     part.Width = Math.Max(_box.Width, part.Parts.Max(p => p.Width));
+                    part.Depth = part.Parts[part.Parts.Count - 1].Depth;
                     break;
                 case SPKind.Parallel:
                     part.Width = part.Parts.Sum(p => Math.Max(p.Width, _box.Width)) + (part.Parts.Count - 1) * _vertexDistance;
-                    // Single edges go to the middle, so that an edge between the terminals is
-                    // straight.
-                    List<SeriesParallelLayoutEngine.SPComponent> others = part.Parts.Where(p => p.Kind != SPKind.Edge).ToList();
-                    List<SeriesParallelLayoutEngine.SPComponent> ordered = others.Take(others.Count / 2).ToList();
-                    ordered.AddRange(part.Parts.Where(p => p.Kind == SPKind.Edge));
-                    ordered.AddRange(others.Skip(others.Count / 2));
+                    part.Depth = part.Parts.Max(p => p.Depth);
+                    // The parts go out from the middle by Depth, to either side in turn. Single
+                    // edges stay in the middle, so that an edge between the terminals is straight,
+                    // and a straight link into the sink from a part further out passes below the
+                    // vertices of the parts nearer the middle instead of through them.
+                    List<SeriesParallelLayoutEngine.SPComponent> ordered = new List<SeriesParallelLayoutEngine.SPComponent>();
+                    foreach (SeriesParallelLayoutEngine.SPComponent child in part.Parts.OrderBy(p => p.Depth))
+                    {
+                        if (ordered.Count % 2 == 0)
+                            ordered.Add(child);
+                        else
+                            ordered.Insert(0, child);
+                    }
                     part.Parts = ordered;
                     break;
                 default:
                     part.Width = 0.0;
+                    part.Depth = part.Source.Layer;
                     break;
             }
             return part.Width;
