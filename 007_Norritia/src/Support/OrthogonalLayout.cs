@@ -171,6 +171,10 @@ namespace Support
 
         static List<OrthogonalLayout.GridEdge> _edges = new List<OrthogonalLayout.GridEdge>();
         static Dictionary<OrthogonalLayout.GridVertex, double> _place = new Dictionary<OrthogonalLayout.GridVertex, double>();
+        /// <summary>
+        /// Y of each row's centres; Route sets it.
+        /// </summary>
+        static double[] _rowY = null;
 
         /// <summary>
         /// Orthogonal grid layout with the default grid, node size ratio and margins.
@@ -235,6 +239,7 @@ namespace Support
             _stretchSize = new Size(grid.Width * Math.Max(2.0, Math.Ceiling(maxWidth * 100.0 / _nodeSizeRatio / grid.Width)),
                                     grid.Height * Math.Max(2.0, Math.Ceiling(maxHeight * 100.0 / _nodeSizeRatio / grid.Height)));
 
+            OrthogonalLayout.Route(grid);
             List<Node> nodes = new List<Node>();
             List<Rect> rects = new List<Rect>();
             foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
@@ -244,7 +249,6 @@ namespace Support
                 nodes.Add(vertex.Node);
                 rects.Add(new Rect(center.X - size.Width / 2.0, center.Y - size.Height / 2.0, size.Width, size.Height));
             }
-            OrthogonalLayout.Route(grid);
             List<Link> links = new List<Link>();
             List<List<Point>> routes = new List<List<Point>>();
             foreach (OrthogonalLayout.GridEdge edge in _edges)
@@ -257,7 +261,7 @@ namespace Support
 
         private static Point CenterOf(OrthogonalLayout.GridVertex vertex)
         {
-            return new Point(vertex.Column * _stretchSize.Width, vertex.Row * _stretchSize.Height);
+            return new Point(vertex.Column * _stretchSize.Width, _rowY[vertex.Row]);
         }
 
         /// <summary>
@@ -509,10 +513,10 @@ namespace Support
         }
 
         /// <summary>
-        /// Routes each edge row by row: down from the cell centre to a free grid line between the
-        /// rows, along it to the next cell's column, then on down. In each gap the horizontal runs
-        /// share the free grid lines so that runs on one line do not overlap, as far as there are
-        /// lines.
+        /// Places the rows and routes each edge row by row: down from the cell centre to a free
+        /// grid line between the rows, along it to the next cell's column, then on down. In each
+        /// gap the horizontal runs share the free grid lines so that runs on one line do not
+        /// overlap; a gap that has fewer lines than its runs need is widened by whole grid steps.
         /// </summary>
         private static void Route(Size grid)
         {
@@ -537,28 +541,63 @@ namespace Support
             }
 
             Dictionary<OrthogonalLayout.GridEdge, double> lines = new Dictionary<OrthogonalLayout.GridEdge, double>();
+            Dictionary<OrthogonalLayout.GridEdge, Point> jogs = new Dictionary<OrthogonalLayout.GridEdge, Point>();
+            _rowY = new double[rows];
             for (Int32 row = 0; row + 1 < rows; row++)
             {
-                double top = row * _stretchSize.Height + halfHeights[row];
-                double bottom = (row + 1) * _stretchSize.Height - halfHeights[row + 1];
-                List<double> free = new List<double>();
-                for (double y = Math.Floor(top / grid.Height + 1.0) * grid.Height; y < bottom; y += grid.Height)
-                    free.Add(y);
-                if (free.Count == 0)
-                    free.Add((top + bottom) / 2.0);
-
                 List<OrthogonalLayout.GridEdge> segments = gaps[row];
                 segments.Sort(new OrthogonalLayout.GridEdgeRankComparer());
-                Int32[] lastRight = Enumerable.Repeat(Int32.MinValue, free.Count).ToArray();
-                for (Int32 i = 0; i < segments.Count; i++)
+                Int32[] slots = Enumerable.Repeat(-1, segments.Count).ToArray();
+                Int32 count = 0;
+                List<OrthogonalLayout.GridEdge> jogged = new List<OrthogonalLayout.GridEdge>();
+                // One line at a time from the top, filled from the left. A run that goes down into
+                // a column waits until the runs that leave that column have a line, so that their
+                // vertical parts do not overlap. When every run left waits (two runs that swap
+                // columns), the first one that another waits for goes, and one grid step before
+                // the target's column (after it where another jog is) it jogs down to an extra
+                // line of its own below the others.
+                Func<Int32, Int32, Boolean> waits = (i, j) => slots[i] < 0 && slots[j] < 0 && segments[j].Source.Column == segments[i].Target.Column;
+                while (slots.Contains(-1))
                 {
-                    OrthogonalLayout.GridEdge segment = segments[i];
-                    Int32 right = Math.Max(segment.Source.Column, segment.Target.Column);
-                    Int32 line = Array.FindIndex(lastRight, r => r < segment.Rank);
-                    if (line < 0)
-                        line = i % free.Count;
-                    lastRight[line] = Math.Max(lastRight[line], right);
-                    lines[segment] = free[line];
+                    Int32 lastRight = Int32.MinValue;
+                    for (Int32 i = 0; i < segments.Count; i++)
+                    {
+                        OrthogonalLayout.GridEdge segment = segments[i];
+                        if (slots[i] >= 0 || segment.Rank <= lastRight || Enumerable.Range(0, segments.Count).Any(j => waits(i, j)))
+                            continue;
+                        slots[i] = count;
+                        lastRight = Math.Max(segment.Source.Column, segment.Target.Column);
+                    }
+                    if (lastRight == Int32.MinValue)
+                    {
+                        Int32 first = Enumerable.Range(0, segments.Count).First(j => Enumerable.Range(0, segments.Count).Any(i => waits(i, j)));
+                        jogged.Add(segments[first]);
+                        slots[first] = count;
+                    }
+                    count++;
+                }
+                count += jogged.Count;
+
+                double top = _rowY[row] + halfHeights[row];
+                double bottom = _rowY[row] + _stretchSize.Height - halfHeights[row + 1];
+                List<double> free = OrthogonalLayout.FreeLines(top, bottom, grid.Height);
+                if (count > Math.Max(free.Count, 1))
+                {
+                    bottom += (count - free.Count) * grid.Height;
+                    free = OrthogonalLayout.FreeLines(top, bottom, grid.Height);
+                }
+                _rowY[row + 1] = bottom + halfHeights[row + 1];
+                if (free.Count == 0)
+                    free.Add((top + bottom) / 2.0);
+                for (Int32 i = 0; i < segments.Count; i++)
+                    lines[segments[i]] = free[slots[i]];
+                List<double> used = new List<double>();
+                foreach (OrthogonalLayout.GridEdge segment in jogged)
+                {
+                    double target = segment.Target.Column * _stretchSize.Width;
+                    double step = Math.Sign(segment.Source.Column - segment.Target.Column) * grid.Width;
+                    used.Add(used.Contains(target + step) ? target - step : target + step);
+                    jogs[segment] = new Point(used[used.Count - 1], free[count - jogged.Count + used.Count - 1]);
                 }
             }
 
@@ -571,12 +610,30 @@ namespace Support
                         continue;
                     Point source = OrthogonalLayout.CenterOf(segment.Source);
                     Point target = OrthogonalLayout.CenterOf(segment.Target);
-                    edge.Route.Add(new Point(source.X, lines[segment]));
-                    edge.Route.Add(new Point(target.X, lines[segment]));
+                    double y = lines[segment];
+                    edge.Route.Add(new Point(source.X, y));
+                    if (jogs.ContainsKey(segment))
+                    {
+                        edge.Route.Add(new Point(jogs[segment].X, y));
+                        edge.Route.Add(jogs[segment]);
+                        y = jogs[segment].Y;
+                    }
+                    edge.Route.Add(new Point(target.X, y));
                 }
                 if (edge.IsReversed)
                     edge.Route.Reverse();
             }
+        }
+
+        /// <summary>
+        /// The grid lines strictly between top and bottom.
+        /// </summary>
+        private static List<double> FreeLines(double top, double bottom, double step)
+        {
+            List<double> free = new List<double>();
+            for (double y = Math.Floor(top / step + 1.0) * step; y < bottom; y += step)
+                free.Add(y);
+            return free;
         }
     }    
 }
