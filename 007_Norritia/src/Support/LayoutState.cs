@@ -40,8 +40,7 @@ namespace Support
             }
 
             /// <summary>
-            /// Puts every vertex into the partition of its Rank and counts the levels and the
-            /// widest level.
+            /// Puts every vertex into the partition of its Rank and counts the levels.
             /// </summary>
             private void Initialize1()
             {
@@ -56,11 +55,6 @@ namespace Support
                     this.Partitions[i] = new List<LayoutState.VertexInfo>();
                 foreach (LayoutState.VertexInfo vertex in this._levelNodes1)
                     this.Partitions[vertex.Rank].Add(vertex);
-
-                this._maxLevelNodeCount1 = 0;
-                foreach (List<LayoutState.VertexInfo> level in this.Partitions)
-                    this._maxLevelNodeCount1 = Math.Max(this._maxLevelNodeCount1, level.Count);
-                LayoutState._maxLevelNodeCount = this._maxLevelNodeCount1;
             }
         };
 
@@ -456,7 +450,6 @@ namespace Support
         {
             Int32[] inDegree = new Int32[_realNodes.Count];
             Queue<LayoutState.VertexInfo> queue = new Queue<LayoutState.VertexInfo>();
-            _acyclicInitialRoot = new List<LayoutState.VertexInfo>();
             foreach (LayoutState.VertexInfo vertex in _realNodes)
             {
                 vertex.Rank = 0;
@@ -464,10 +457,7 @@ namespace Support
                 vertex.IsLeaf = vertex.OutgoingEdges.Count == 0;
                 inDegree[vertex.Index] = vertex.IncomingEdges.Count;
                 if (vertex.IsRoot)
-                {
-                    _acyclicInitialRoot.Add(vertex);
                     queue.Enqueue(vertex);
-                }
             }
             List<Int32> layerCounts = new List<Int32>();
             while (queue.Count > 0)

@@ -92,7 +92,6 @@ namespace Support
         private static Orientation _orientation = Orientation.North;
         private static double _layerDistance = 50.0;
         private static double _vertexDistance = 50.0;
-        private static Size _vertexSize = new Size(30.0, 30.0);
         private static Size _marginSize = new Size(20.0, 20.0);
 
         // Local variable
@@ -136,7 +135,6 @@ namespace Support
             _orientation = orientation;
             _layerDistance = layerDistance;
             _vertexDistance = vertexDistance;
-            _vertexSize = vertexSize;
             _marginSize = marginSize;
             _box = LayoutState.LogicalSize(vertexSize, orientation);
 

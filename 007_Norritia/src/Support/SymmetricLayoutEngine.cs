@@ -127,7 +127,7 @@ namespace Support
         private static Boolean _mainSendCondition = false;                      // Event communication switch
         
         /// <summary>
-        /// Rect.Empty until a layout has run.
+        /// Stays Rect.Empty: the layout neither sets nor reads it.
         /// </summary>
         private static Rect _mainLayoutSize = Rect.Empty;					    // Calculated layout size
                 
@@ -231,7 +231,6 @@ namespace Support
         private static void BuildGraph(AddFlow addflow)
         {
             _realNodes = new List<SymmetricLayoutEngine.SymmetricVertex>();
-            _virtualNodes = new List<SymmetricLayoutEngine.SymmetricVertex>();
             Dictionary<Node, SymmetricLayoutEngine.SymmetricVertex> map = new Dictionary<Node, SymmetricLayoutEngine.SymmetricVertex>();
             double extent = 0.0;
             foreach (Node node in _nodes)
@@ -366,7 +365,6 @@ namespace Support
 
                 double energy = 0.0;
                 double largest = 0.0;
-                _moveCount = 0;
                 for (Int32 i = 0; i < n; i++)
                 {
                     SymmetricLayoutEngine.SymmetricVertex v = _realNodes[i];
@@ -382,8 +380,6 @@ namespace Support
                     v.Energy = forces[i].LengthSquared;
                     energy += v.Energy;
                     largest = Math.Max(largest, v.Displacement);
-                    if (v.Displacement > 0.0)
-                        _moveCount++;
                 }
                 if (energy < lastEnergy)
                     _stepOrNot = Math.Min(MaxStep, _stepOrNot / DampingFactor);
@@ -415,8 +411,6 @@ namespace Support
             List<Rect> rects = new List<Rect>();
             _minx = double.MaxValue;
             _miny = double.MaxValue;
-            _maxx = double.MinValue;
-            _maxy = double.MinValue;
             foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
             {
                 Point location = new Point(vertex.Position.X * _basicUnit - vertex.BoxSize.Width / 2.0, vertex.Position.Y * _basicUnit - vertex.BoxSize.Height / 2.0);
@@ -427,8 +421,6 @@ namespace Support
                 vertex.Location = location;
                 _minx = Math.Min(_minx, location.X);
                 _miny = Math.Min(_miny, location.Y);
-                _maxx = Math.Max(_maxx, location.X + vertex.BoxSize.Width);
-                _maxy = Math.Max(_maxy, location.Y + vertex.BoxSize.Height);
             }
             _ux = _mainMarginSizeTopLeft.Width - _minx;
             _vx = _mainMarginSizeTopLeft.Height - _miny;
@@ -447,7 +439,6 @@ namespace Support
                 nodes.Add(vertex.Node);
                 rects.Add(new Rect(location, vertex.BoxSize));
             }
-            _mainLayoutSize = new Rect(_minx, _miny, _maxx - _minx, _maxy - _miny);
 
             List<Link> links = new List<Link>();
             List<List<Point>> routes = new List<List<Point>>();
