@@ -40,8 +40,7 @@ namespace Support
             }
 
             /// <summary>
-            /// Puts every vertex into the partition of its Rank and counts the levels and the
-            /// widest level.
+            /// Puts every vertex into the partition of its Rank and counts the levels.
             /// </summary>
             private void Initialize1()
             {
@@ -56,11 +55,6 @@ namespace Support
                     this.Partitions[i] = new List<LayoutState.VertexInfo>();
                 foreach (LayoutState.VertexInfo vertex in this._levelNodes1)
                     this.Partitions[vertex.Rank].Add(vertex);
-
-                this._maxLevelNodeCount1 = 0;
-                foreach (List<LayoutState.VertexInfo> level in this.Partitions)
-                    this._maxLevelNodeCount1 = Math.Max(this._maxLevelNodeCount1, level.Count);
-                LayoutState._maxLevelNodeCount = this._maxLevelNodeCount1;
             }
         };
 
@@ -456,7 +450,6 @@ namespace Support
         {
             Int32[] inDegree = new Int32[_realNodes.Count];
             Queue<LayoutState.VertexInfo> queue = new Queue<LayoutState.VertexInfo>();
-            _acyclicInitialRoot = new List<LayoutState.VertexInfo>();
             foreach (LayoutState.VertexInfo vertex in _realNodes)
             {
                 vertex.Rank = 0;
@@ -464,10 +457,7 @@ namespace Support
                 vertex.IsLeaf = vertex.OutgoingEdges.Count == 0;
                 inDegree[vertex.Index] = vertex.IncomingEdges.Count;
                 if (vertex.IsRoot)
-                {
-                    _acyclicInitialRoot.Add(vertex);
                     queue.Enqueue(vertex);
-                }
             }
             List<Int32> layerCounts = new List<Int32>();
             while (queue.Count > 0)
@@ -851,9 +841,10 @@ namespace Support
 
         /// <summary>
         /// Moves each node through Location (which records the undo task) and sets the points of
-        /// each link: its Org end, the bends, its Dst end. An end is where the line from the
-        /// node's centre towards the nearest bend leaves the node's bounds; a bend that lies on
-        /// the node's bounds is the end itself.
+        /// each link: its Org end, the bends, its Dst end. The change of the points is recorded
+        /// as a LinkStretchTask, in the action that is open, so that Undo gives the link its old
+        /// route back. The ends are then placed by the link's own rule (ps): on the node's outline
+        /// towards the nearest bend.
         /// </summary>
         internal static void Apply(IList<Node> nodes, IList<Rect> rects, IList<Link> links, IList<List<Point>> routes)
         {
@@ -863,27 +854,10 @@ namespace Support
             {
                 Link link = links[i];
                 List<Point> route = new List<Point>(routes[i]);
-                Rect org = link.Org.Bounds;
-                Rect dst = link.Dst.Bounds;
-                Point first;
-                Point last;
-                if (route.Count > 0 && Rect.Inflate(org, 0.5, 0.5).Contains(route[0]))
-                {
-                    first = route[0];
-                    route.RemoveAt(0);
-                }
-                else
-                    first = LayoutState.BorderPoint(org, (route.Count > 0) ? route[0] : LayoutState.CenterOf(dst));
-                if (route.Count > 0 && Rect.Inflate(dst, 0.5, 0.5).Contains(route[route.Count - 1]))
-                {
-                    last = route[route.Count - 1];
-                    route.RemoveAt(route.Count - 1);
-                }
-                else
-                    last = LayoutState.BorderPoint(dst, (route.Count > 0) ? route[route.Count - 1] : first);
-
-                route.Insert(0, first);
-                route.Add(last);
+                route.Insert(0, LayoutState.CenterOf(link.Org.Bounds));
+                route.Add(LayoutState.CenterOf(link.Dst.Bounds));
+                if (link.AddFlow != null && link.AddFlow.TaskManager.IsRecording)
+                    link.AddFlow.TaskManager.SubmitTask(new Adorners.LinkStretchTask(link));
                 link.Points.Clear();
                 for (Int32 j = 0; j < route.Count; j++)
                 {
@@ -891,6 +865,7 @@ namespace Support
                     if (j == 0 || route[j] != route[j - 1] || j == route.Count - 1)
                         link.Points.Add(route[j]);
                 }
+                link.ps();
                 link.Refresh();
             }
         }
@@ -898,25 +873,6 @@ namespace Support
         private static Point CenterOf(Rect rect)
         {
             return new Point(rect.X + rect.Width / HalfWidthDivisor, rect.Y + rect.Height / HalfHeightDivisor);
-        }
-
-        /// <summary>
-        /// Point where the line from the centre of rect towards point leaves rect; the centre
-        /// when point is inside.
-        /// </summary>
-        private static Point BorderPoint(Rect rect, Point point)
-        {
-            Point center = LayoutState.CenterOf(rect);
-            double dx = point.X - center.X;
-            double dy = point.Y - center.Y;
-            double t = double.MaxValue;
-            if (dx != 0.0)
-                t = Math.Min(t, rect.Width / HalfWidthDivisor / Math.Abs(dx));
-            if (dy != 0.0)
-                t = Math.Min(t, rect.Height / HalfHeightDivisor / Math.Abs(dy));
-            if (t >= 1.0)
-                return center;
-            return new Point(center.X + dx * t, center.Y + dy * t);
         }
     }               
 }
