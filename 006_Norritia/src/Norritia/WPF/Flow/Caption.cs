@@ -341,6 +341,16 @@ namespace Norritia.WPF.Flow
       #region Internal methods
 
       /// <summary>
+      /// Moves the caption by offset, kept in the positive quadrant (Location throws otherwise);
+      /// the owner's moves carry its captions this way.
+      /// </summary>
+      internal void MoveBy(Vector offset)
+      {
+         Point location = Location + offset;
+         Location = new Point(Math.Max(0, location.X), Math.Max(0, location.Y));
+      }
+
+      /// <summary>
       /// Copies the look and behavior flags of the model caption e, or sets the defaults when e is
       /// null. The owner is never copied, and every caption starts with an empty list of its own
       /// captions.

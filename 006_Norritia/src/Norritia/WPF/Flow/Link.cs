@@ -512,11 +512,7 @@ namespace Norritia.WPF.Flow
                 Point point = this.GetPointPosition(caption.AnchorPositionOnLink);
                 Vector offset = point - caption.anchorPoint;
                 caption.anchorPoint = point;
-                if (offset.LengthSquared > 0.0)
-                {
-                    Point location = caption.Location + offset;
-                    caption.Location = new Point(Math.Max(0.0, location.X), Math.Max(0.0, location.Y));
-                }
+                caption.MoveBy(offset);
             }
             base.AddFlow.TaskManager.SkipUndo = skipUndo;
         }

@@ -223,8 +223,7 @@ namespace Norritia.WPF.Flow
                         {
                             if (caption.Dock == DockStyle.None)
                             {
-                                Point location = caption.Location + offset;
-                                caption.Location = new Point(Math.Max(0.0, location.X), Math.Max(0.0, location.Y));
+                                caption.MoveBy(offset);
                             }
                         }
                         if (this.IsSelected && (contentAdorner != null))
