@@ -973,8 +973,8 @@ namespace Norritia.WPF.Flow
         /// Corners of a route whose segments follow pattern ('H' horizontal, 'V' vertical) from a
         /// to b. The first and last segments pass through a and b; each inner segment is spread
         /// evenly between them, or, with keep and a route of the same point count, stays where the
-        /// current route has it. Example: HVH keeps the X of its vertical segment. A new first or
-        /// last corner that would lie inside its node moves its inner segment round both nodes,
+        /// current route has it. Example: HVH keeps the X of its vertical segment. A first or last
+        /// corner that would lie inside its node moves its inner segment round both nodes,
         /// on the nearer side, so that the route leaves and enters through the outlines.
         /// </summary>
         private List<Point> GetOrthogonalPoints(Point a, Point b, string pattern, bool keep)
@@ -1010,7 +1010,7 @@ namespace Norritia.WPF.Flow
             }
             // The corner k joins segment k - 1 and segment k; one gives its Y, the other its X.
             Func<int, Point> corner = k => (pattern[k - 1] == 'H') ? new Point(coordinate[k], coordinate[k - 1]) : new Point(coordinate[k - 1], coordinate[k]);
-            if (!keep && (segments > 2))
+            if (segments > 2)
             {
                 if (IsInside(this.org.Bounds, corner(1)))
                     coordinate[1] = this.GetDetour(coordinate[1], pattern[1] == 'H');
