@@ -374,7 +374,7 @@ namespace Norritia.WPF.XMLFlow
             if (xml.Attribute("RotationAngle") != null) item.RotationAngle = (double)xml.Attribute("RotationAngle");
             if ((s = (string)xml.Attribute("TextPosition")) != null) item.TextPosition = ParseEnum<TextPosition>(s);
             if ((s = (string)xml.Attribute("ImagePosition")) != null) item.ImagePosition = ParseEnum<ImagePosition>(s);
-            if ((s = (string)xml.Attribute("Image")) != null) item.Image = s.Length == 0 ? null : s.StartsWith('<') ? (ImageSource)XamlReader.Parse(s) : new BitmapImage(new Uri(s));
+            if ((s = (string)xml.Attribute("Image")) != null) item.Image = s.Length == 0 ? null : s.StartsWith('<') ? (ImageSource)XamlReader.Parse(s, true) : new BitmapImage(new Uri(s));
             if ((s = (string)xml.Attribute("TextMargin")) != null) item.TextMargin = (Thickness)new ThicknessConverter().ConvertFromInvariantString(s);
             if ((s = (string)xml.Attribute("ImageMargin")) != null) item.ImageMargin = (Thickness)new ThicknessConverter().ConvertFromInvariantString(s);
             if ((s = (string)xml.Attribute("TextTrimming")) != null) item.TextTrimming = ParseEnum<TextTrimming>(s);
@@ -434,9 +434,13 @@ namespace Norritia.WPF.XMLFlow
             return (T)System.Enum.Parse(typeof(T), s, false);
         }
 
+        /// <summary>
+        /// Reads what FormatBrush writes. XAML text goes through WPF's restricted XAML reader, as
+        /// the image text does in ReadContentItem.
+        /// </summary>
         private static Brush ParseBrush(string s)
         {
-            return s.Length == 0 ? null : s.StartsWith('<') ? (Brush)XamlReader.Parse(s) : new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
+            return s.Length == 0 ? null : s.StartsWith('<') ? (Brush)XamlReader.Parse(s, true) : new SolidColorBrush((Color)ColorConverter.ConvertFromString(s));
         }
 
         private static Geometry ParseGeometry(XElement xml)
