@@ -280,10 +280,14 @@ namespace Adorners {
 			return true;
 		}
 		/// <summary>
-		/// The topmost hit-testable node whose bounds, turned with the node, contain p (diagram
-		/// coordinates).
+		/// The node with a shown pin at p, or else the topmost hit-testable node whose bounds,
+		/// turned with the node, contain p (diagram coordinates).
 		/// </summary>
 		private static Node GetNodeAt(Norritia.WPF.Flow.AddFlow addFlow, System.Windows.Point p) {
+			Node pinNode = addFlow.GetPinNodeAt(p);
+			if(pinNode != null) {
+				return pinNode;
+			}
 			for(int i = addFlow.Items.Count - 1; i >= 0; i--) {
 				Node node = addFlow.Items[i] as Node;
 				if(node != null && node.IsHitTestVisible) {
@@ -325,7 +329,8 @@ namespace Adorners {
 		/// <summary>
 		/// Places the thumbs on link.Points, rebuilding them when the point count changed. The
 		/// adorner is scaled with the control, so the thumbs are divided by Zoom to keep their
-		/// screen size.
+		/// screen size. The thumbs of a link that is not stretchable are shown but disabled, so
+		/// they mark the selection and take no drag.
 		/// </summary>
 		internal void ku(Norritia.WPF.Flow.AddFlow addFlow) {
 			if(thumbs == null || addFlow == null) {
@@ -347,6 +352,7 @@ namespace Adorners {
 				System.Windows.Point p = link.Points[i];
 				thumbs[i].Width = size;
 				thumbs[i].Height = size;
+				thumbs[i].IsEnabled = link.IsStretchable;
 				System.Windows.Controls.Canvas.SetLeft(thumbs[i], p.X - size / 2d);
 				System.Windows.Controls.Canvas.SetTop(thumbs[i], p.Y - size / 2d);
 			}

@@ -30,10 +30,7 @@ namespace Adorners {
 			visuals = new System.Windows.Media.VisualCollection(this);
 			visuals.Add(canvas);
 			link = adornedLink;
-			// A link that is not stretchable gets no handles, so the mouse cannot stretch it.
-			if(link.IsStretchable) {
-				CreateHandles(addFlow);
-			}
+			CreateHandles(addFlow);
 			// The drag handlers are detached on Unloaded so removed thumbs do not keep calling
 			// into this adorner.
 			this.Unloaded += new System.Windows.RoutedEventHandler(LinkAdorner_Unloaded);

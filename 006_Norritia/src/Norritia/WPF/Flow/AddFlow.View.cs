@@ -529,6 +529,18 @@ namespace Norritia.WPF.Flow
             }
         }
 
+        /// <summary>
+        /// The node whose shown pins have one that contains point (diagram coordinates). Pins sit
+        /// on a node's edges, so half of such a pin lies outside the node's bounds.
+        /// </summary>
+        internal Node GetPinNodeAt(Point point)
+        {
+            if (this.pinAdorner == null)
+                return null;
+            Node node = this.pinAdorner.Node;
+            return (node.GetInPinAt(point) != null || node.GetOutPinAt(point) != null) ? node : null;
+        }
+
         private void RemovePinAdorner()
         {
             if (this.pinAdorner != null)
