@@ -544,7 +544,9 @@ namespace Norritia.WPF.Flow
         /// Recomputes the bends for the line style, then the ends. Polyline and Spline keep the
         /// user's bends; Bezier keeps its control points once it has two;
         /// Orthogonal and Database are rebuilt; the VH... styles keep the position of each inner
-        /// segment and rebuild the corners so that every segment stays horizontal or vertical.
+        /// segment, unless a first or last corner would fall inside its node (see
+        /// GetOrthogonalPoints), and rebuild the corners so that every segment stays horizontal
+        /// or vertical.
         /// </summary>
         internal void qn()
         {
