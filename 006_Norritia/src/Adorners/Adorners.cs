@@ -368,29 +368,14 @@ namespace Adorners
         }
 
         /// <summary>
-        /// Finds the node under endPoint, the one with a shown pin there or else the topmost
-        /// hit-testable one whose bounds (turned with the node) contain it, makes it toNode and
-        /// marks it IsLinkingOver. Once the pointer is off the source node a self-link is allowed
-        /// on return. The preview runs from orgPoint to endPoint, all in diagram coordinates (the
-        /// control's own coordinates).
+        /// Finds the node under endPoint (see AddFlow.GetNodeAt), makes it toNode and marks it
+        /// IsLinkingOver. Once the pointer is off the source node a self-link is allowed on return.
+        /// The preview runs from orgPoint to endPoint, all in diagram coordinates (the control's
+        /// own coordinates).
         /// </summary>
         private void UpdateAdorner()
         {
-            Point point = this.endPoint;
-            Node node = this.view.GetPinNodeAt(point);
-            for (int i = this.view.Items.Count - 1; (node == null) && (i >= 0); i--)
-            {
-                Node candidate = this.view.Items[i] as Node;
-                if (candidate != null && candidate.IsHitTestVisible)
-                {
-                    Point local = BorderPointExtractor.hv(point, BorderPointExtractor.ia(candidate.Bounds), -candidate.RotationAngle);
-                    if (candidate.Bounds.Contains(local))
-                    {
-                        node = candidate;
-                        break;
-                    }
-                }
-            }
+            Node node = this.view.GetNodeAt(this.endPoint);
 
             if (node != this.toNode)
             {

@@ -99,7 +99,7 @@ namespace Adorners {
 				stretchPoint = p;
 				hasMoved = true;
 				UpdatePreview();
-				Node node = handleKind == HandleKind.Left ? null : GetNodeAt(addFlow, p);
+				Node node = handleKind == HandleKind.Left ? null : addFlow.GetNodeAt(p);
 				if(node != null) {
 					addFlow.ShowPinAdorner(node);
 				}
@@ -170,7 +170,7 @@ namespace Adorners {
 		/// </summary>
 		private bool ReconnectOrg(Norritia.WPF.Flow.AddFlow addFlow, System.Windows.Point p, out Node oldOrg) {
 			oldOrg = null;
-			Node node = GetNodeAt(addFlow, p);
+			Node node = addFlow.GetNodeAt(p);
 			if(node == null) {
 				return false;
 			}
@@ -227,7 +227,7 @@ namespace Adorners {
 		/// </summary>
 		private bool ReconnectDst(Norritia.WPF.Flow.AddFlow addFlow, System.Windows.Point p, out Node oldDst) {
 			oldDst = null;
-			Node node = GetNodeAt(addFlow, p);
+			Node node = addFlow.GetNodeAt(p);
 			if(node == null) {
 				return false;
 			}
@@ -278,26 +278,6 @@ namespace Adorners {
 				link.Points[link.Points.Count - 1] = p;
 			}
 			return true;
-		}
-		/// <summary>
-		/// The node with a shown pin at p, or else the topmost hit-testable node whose bounds,
-		/// turned with the node, contain p (diagram coordinates).
-		/// </summary>
-		private static Node GetNodeAt(Norritia.WPF.Flow.AddFlow addFlow, System.Windows.Point p) {
-			Node pinNode = addFlow.GetPinNodeAt(p);
-			if(pinNode != null) {
-				return pinNode;
-			}
-			for(int i = addFlow.Items.Count - 1; i >= 0; i--) {
-				Node node = addFlow.Items[i] as Node;
-				if(node != null && node.IsHitTestVisible) {
-					System.Windows.Point q = BorderPointExtractor.hv(p, BorderPointExtractor.ia(node.Bounds), -node.RotationAngle);
-					if(node.Bounds.Contains(q)) {
-						return node;
-					}
-				}
-			}
-			return null;
 		}
 		/// <summary>
 		/// Draws line1 from the previous point and line2 to the next one, through the dragged

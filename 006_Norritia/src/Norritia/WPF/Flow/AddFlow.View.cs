@@ -530,15 +530,26 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>
-        /// The node whose shown pins have one that contains point (diagram coordinates). Pins sit
-        /// on a node's edges, so half of such a pin lies outside the node's bounds.
+        /// The node under point (diagram coordinates) for a link being drawn or a link end being
+        /// moved: the node with a shown pin there, as pins sit on a node's edges and half of one
+        /// lies outside the node's bounds, or else the topmost hit-testable node whose bounds,
+        /// turned with the node, contain point.
         /// </summary>
-        internal Node GetPinNodeAt(Point point)
+        internal Node GetNodeAt(Point point)
         {
-            if (this.pinAdorner == null)
-                return null;
-            Node node = this.pinAdorner.Node;
-            return (node.GetInPinAt(point) != null || node.GetOutPinAt(point) != null) ? node : null;
+            Node node = (this.pinAdorner != null) ? this.pinAdorner.Node : null;
+            if (node != null && (node.GetInPinAt(point) != null || node.GetOutPinAt(point) != null))
+                return node;
+            for (int i = this.Items.Count - 1; i >= 0; i--)
+            {
+                node = this.Items[i] as Node;
+                if (node == null || !node.IsHitTestVisible)
+                    continue;
+                Point local = BorderPointExtractor.hv(point, BorderPointExtractor.ia(node.Bounds), -node.RotationAngle);
+                if (node.Bounds.Contains(local))
+                    return node;
+            }
+            return null;
         }
 
         private void RemovePinAdorner()
