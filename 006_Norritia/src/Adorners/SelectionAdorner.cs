@@ -158,19 +158,10 @@ namespace Adorners
                 {
                     continue;
                 }
-                Rect bounds = item.Bounds;
-                Link link = item as Link;
-                if (link != null)
+                Rect bounds = AddFlow.GetItemExtent(item);
+                if (bounds.IsEmpty)
                 {
-                    bounds = Rect.Empty;
-                    foreach (Point point in link.Points)
-                    {
-                        bounds.Union(point);
-                    }
-                    if (bounds.IsEmpty)
-                    {
-                        continue;
-                    }
+                    continue;
                 }
                 bool inBox = box.Contains(bounds) && (captions || !(item is Caption));
                 if (item.IsSelected != inBox)

@@ -1043,7 +1043,7 @@ namespace Norritia.WPF.Flow
             }
         }
 
-        private static Rect GetItemExtent(Item item)
+        internal static Rect GetItemExtent(Item item)
         {
             Link link = item as Link;
             if (link == null)
