@@ -34,7 +34,8 @@ namespace DemoFlow {
 			string xaml = e.Data.GetData(typeof(string)) as string;
 			if (xaml != null && !String.IsNullOrEmpty(xaml)) {
 				XmlReader xmlReader = XmlReader.Create(new StringReader(xaml));
-				System.Windows.Shapes.Path path = XamlReader.Load(xmlReader) as System.Windows.Shapes.Path;
+				// The payload can come from another application, so it is read with WPF's restricted reader.
+				System.Windows.Shapes.Path path = XamlReader.Load(xmlReader, true) as System.Windows.Shapes.Path;
 				if(path != null) {
 					Point pos = e.GetPosition(addflow);
 					if(addflow.GridSnap) {

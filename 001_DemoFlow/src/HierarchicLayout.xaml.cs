@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -86,12 +87,23 @@ namespace DemoFlow
         #region Layout
         private void buttonLayout_Click(object sender, RoutedEventArgs e)
         {         
-            double xmargin = double.Parse(textBoxHFlowXMargin.Text);
-            double ymargin = double.Parse(textBoxHFlowYMargin.Text);
-            double vertexdist = double.Parse(textBoxHFlowVertexDistance.Text);
-            double layerdist = double.Parse(textBoxHFlowLayerDistance.Text);
-            // Whole number passed to the layout; the page starts with 0.
-            int layerwidth = int.Parse(textBoxHFlowLayerWidth.Text);
+            double xmargin, ymargin, vertexdist, layerdist;
+            int layerwidth;
+            try
+            {
+                xmargin = double.Parse(textBoxHFlowXMargin.Text);
+                ymargin = double.Parse(textBoxHFlowYMargin.Text);
+                vertexdist = double.Parse(textBoxHFlowVertexDistance.Text);
+                layerdist = double.Parse(textBoxHFlowLayerDistance.Text);
+                // Whole number passed to the layout; the page starts with 0.
+                layerwidth = int.Parse(textBoxHFlowLayerWidth.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message, this.Title);
+                return;
+            }
             Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxHFlowOrientation.SelectedIndex;
             // Groups the whole rearrangement so that a single undo reverts it.
             addflow.TaskManager.BeginAction(1002);

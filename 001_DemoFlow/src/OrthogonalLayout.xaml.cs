@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -124,16 +125,27 @@ namespace DemoFlow
         /// </summary>
         private void buttonLayout_Click(object sender, RoutedEventArgs e)
         {         
-            double xmargin = double.Parse(textBoxOFlowXMargin.Text);
-            double ymargin = double.Parse(textBoxOFlowYMargin.Text);
+            double xmargin, ymargin, xgrid, ygrid;
+            int nodesizeratio;
+            try
+            {
+                xmargin = double.Parse(textBoxOFlowXMargin.Text);
+                ymargin = double.Parse(textBoxOFlowYMargin.Text);
+                xgrid = double.Parse(textBoxOFlowXGrid.Text);
+                ygrid = double.Parse(textBoxOFlowYGrid.Text);
+                // The text is parsed as a short, so anything outside -32768 to 32767 is reported
+                // before the layout starts.
+                nodesizeratio = short.Parse(textBox0FlowNodeSizeRatio.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message, this.Title);
+                return;
+            }
             // The cast relies on the combo items North, East, South, West being listed in the same
             // order as the Orientation values.
             Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxOFlowOrientation.SelectedIndex;
-            double xgrid = double.Parse(textBoxOFlowXGrid.Text);
-            double ygrid = double.Parse(textBoxOFlowYGrid.Text);
-            // The text is parsed as a short, so anything outside -32768 to 32767 throws before the
-            // layout starts.
-            int nodesizeratio = short.Parse(textBox0FlowNodeSizeRatio.Text);
             // Everything the layout changes between BeginAction and EndAction is recorded as a
             // single action, so one undo restores the previous arrangement.
             addflow.TaskManager.BeginAction(1002);

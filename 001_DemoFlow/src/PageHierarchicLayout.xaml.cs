@@ -73,11 +73,22 @@ namespace DemoFlow
         private void btnLayout_Click(object sender, RoutedEventArgs e)
         {
             // read parameters
-            double xmargin = Double.Parse(textBoxXMargin.Text);
-            double ymargin = Double.Parse(textBoxYMargin.Text);
-            double vertexDistance = Double.Parse(textBoxVertexDistance.Text);
-            double layerDistance = Double.Parse(textBoxLayerDistance.Text);
-            int layerWidth = Int32.Parse(textBoxLayerWidth.Text);
+            double xmargin, ymargin, vertexDistance, layerDistance;
+            int layerWidth;
+            try
+            {
+                xmargin = Double.Parse(textBoxXMargin.Text);
+                ymargin = Double.Parse(textBoxYMargin.Text);
+                vertexDistance = Double.Parse(textBoxVertexDistance.Text);
+                layerDistance = Double.Parse(textBoxLayerDistance.Text);
+                layerWidth = Int32.Parse(textBoxLayerWidth.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             // The combo box items must be in the same order as the Orientation enum values,
             // because the selected index is cast straight to the enum.
             Norritia.Silverlight.Flow.Layout.Orientation orientation = (Norritia.Silverlight.Flow.Layout.Orientation)comboBoxOrientation.SelectedIndex;

@@ -90,20 +90,31 @@ namespace DemoFlow
         }
 
         /// <summary>
-        /// Reads every layout parameter from the side panel as typed text. double.Parse and
-        /// Int16.Parse throw on empty or non-numeric text, and this handler does not catch that.
-        /// The node size ratio must also fit in a 16-bit integer before it is widened to int.
+        /// Reads every layout parameter from the side panel as typed text. Empty or non-numeric
+        /// text is reported and nothing is laid out. The node size ratio must also fit in a 16-bit
+        /// integer before it is widened to int.
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)            
         {
-            double leftMargin = double.Parse(this.textBoxXMargin.Text); 
-            double topMargin = double.Parse(this.textBoxYMargin.Text);
+            double leftMargin, topMargin, gridSizeX, gridSizeY;
+            int maxBoundingBoxMeasure;
+            try
+            {
+                leftMargin = double.Parse(this.textBoxXMargin.Text); 
+                topMargin = double.Parse(this.textBoxYMargin.Text);
+                gridSizeX = double.Parse(this.textBoxXGrid.Text);
+                gridSizeY = double.Parse(this.textBoxYGrid.Text);
+                maxBoundingBoxMeasure = Int16.Parse(this.textBoxNodeSizeRatio.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             // The Vertical then Horizontal item order is cast directly to the layout Orientation
             // enum.
             Orientation orientation = (Orientation)this.comboBoxOrientation.SelectedIndex;
-            double gridSizeX = double.Parse(this.textBoxXGrid.Text);
-            double gridSizeY = double.Parse(this.textBoxYGrid.Text);
-            int maxBoundingBoxMeasure = Int16.Parse(this.textBoxNodeSizeRatio.Text);
 
             // Wrapping the layout in one action lets a single Undo restore every node moved by it.
             // If the layout throws, EndAction is never reached.

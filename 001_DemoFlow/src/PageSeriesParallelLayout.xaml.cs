@@ -84,17 +84,26 @@ namespace DemoFlow
         }
 
         /// <summary>
-        /// Parse errors in the text boxes are thrown before the try block below, so they are not
-        /// shown in the message box.
+        /// Parse errors in the text boxes are reported before any action is opened.
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)            
         {
-            double leftMargin = double.Parse(this.textBoxXMargin.Text); 
-            double topMargin = double.Parse(this.textBoxYMargin.Text);
-            double vertexWidth = double.Parse(this.textBoxVertexWidth.Text);
-            double vertexHeight = double.Parse(this.textBoxVertexHeight.Text);
-            double vertexDistance = double.Parse(this.textBoxVertexDistance.Text);
-            double layerDistance = double.Parse(this.textBoxLayerDistance.Text);
+            double leftMargin, topMargin, vertexWidth, vertexHeight, vertexDistance, layerDistance;
+            try
+            {
+                leftMargin = double.Parse(this.textBoxXMargin.Text); 
+                topMargin = double.Parse(this.textBoxYMargin.Text);
+                vertexWidth = double.Parse(this.textBoxVertexWidth.Text);
+                vertexHeight = double.Parse(this.textBoxVertexHeight.Text);
+                vertexDistance = double.Parse(this.textBoxVertexDistance.Text);
+                layerDistance = double.Parse(this.textBoxLayerDistance.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             Orientation orientation = (Orientation)this.comboBoxOrientation.SelectedIndex;
             // The Style 1 then Style 2 item order is cast straight to SPDrawingStyle.
             SPDrawingStyle drawingStyle = (SPDrawingStyle)comboBoxDrawingStyle.SelectedIndex;

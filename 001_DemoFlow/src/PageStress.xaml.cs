@@ -112,12 +112,21 @@ namespace DemoFlow
         #region Diagram Generation
 
         /// <summary>
-        /// Makes a random walk of nodecount+1 nodes, each linked to the one before it. int.Parse
-        /// throws on text that is empty or not a number.
+        /// Makes a random walk of nodecount+1 nodes, each linked to the one before it. Text that is
+        /// empty or not a number is reported, and nothing is created.
         /// </summary>
         private void CreateRandomDiagram(int xarea, int yarea, double nodesize)
         {
-            var nodecount = int.Parse(textBoxNodes.Text);
+            int nodecount;
+            try
+            {
+                nodecount = int.Parse(textBoxNodes.Text);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
             // BeginUpdate and EndUpdate group the bulk insert together. An exception in between
             // skips EndUpdate.
             addflow.BeginUpdate();

@@ -74,14 +74,24 @@ namespace DemoFlow
 
         /// <summary>
         /// Reads the side-panel options and rearranges the whole diagram as one undoable step.
-        /// double.Parse throws on text that is not a number, so an empty or non-numeric box ends
-        /// the handler before any action is opened.
+        /// An empty or non-numeric box is reported, and the handler ends before any action is
+        /// opened.
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)
         {
-            double x = double.Parse(textBoxXMargin.Text);
-            double y = double.Parse(textBoxYMargin.Text);
-            double d = double.Parse(textBoxVertexDistance.Text);
+            double x, y, d;
+            try
+            {
+                x = double.Parse(textBoxXMargin.Text);
+                y = double.Parse(textBoxYMargin.Text);
+                d = double.Parse(textBoxVertexDistance.Text);
+            }
+            catch (System.Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message);
+                return;
+            }
 
             bool unmoveablesAllowed = radioButtonSFlowUnmoveableNodesAccepted.IsChecked.Value;
             bool sflowSendStep = radioButtonSFlowSendStepEvent.IsChecked.Value;

@@ -71,14 +71,24 @@ namespace DemoFlow
 
         /// <summary>
         /// Reads the panel settings and runs a tree layout inside one undo action. A parse failure
-        /// throws before BeginAction, so no action is left open.
+        /// is reported before BeginAction, so no action is left open.
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)
         {
-            double x = double.Parse(textBoxXMargin.Text);
-            double y = double.Parse(textBoxYMargin.Text);
-            double d = double.Parse(textBoxVertexDistance.Text);
-            double h = double.Parse(textBoxLayerDistance.Text);
+            double x, y, d, h;
+            try
+            {
+                x = double.Parse(textBoxXMargin.Text);
+                y = double.Parse(textBoxYMargin.Text);
+                d = double.Parse(textBoxVertexDistance.Text);
+                h = double.Parse(textBoxLayerDistance.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             // Both combo boxes are cast by index. North, South, West, East and Level, Compact must
             // match the order of the library's Orientation and TreeDrawingStyle values.
             Norritia.Silverlight.Flow.Layout.Orientation o = (Norritia.Silverlight.Flow.Layout.Orientation)comboBoxOrientation.SelectedIndex;

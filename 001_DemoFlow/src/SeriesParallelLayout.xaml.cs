@@ -69,12 +69,22 @@ namespace DemoFlow
         #region Layout
         private void buttonLayout_Click(object sender, RoutedEventArgs e)
         {         
-            double xmargin = double.Parse(textBoxSPFlowXMargin.Text);
-            double ymargin = double.Parse(textBoxSPFlowYMargin.Text);
-            double width = double.Parse(textBoxSPFlowVertexWidth.Text);
-            double height = double.Parse(textBoxSPFlowVertexHeight.Text);
-            double vertexdist = double.Parse(textBoxSPFlowVertexDistance.Text);
-            double layerdist = double.Parse(textBoxSPFlowLayerDistance.Text);
+            double xmargin, ymargin, width, height, vertexdist, layerdist;
+            try
+            {
+                xmargin = double.Parse(textBoxSPFlowXMargin.Text);
+                ymargin = double.Parse(textBoxSPFlowYMargin.Text);
+                width = double.Parse(textBoxSPFlowVertexWidth.Text);
+                height = double.Parse(textBoxSPFlowVertexHeight.Text);
+                vertexdist = double.Parse(textBoxSPFlowVertexDistance.Text);
+                layerdist = double.Parse(textBoxSPFlowLayerDistance.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message, this.Title);
+                return;
+            }
             // Both casts rely on the combo items being listed in the same order as the matching
             // enum values.
             Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxSPFlowOrientation.SelectedIndex;

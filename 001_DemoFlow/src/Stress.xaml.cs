@@ -32,9 +32,19 @@ namespace DemoFlow
 
     private void CommandGoOnClick(object sender, RoutedEventArgs args)
     {
-      // Both fields are parsed with no validation, so non-numeric text throws here.
-      int nodes = int.Parse(textBoxNodes.Text);
-      double area = double.Parse(textBoxAreaSize.Text);
+      // Empty or non-numeric text is reported, and nothing is created.
+      int nodes;
+      double area;
+      try
+      {
+        nodes = int.Parse(textBoxNodes.Text);
+        area = double.Parse(textBoxAreaSize.Text);
+      }
+      catch (Exception ex)
+      {
+        MessageBox.Show(ex.Message, this.Title);
+        return;
+      }
       double nodesize = 40;
       this.RandomCreation(nodes, area, area, nodesize);
     }

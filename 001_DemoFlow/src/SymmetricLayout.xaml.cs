@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -96,9 +97,19 @@ namespace DemoFlow
 		private void buttonLayout_Click(object sender, RoutedEventArgs e)
 		{
 			// get value of the sFlow parameters
-			double xMargin = double.Parse(textBoxSFlowXMargin.Text);
-			double yMargin = double.Parse(textBoxSFlowYMargin.Text);
-			double distance = double.Parse(textBoxSFlowVertexDistance.Text);
+			double xMargin, yMargin, distance;
+			try
+			{
+				xMargin = double.Parse(textBoxSFlowXMargin.Text);
+				yMargin = double.Parse(textBoxSFlowYMargin.Text);
+				distance = double.Parse(textBoxSFlowVertexDistance.Text);
+			}
+			catch (Exception ex)
+			{
+				// Empty or non-numeric text is reported, and nothing is laid out.
+				MessageBox.Show(ex.Message, this.Title);
+				return;
+			}
 			// IsChecked is a nullable bool, and .Value throws if the check box is ever in the
 			// indeterminate state.
 			bool keepNodesPositions = radioButtonSFlowUnmoveableNodesAccepted.IsChecked.Value;

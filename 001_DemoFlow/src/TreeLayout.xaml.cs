@@ -27,10 +27,20 @@ namespace DemoFlow
         /// </summary>
         private void buttonLayout_Click(object sender, RoutedEventArgs e)
         {         
-            double xmargin = double.Parse(textBoxTFlowXMargin.Text);
-            double ymargin = double.Parse(textBoxTFlowYMargin.Text);
-            double vertexdist = double.Parse(textBoxTFlowVertexDistance.Text);
-            double layerdist = double.Parse(textBoxTFlowLayerDistance.Text);
+            double xmargin, ymargin, vertexdist, layerdist;
+            try
+            {
+                xmargin = double.Parse(textBoxTFlowXMargin.Text);
+                ymargin = double.Parse(textBoxTFlowYMargin.Text);
+                vertexdist = double.Parse(textBoxTFlowVertexDistance.Text);
+                layerdist = double.Parse(textBoxTFlowLayerDistance.Text);
+            }
+            catch (Exception ex)
+            {
+                // Empty or non-numeric text is reported, and nothing is laid out.
+                MessageBox.Show(ex.Message, this.Title);
+                return;
+            }
             Norritia.WPF.Flow.Layout.Orientation orientation = (Norritia.WPF.Flow.Layout.Orientation)comboBoxTFlowOrientation.SelectedIndex;
             // Item 0 is Layered and item 1 is Radial; the cast relies on the TreeDrawingStyle
             // values having that same order.
