@@ -74,14 +74,15 @@ namespace DemoFlow
 				if (drawingnode != null)
 				{
 					// Append reopens the drawing for adding content while keeping what it already
-					// holds.
-					drawingnode.Append();
+					// holds; the content is added when the context is closed.
+					DrawingContext dc = drawingnode.Append();
 					//Get all drawings in the same drawingvisual
 					//Traverse all visual children and get the drawing for each visual child
 					foreach (var child in dv.Children)
 					{
-						drawingnode.Children.Add(VisualTreeHelper.GetDrawing((Visual)child));
+						dc.DrawDrawing(VisualTreeHelper.GetDrawing((Visual)child));
 					}
+					dc.Close();
 					componentdrawing.Children.Add(drawingnode);
 				}
 			}

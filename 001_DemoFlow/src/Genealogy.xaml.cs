@@ -22,6 +22,7 @@ namespace DemoFlow {
 			// Remove the selection of the previous item
 			if(selectedItem != null) {
 				MainWindow.RemoveGlow(selectedItem);
+				selectedItem.Foreground = new SolidColorBrush(Colors.Black);
 			}
 			if(addflow.SelectedItems.Count > 0) {
 				// Store the dropshadow effect of the item

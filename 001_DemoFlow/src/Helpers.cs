@@ -32,7 +32,7 @@ namespace DemoFlow
         {
             DropShadowEffect effect = new DropShadowEffect();
             effect.Color = glowColor;
-            effect.BlurRadius = 20;
+            effect.BlurRadius = glowSize;
             // A depth of 0 centres the shadow under the control, so it shows as a glow on every
             // side.
             effect.ShadowDepth = 0;

@@ -112,7 +112,7 @@ namespace DemoFlow
 
 			addflow.AddLink(nodes[5], nodes[6]);
 			addflow.AddLink(nodes[6], nodes[7]);
-			addflow.AddLink(nodes[6], nodes[7]);
+			addflow.AddLink(nodes[6], nodes[8]);
 			addflow.AddLink(nodes[7], nodes[3]);
 			addflow.AddLink(nodes[3], nodes[2]);
 			addflow.AddLink(nodes[8], nodes[0]);

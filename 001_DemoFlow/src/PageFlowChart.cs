@@ -122,13 +122,13 @@ namespace DemoFlow
 			Link link1 = addflow.AddLink(nodes[1], nodes[5], "yes");
 			link1.TextPlacementMode = TextPlacementMode.Begin;
 			addflow.AddLink(nodes[3], nodes[6], "no");
-			// This second 3-to-4 "yes" link is routed around the left side. x 100 is the left edge
-			// of both nodes. y 400 is node 3's middle (360 + 40), and y 520 is node 4's middle
-			// (480 + 40). x 20 is the detour column.
-			Link link = addflow.AddLink(nodes[3], nodes[4], "yes");
+			// The 2-to-4 "yes" link is routed around the left side. x 100 is the left edge of both
+			// nodes. y 260 is node 2's middle (220 + 40), and y 520 is node 4's middle (480 + 40).
+			// x 20 is the detour column.
+			Link link = addflow.AddLink(nodes[2], nodes[4], "yes");
 			link.LineStyle = LineStyle.ChannelVertical;
-			link.SetPoint(new Point(100.0, 400.0), 0);
-			link.SetPoint(new Point(20.0, 400.0), 1);
+			link.SetPoint(new Point(100.0, 260.0), 0);
+			link.SetPoint(new Point(20.0, 260.0), 1);
 			link.SetPoint(new Point(20.0, 520.0), 2);
 			link.SetPoint(new Point(100.0, 520.0), 3);
 		}

@@ -397,7 +397,7 @@ namespace DemoFlow
                                     new XAttribute("LinkType", GetLinkType(e.link)),
                                     string.IsNullOrEmpty(e.link.Text) ? null : new XElement("Text", e.link.Text),
                                     e.link.LineStyle == LineStyle.Polyline ? null : new XElement("LineStyle", e.link.LineStyle),
-                                    (e.link.Points.Count == 2 && e.link.Org.InConnectionMode == Norritia.Silverlight.Flow.ConnectionMode.Any && e.link.Dst.OutConnectionMode == Norritia.Silverlight.Flow.ConnectionMode.Any) ? null : new XElement("Points", e.strPoints)
+                                    (e.link.Points.Count == 2 && e.link.Org.OutConnectionMode == Norritia.Silverlight.Flow.ConnectionMode.Any && e.link.Dst.InConnectionMode == Norritia.Silverlight.Flow.ConnectionMode.Any) ? null : new XElement("Points", e.strPoints)
                 ))
                     );
             return xmlLinks;

@@ -132,9 +132,9 @@ namespace DemoFlow
 
         private void addflow_ContextHandleClicked(object sender, ContextHandleClickedEventArgs e)
         {
-            // The item can be a link, in which case the cast gives null; ShowNodeDialogBox then
-            // reads node.Text and fails.
-            ShowNodeDialogBox(e.Item as Node);
+            // The item can be a link, which has no name to edit.
+            if (e.Item is Node)
+                ShowNodeDialogBox(e.Item as Node);
         }
 
         /// <summary>
@@ -175,9 +175,6 @@ namespace DemoFlow
             addflow.AddLink(nodes[2], nodes[1]);
             addflow.AddLink(nodes[2], nodes[3]);
             addflow.AddLink(nodes[3], nodes[1]);
-            // The same pair is linked twice, so the links array has two entries here and every
-            // link index after it counts both.
-            addflow.AddLink(nodes[1], nodes[5]);
             addflow.AddLink(nodes[1], nodes[5]);
             addflow.AddLink(nodes[5], nodes[6]);
             addflow.AddLink(nodes[6], nodes[0]);

@@ -149,9 +149,10 @@ namespace DemoFlow
 
         private void addflow_ContextHandleClicked(object sender, ContextHandleClickedEventArgs e)
         {
-            // Prompt returns null when the dialog is cancelled, and that null is assigned to Text
-            // as is.
+            // Prompt returns null when the dialog is cancelled, and the text is then kept.
             string newtext = HtmlPage.Window.Prompt("new text value ?");
+            if (newtext == null)
+                return;
 
             // Edits selectedItem, not the item whose handle was clicked; both are the same only
             // while the tracked item is the one clicked.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -24,27 +25,35 @@ namespace DemoFlow
 			
 			// DependencyPropertyDescriptor.AddValueChanged is used because AddFlow exposes
 			// IsStretching and IsResizing as dependency properties without change events. Each
-			// handler runs once when the drag starts and again when it ends.
-			DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(AddFlow.IsStretchingProperty, typeof(AddFlow));
-			// FromProperty can return null, so the handler is only attached when a descriptor
-			// exists.
-			if (dpd != null) dpd.AddValueChanged(addflow, IsStretchingChanged);
-			
-			DependencyPropertyDescriptor dpdr = DependencyPropertyDescriptor.FromProperty(AddFlow.IsResizingProperty, typeof(AddFlow));
-			if (dpdr != null) dpdr.AddValueChanged(addflow, IsResizingChanged);
+			// handler runs once when the drag starts and again when it ends. The descriptors keep
+			// a watched control alive, so the handlers are attached only while the page is loaded.
+			dpd = DependencyPropertyDescriptor.FromProperty(AddFlow.IsStretchingProperty, typeof(AddFlow));
+			dpdr = DependencyPropertyDescriptor.FromProperty(AddFlow.IsResizingProperty, typeof(AddFlow));
 			
 			// Content is built on Loaded rather than in the constructor, so the control is in the
 			// visual tree before nodes are added.
 			Loaded += StateDiagram_Loaded;
+			Unloaded += StateDiagram_Unloaded;
 		}
+		private DependencyPropertyDescriptor dpd, dpdr;
 		#endregion
 	
 		
 		#region Layout
 		private void StateDiagram_Loaded(object sender, RoutedEventArgs e)
 		{
+			// FromProperty can return null, so the handler is only attached when a descriptor
+			// exists.
+			if (dpd != null) dpd.AddValueChanged(addflow, IsStretchingChanged);
+			if (dpdr != null) dpdr.AddValueChanged(addflow, IsResizingChanged);
 			// create diagram content programmaticaly
 			CreateDiagram(addflow);
+		}
+		
+		private void StateDiagram_Unloaded(object sender, RoutedEventArgs e)
+		{
+			if (dpd != null) dpd.RemoveValueChanged(addflow, IsStretchingChanged);
+			if (dpdr != null) dpdr.RemoveValueChanged(addflow, IsResizingChanged);
 		}
 	
 	
@@ -77,11 +86,14 @@ namespace DemoFlow
 			if (flow.SelectedItems.Count > 0)
 			{
 				Link link = flow.SelectedItems[0] as Link;
-				// Restoring to LinkModel.Stroke replaces any stroke set on the link itself, so the
-				// orange "Design problem" link comes back navy after a stretch.
-				if (link != null) link.Stroke = flow.IsStretching ? Brushes.PaleVioletRed : flow.LinkModel.Stroke;
+				// The link's own stroke is kept, so the orange "Design problem" link comes back
+				// orange after a stretch.
+				if (link != null && flow.IsStretching) linkStroke = link.Stroke;
+				if (link != null) link.Stroke = flow.IsStretching ? Brushes.PaleVioletRed : linkStroke;
 			}
 		}
+		private Brush linkStroke;
+		private Dictionary<Node, Brush> nodeStrokes = new Dictionary<Node, Brush>();
 		
 		
 		private void IsResizingChanged(object sender, EventArgs args)
@@ -90,9 +102,12 @@ namespace DemoFlow
 			// The selection is copied to an array before the stroke is changed, so changing node
 			// strokes cannot disturb the enumeration.
 			Node[] nodes = flow.SelectedItems.OfType<Node>().ToArray();
-			// As with links, the restore uses NodeModel.Stroke, so a node-specific stroke is lost
-			// after a resize.
-			foreach (Node n in nodes) n.Stroke = flow.IsResizing ? Brushes.PaleVioletRed : flow.NodeModel.Stroke;
+			// As with links, each node gets its own stroke back after a resize.
+			foreach (Node n in nodes)
+			{
+				if (flow.IsResizing) nodeStrokes[n] = n.Stroke;
+				n.Stroke = flow.IsResizing ? Brushes.PaleVioletRed : nodeStrokes[n];
+			}
 		}
 		#endregion
 		

@@ -504,7 +504,7 @@ namespace DemoFlow
             {
                 DropShadowEffect effect = new DropShadowEffect();
                 effect.Color = glowColor;
-                effect.BlurRadius = 10;
+                effect.BlurRadius = glowSize;
                 effect.ShadowDepth = 0;
                 effect.Opacity = 0.6;
                 effect.Freeze();

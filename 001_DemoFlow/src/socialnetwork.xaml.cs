@@ -29,8 +29,10 @@ namespace DemoFlow
 		Item selectedItem;
 		void addflow_SelectionChanged (object sender, Norritia.WPF.Flow.SelectionChangedEventArgs e)
 		{
-			if (selectedItem != null)
+			if (selectedItem != null) {
 				MainWindow.RemoveGlow (selectedItem);
+				selectedItem.Foreground = new SolidColorBrush (Colors.Black);
+			}
 			if (addflow.SelectedItems.Count > 0) {
 				selectedItem = addflow.SelectedItems[0];
 				// Stores the item's current effect in its Tag before the glow is added.
@@ -84,8 +86,6 @@ namespace DemoFlow
 			
 			// IBRAHIM
 			AddLink (addflow, nodes[3], nodes[1]);
-			
-			AddLink (addflow, nodes[1], nodes[5]);
 			
 			// ROBERT			
 			AddLink (addflow, nodes[1], nodes[5]);

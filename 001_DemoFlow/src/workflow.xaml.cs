@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,6 +19,16 @@ namespace DemoFlow
 	    /// One shadow instance is shared by every node that sets it.
 	    /// </summary>
 	    DropShadowEffect dse;
+		/// <summary>
+		/// Value-change notifications for IsStretching and IsResizing. The descriptors keep a
+		/// watched control alive, so the handlers are attached only while the page is loaded.
+		/// </summary>
+		DependencyPropertyDescriptor dpd, dpd2;
+		/// <summary>
+		/// The strokes that the items being stretched or resized had before they turned red.
+		/// </summary>
+		Brush linkStroke;
+		Dictionary<Node, Brush> nodeStrokes = new Dictionary<Node, Brush> ();
 
 		public WorkFlow()
 		{
@@ -30,24 +41,32 @@ namespace DemoFlow
 			
 			// AddFlow raises no event for these properties, so value-change notifications on the
 			// dependency properties are used instead.
-			DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty (AddFlow.IsStretchingProperty, typeof (AddFlow));
-			if (dpd != null) 
-				dpd.AddValueChanged (addflow, IsStretchingChanged);
-
-			DependencyPropertyDescriptor dpd2 = DependencyPropertyDescriptor.FromProperty (AddFlow.IsResizingProperty, typeof (AddFlow));
-			if (dpd2 != null) 
-				dpd2.AddValueChanged (addflow, IsResizingChanged);
+			dpd = DependencyPropertyDescriptor.FromProperty (AddFlow.IsStretchingProperty, typeof (AddFlow));
+			dpd2 = DependencyPropertyDescriptor.FromProperty (AddFlow.IsResizingProperty, typeof (AddFlow));
 		    
 		    Loaded += WorkFlow_Loaded;
+		    Unloaded += WorkFlow_Unloaded;
 		}
 
 		void WorkFlow_Loaded (object sender, RoutedEventArgs e)
 		{
+			if (dpd != null) 
+				dpd.AddValueChanged (addflow, IsStretchingChanged);
+			if (dpd2 != null) 
+				dpd2.AddValueChanged (addflow, IsResizingChanged);
 			CreateDiagram (addflow);
+		}
+
+		void WorkFlow_Unloaded (object sender, RoutedEventArgs e)
+		{
+			if (dpd != null) 
+				dpd.RemoveValueChanged (addflow, IsStretchingChanged);
+			if (dpd2 != null) 
+				dpd2.RemoveValueChanged (addflow, IsResizingChanged);
 		}
 		
 		/// <summary>
-		/// Shows the first selected link in red while it is stretched, and restores the model
+		/// Shows the first selected link in red while it is stretched, and gives it back its own
 		/// stroke when stretching ends.
 		/// </summary>
 		void IsStretchingChanged (object sender, EventArgs args)
@@ -56,21 +75,27 @@ namespace DemoFlow
 			if (af.SelectedItems.Count > 0)
 			{
 				Link link = af.SelectedItems[0] as Link;
-				if (link != null)
-					link.Stroke = af.IsStretching ? Brushes.Red : af.LinkModel.Stroke;
+				if (link != null) {
+					if (af.IsStretching)
+						linkStroke = link.Stroke;
+					link.Stroke = af.IsStretching ? Brushes.Red : linkStroke;
+				}
 			}
 		}
 
 		/// <summary>
-		/// Shows every selected node in red while it is resized, and restores the model stroke when
-		/// resizing ends.
+		/// Shows every selected node in red while it is resized, and gives each its own stroke back
+		/// when resizing ends.
 		/// </summary>
 		void IsResizingChanged (object sender, EventArgs args)
 		{
 			AddFlow af = sender as AddFlow;
 			Node[] nodes = af.SelectedItems.OfType<Node>().ToArray ();
-			foreach (Node node in nodes)
-				node.Stroke = af.IsResizing ? Brushes.Red : af.NodeModel.Stroke;
+			foreach (Node node in nodes) {
+				if (af.IsResizing)
+					nodeStrokes[node] = node.Stroke;
+				node.Stroke = af.IsResizing ? Brushes.Red : nodeStrokes[node];
+			}
 		}
 		
 		Item selectedItem;
@@ -327,6 +352,10 @@ namespace DemoFlow
 		
 	    Drawing drawing;
 	    Rect rcFrame;
+		/// <summary>
+		/// The top-left corner of the diagram's extent, where the first page starts.
+		/// </summary>
+		Point origin;
 		int pageCountX, pageCountY;
 
 		public DiagramPaginator (AddFlow addflow, double pageWidth, double pageHeight)
@@ -345,11 +374,12 @@ namespace DemoFlow
 			Rect rc = new Rect (addflow.Origin, addflow.Extent);            
 			rcFrame = new Rect (m, m, pageWidth - mrc, pageHeight - mrc);
 			
-			// The pages start at the diagram's 0,0, so they must reach the right and bottom of the
-			// extent. Truncates and adds one. For example, a right edge of 1500 with a frame of 680
-			// gives 3 columns. An exact multiple still adds a spare column.
-			pageCountX = (int) (rc.Right / rcFrame.Width) + 1;
-			pageCountY = (int) (rc.Bottom / rcFrame.Height) + 1;
+			// The pages start at the extent's top-left corner, which can be negative. Truncates
+			// and adds one. For example, a width of 1500 with a frame of 680 gives 3 columns. An
+			// exact multiple still adds a spare column.
+			origin = rc.TopLeft;
+			pageCountX = (int) (rc.Width / rcFrame.Width) + 1;
+			pageCountY = (int) (rc.Height / rcFrame.Height) + 1;
 			PageSize = new Size (pageWidth, pageHeight);
 			drawing = dv.Drawing;
 		}
@@ -360,7 +390,7 @@ namespace DemoFlow
 			int x = pageNumber % pageCountX;
 			int y = pageNumber / pageCountX;
 			
-			Rect rcOrg = new Rect (x * rcFrame.Width, y * rcFrame.Height, rcFrame.Width, rcFrame.Height);
+			Rect rcOrg = new Rect (origin.X + x * rcFrame.Width, origin.Y + y * rcFrame.Height, rcFrame.Width, rcFrame.Height);
 			
 			DrawingVisual dv = new DrawingVisual ();
 			DrawingContext dc = dv.RenderOpen ();
