@@ -30,9 +30,7 @@ namespace Norritia.WPF.Geometries
       // cannot draw a full ellipse because its start and end would coincide.
       var upArc = new PathFigure();
       upArc.IsClosed = true;
-      // The start Y is 0 rather than rc.Top, so the circle only matches the box when rc.Top is 0,
-      // as it is for the default 64 box.
-      upArc.StartPoint = new Point((rc.Left + rc.Right) / 2, 0);
+      upArc.StartPoint = new Point((rc.Left + rc.Right) / 2, rc.Top);
       ArcSegment arc1 = new ArcSegment();
       // Radii equal half the box so each arc is exactly half of the inscribed ellipse.
       arc1.Size = new Size(rc.Width / 2, rc.Height / 2);
@@ -70,9 +68,7 @@ namespace Norritia.WPF.Geometries
       PathGeometry pg = new PathGeometry();
       var circle = new PathFigure();
       circle.IsClosed = true;
-      // As in MakeOrGeometry, the start Y is 0 rather than rc.Top, so the outline fits the box
-      // only when rc.Top is 0.
-      circle.StartPoint = new Point((rc.Left + rc.Right) / 2, 0.0);
+      circle.StartPoint = new Point((rc.Left + rc.Right) / 2, rc.Top);
       ArcSegment arc1 = new ArcSegment();
       arc1.Size = new Size(rc.Width / 2, rc.Height / 2);
       arc1.SweepDirection = SweepDirection.Clockwise;

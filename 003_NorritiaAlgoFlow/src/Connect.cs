@@ -400,17 +400,38 @@ namespace Norritia.AlgoFlow
 
     private static bool IsCycleInt(IEnumerable<Node> nodes, Node node)
     {
-      // The search only covers the part reachable from node. The result is true if a cycle lies
-      // anywhere in that part.
-      bool ret = VisitIsAcyclicGraph(node);
-
-      // Node is only under one node at least since it is a part of cycle.
-      // Condition in IfAcyclicNetwork is necessary. If not, node is discounted when it is visited.
-      // So this method returns false forever.
+      // The result is true only when a cycle passes through node itself; a cycle elsewhere in
+      // the part reachable from node does not count.
+      bool ret = VisitIsCycle(node, node);
 
       ResetIsVisited(nodes);
 
       return ret;
+    }
+
+    /// <summary>
+    /// Undirected depth-first search from node that returns true when it comes back to target
+    /// over a link that it has not walked yet. Loops are ignored, as in VisitIsAcyclicGraph.
+    /// </summary>
+    private static bool VisitIsCycle(Node node, Node target)
+    {
+      SetIsVisited(node, true);
+
+      foreach (Link link in node.Links)
+      {
+        if (link.Org != link.Dst && !GetIsVisited(link))
+        {
+          SetIsVisited(link, true);
+          Node other = (link.Org == node) ? link.Dst : link.Org;
+
+          if (other == target || (!GetIsVisited(other) && VisitIsCycle(other, target)))
+          {
+            return true;
+          }
+        }
+      }
+
+      return false;
     }
 
     /// <summary>

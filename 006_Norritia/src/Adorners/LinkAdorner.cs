@@ -83,6 +83,8 @@ namespace Adorners {
 			if(!addFlow.AutoScrollManager.TryAutoScroll(addFlow, new System.EventHandler(TimerScrollOnTick))) {
 				Stretch(addFlow, p);
 			}
+			// Saved even while scrolling, because the timer offsets from this point.
+			startPoint = p;
 		}
 		private void HandleEndStretch(object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs args) {
 			addFlow.IsStretching = false;
@@ -94,8 +96,8 @@ namespace Adorners {
 			// over.
 			if(addFlow.IsStretching) {
 				System.Windows.Point p = addFlow.AutoScrollManager.GetScrollOffset(addFlow, true);
-				// Moves from the snapped start point by the total scroll offset; start (100, 50)
-				// with offset (20, 0) stretches to (120, 50).
+				// Moves from the last drag point by the total scroll offset; a last point of
+				// (100, 50) with offset (20, 0) stretches to (120, 50).
 				System.Windows.Point q = new System.Windows.Point(startPoint.X + p.X, startPoint.Y + p.Y);
 				Stretch(addFlow, q);
 				return;

@@ -366,6 +366,7 @@ namespace Norritia.WPF.Flow
             this.mouseFirstDrag = true; // Setting the flag used to detect whether this is the first drag after a click in Diagram
 
             this.m_parent.IsMovingNode = false;
+            this.moveBlocked = false;
             this.m_parent.IsCreatingNode = false;
             this.m_parent.IsPanning = false;
             this.m_parent.IsSelecting = false;
@@ -699,7 +700,7 @@ namespace Norritia.WPF.Flow
         private void DoMouseMove(System.Windows.Point A)
         {
             // Once IsMoveBlocked has answered true for the latest position, further moves are
-            // ignored until the next BeginMoving recomputes the flag.
+            // ignored until the next press clears the flag.
             if (moveBlocked)
             {
                 return;
@@ -914,6 +915,18 @@ namespace Norritia.WPF.Flow
                 }
 
                 this.m_parent.TaskManager.EndRecord();
+            }
+            else
+            {
+                // Without recording bMoveDone is cleared all the same, so the next drag of only
+                // one end re-routes the link.
+                foreach (Node node in this.m_parent.SelectedItems.OfType<Node>())
+                {
+                    foreach (Link link in node.Links)
+                    {
+                        link.bMoveDone = false;
+                    }
+                }
             }
         }
         #endregion
@@ -1323,7 +1336,6 @@ namespace Norritia.WPF.Flow
                 {
                     this.m_parent.TaskManager.EndRecord();
                 }
-                this.m_parent.TaskManager.EndRecord();
             }
         }
         #endregion
@@ -1447,11 +1459,9 @@ namespace Norritia.WPF.Flow
             // truncates to 0 px. That also avoids a modulo by zero.
             if (this.m_parent.GridSize.Width > 0 && (int)gridsize.Width > 0)
             {
-                // The remainder is forced to at least 1, so a point already on a grid line
-                // (remainder 0) is still shifted one pixel left, for example 48 becomes 47. A
-                // negative coordinate also yields 1 here, because the remainder in C# takes the
-                // sign of the dividend.
-                dx = Math.Max(1, x % (int)gridsize.Width);
+                // The remainder is taken in 0 to the step less 1, so a point on a grid line stays
+                // and a negative coordinate goes to its nearest line: -5 on a 16 grid gives 0.
+                dx = ((x % (int)gridsize.Width) + (int)gridsize.Width) % (int)gridsize.Width;
                 if (dx < gridsize.Width / 2)
                 {
                     x = x - dx;
@@ -1463,7 +1473,7 @@ namespace Norritia.WPF.Flow
             }
             if (this.m_parent.GridSize.Height > 0 && (int)gridsize.Height > 0)
             {
-                dy = Math.Max(1, y % (int)gridsize.Height);
+                dy = ((y % (int)gridsize.Height) + (int)gridsize.Height) % (int)gridsize.Height;
                 if (dy < gridsize.Height / 2)
                 {
                     y = y - dy;
