@@ -88,8 +88,11 @@ namespace DemoFlow
 				Link link = flow.SelectedItems[0] as Link;
 				// The link's own stroke is kept, so the orange "Design problem" link comes back
 				// orange after a stretch.
-				if (link != null && flow.IsStretching) linkStroke = link.Stroke;
-				if (link != null) link.Stroke = flow.IsStretching ? Brushes.PaleVioletRed : linkStroke;
+				if (link != null)
+				{
+					if (flow.IsStretching) linkStroke = link.Stroke;
+					link.Stroke = flow.IsStretching ? Brushes.PaleVioletRed : linkStroke;
+				}
 			}
 		}
 		private Brush linkStroke;
