@@ -566,7 +566,7 @@ namespace Norritia.AlgoFlow
     {
       List<Node> connectedNodes = new List<Node>();
 
-      // Visit nodes and add them to nodeList.
+      // Visit nodes and add them to connectedNodes.
 
       VisitConnectedPart(connectedNodes, node);
 
@@ -679,7 +679,7 @@ namespace Norritia.AlgoFlow
 
       // Resolve if a network has connected part(s) or not.
 
-      List<Node> connectedParts = SeparateConnectedPartsInt(nodes);
+      List<Node> startNodes = SeparateConnectedPartsInt(nodes);
 
       // Initialize VisitOrder values of nodes.
 
@@ -688,13 +688,13 @@ namespace Norritia.AlgoFlow
       // unvisited node.
       ResetVisitOrder(nodes);
 
-      // Separate conncetedParts into connected parts or not.
+      // Search each connected part from its start node.
 
-      foreach (Node connectedPart in connectedParts)
+      foreach (Node startNode in startNodes)
       {
         // Visit numbering restarts at 1 for each connected part.
         int count = 0;
-        VisitArticulation(connectedPart, ref count, detectedNodes, true);
+        VisitArticulation(startNode, ref count, detectedNodes, true);
       }
 
       ResetIsVisited(nodes);
@@ -885,7 +885,7 @@ namespace Norritia.AlgoFlow
           }
         }
 
-        int count = -1;
+        int minLinkIndex = -1;
         int costMin = Int32.MaxValue;
 
         int i = 0;
@@ -908,7 +908,7 @@ namespace Norritia.AlgoFlow
             // Strict less than keeps the first of equally cheap links in list order.
             if (GetCost(link) < costMin)
             {
-              count = i;
+              minLinkIndex = i;
               costMin = GetCost(link);
               // node tracks the far end of the cheapest link so far, and it becomes the next node
               // added to the tree.
@@ -921,11 +921,11 @@ namespace Norritia.AlgoFlow
 
         // No candidate leads to an unmarked node, so every node reachable from root is in the
         // tree.
-        if (count < 0) { return; }
+        if (minLinkIndex < 0) { return; }
 
-        Link minLink = linkList[count];
+        Link minLink = linkList[minLinkIndex];
         SetInSpanningTree(minLink, true);
-        linkList.RemoveAt(count);
+        linkList.RemoveAt(minLinkIndex);
 
         SetIsMarked(node, true);
       }
@@ -955,7 +955,7 @@ namespace Norritia.AlgoFlow
       SetDist(root, 0);
       SetInLink(root, null);
 
-      // Retrieve the smallest node in memory (listTree).
+      // Retrieve the smallest node in memory (nodeList).
 
       int dist = 0;
 
@@ -963,7 +963,7 @@ namespace Norritia.AlgoFlow
       while (nodeList.Count > 0)
       {
         int distMin = Int32.MaxValue;
-        int count = -1;
+        int minIndex = -1;
 
         for (int i = 0; i < nodeList.Count; i++)
         {
@@ -972,46 +972,46 @@ namespace Norritia.AlgoFlow
           // Strict less than picks the first node of equal distance in list order.
           if (dist < distMin)
           {
-            count = i;
+            minIndex = i;
             distMin = dist;
           }
         }
 
-        Node firstNode = nodeList[count];
-        nodeList.RemoveAt(count);
+        Node nearestNode = nodeList[minIndex];
+        nodeList.RemoveAt(minIndex);
 
-        SetStatus(firstNode, ShortedPathStatus.NowInList);
+        SetStatus(nearestNode, ShortedPathStatus.NowInList);
 
-        foreach (Link link in firstNode.Links)
+        foreach (Link link in nearestNode.Links)
         {
           // "link.Org != link.Dst" is to remove loops.
 
           if (link.Org != link.Dst)
           {
-            Node secondNode = (link.Org == firstNode) ? link.Dst : link.Org;
+            Node other = (link.Org == nearestNode) ? link.Dst : link.Org;
 
             // The first time a node is reached, it is queued with a tentative distance. For
             // example, if the removed node has distance 1 and the link costs 3, the neighbour gets
             // 4.
-            if (GetStatus(secondNode) == ShortedPathStatus.NotInList)
+            if (GetStatus(other) == ShortedPathStatus.NotInList)
             {
-              nodeList.Add(secondNode);
+              nodeList.Add(other);
 
-              SetStatus(secondNode, ShortedPathStatus.NowInList);
-              SetDist(secondNode, distMin + GetCost(link));
-              SetInLink(secondNode, link);
+              SetStatus(other, ShortedPathStatus.NowInList);
+              SetDist(other, distMin + GetCost(link));
+              SetInLink(other, link);
             }
-            else if (GetStatus(secondNode) == ShortedPathStatus.NowInList)
+            else if (GetStatus(other) == ShortedPathStatus.NowInList)
             {
               dist = distMin + GetCost(link);
 
               // A shorter route replaces both the distance and the tree link. For example, a
               // stored 4 becomes 3 if a removed node at distance 2 reaches it over a link of cost
               // 1.
-              if (dist < GetDist(secondNode))
+              if (dist < GetDist(other))
               {
-                SetDist(secondNode, dist);
-                SetInLink(secondNode, link);
+                SetDist(other, dist);
+                SetInLink(other, link);
               }
             }
           }
