@@ -10,28 +10,28 @@ namespace Norritia.Silverlight.Flow
     [TemplateVisualStateAttribute(GroupName = "CommonStates", Name = "Normal")]
     public class ContextHandle : Control
     {
-        private AddFlow A;
+        private AddFlow _AddFlow;
         public AddFlow AddFlow
         {
             get
             {
-                return A;
+                return _AddFlow;
             }
             internal set
             {
-                this.A = value;
+                this._AddFlow = value;
             }
         }
-        private IHasContext B;
+        private IHasContext _Item;
         public IHasContext Item
         {
             get
             {
-                return B;
+                return _Item;
             }
             internal set
             {
-                B = value;
+                _Item = value;
             }
         }
         public ContextHandle()
@@ -66,21 +66,21 @@ namespace Norritia.Silverlight.Flow
                         double y = scrollViewer.VerticalOffset / zoom;
                         double width = scrollViewer.ViewportWidth / zoom;
                         double height = scrollViewer.ViewportHeight / zoom;
-                        Rect sv = new Rect(x, y, width, height);
+                        Rect viewPort = new Rect(x, y, width, height);
                         // A zero-sized viewport means layout has not finished yet, so visibility
                         // is left as it is rather than collapsing every handle.
-                        if (sv.Width != 0)
-                            if (sv.Height != 0)
+                        if (viewPort.Width != 0)
+                            if (viewPort.Height != 0)
                             {
-                                Rect item = GetCanvasBounds();
+                                Rect bounds = GetCanvasBounds();
                                 // A handle with no size yet keeps its current visibility; it is
                                 // only collapsed once it has real bounds that miss the viewport.
-                                if (item.Height != 0 || item.Width != 0)
+                                if (bounds.Height != 0 || bounds.Width != 0)
                                 {
                                     // Intersect turns the rect into Rect.Empty when there is no
                                     // overlap, so IsEmpty means the handle is entirely off screen.
-                                    item.Intersect(sv);
-                                    if (item.IsEmpty)
+                                    bounds.Intersect(viewPort);
+                                    if (bounds.IsEmpty)
                                     {
                                         Visibility = Visibility.Collapsed;
                                     }

@@ -116,7 +116,7 @@ namespace Norritia.Silverlight.Flow
                     flow.IsRotatingNode = true;
                     // Capture keeps move and up events coming to this handle after the pointer
                     // leaves it.
-                    var success = CaptureMouse();
+                    CaptureMouse();
                     Point pt = e.GetPosition(flow);
                     if (flow.GridSnap)
                     {
@@ -204,48 +204,48 @@ namespace Norritia.Silverlight.Flow
             }
         }
 
-        private void DoTracking(AddFlow f, Point to, RotateHandle handle)
+        private void DoTracking(AddFlow flow, Point to, RotateHandle handle)
         {
             if (_lockRot)
                 return;
-            if (f.CanShowJumps) //Don't draw link jumps when we're busy rotating
-                f._ShowJumps = false;
+            if (flow.CanShowJumps) //Don't draw link jumps when we're busy rotating
+                flow._ShowJumps = false;
             // Pointer angle around the handle's own node centre, in degrees from -180 to 180. With
             // y pointing down, a pointer straight right of centre gives 0 and straight below gives
             // 90.
             Point center = AddFlow.GetCenter(handle.Node.GetBounds());
             Point line = new Point(to.X - center.X, to.Y - center.Y);
-            var hypo = Math.Atan2(line.Y, line.X) * 180 / Math.PI;
+            var pointerAngle = Math.Atan2(line.Y, line.X) * 180 / Math.PI;
             // The same delta is added to every selected rotatable node, so they turn together and
             // keep their angles relative to each other.
-            var deltaAngle = hypo - handle.Node.RotationAngle;
+            var deltaAngle = pointerAngle - handle.Node.RotationAngle;
             // The intermediate angles are not recorded for undo; the whole drag becomes one
             // grouped step in StopManipulatingShape.
-            f.TaskManager.SkipUndo = true;
-            var nodes = f.SelectedItems.OfType<Node>().Where(n => n.IsRotatable);
+            flow.TaskManager.SkipUndo = true;
+            var nodes = flow.SelectedItems.OfType<Node>().Where(n => n.IsRotatable);
             foreach (var node in nodes)
             {
                 node.RotationAngle = node.RotationAngle + deltaAngle;
             }
-            f.TaskManager.SkipUndo = false;
-            _lockRot = f.ShouldUpdateUISoon(hypo);
+            flow.TaskManager.SkipUndo = false;
+            _lockRot = flow.ShouldUpdateUISoon(pointerAngle);
         }
 
-        private void StopManipulatingShape(AddFlow f)
+        private void StopManipulatingShape(AddFlow flow)
         {
-            if (f.CanShowJumps) //Re-activate drawing link jumps
-                f._ShowJumps = true;
-            var nodes = f.SelectedItems.OfType<Node>().Where(n => n.IsRotatable);
-            if (f.TaskManager.RuntimeManageNodes)
+            if (flow.CanShowJumps) //Re-activate drawing link jumps
+                flow._ShowJumps = true;
+            var nodes = flow.SelectedItems.OfType<Node>().Where(n => n.IsRotatable);
+            if (flow.TaskManager.RuntimeManageNodes)
             {
                 // All node tasks go into one group, so a single undo reverts the rotation of the
                 // whole selection.
-                f.TaskManager.StartGroup(Action.RotateSelectedNodes);
+                flow.TaskManager.StartGroup(Action.RotateSelectedNodes);
                 foreach (var node in nodes)
                 {
-                    f.TaskManager.SubmitTask(node.Task);
+                    flow.TaskManager.SubmitTask(node.Task);
                 }
-                f.TaskManager.EndGroup();
+                flow.TaskManager.EndGroup();
             }
 
             //Update all the links -- We're doing this because links don't depend on properties,
@@ -254,12 +254,12 @@ namespace Norritia.Silverlight.Flow
             {
                 foreach (var link in node.Links)
                 {
-                    link.UpdateEndpointPositions(f);
+                    link.UpdateEndpointPositions(flow);
                 }
             }
 
             //Update the UI
-            f.InvalidateMeasure();
+            flow.InvalidateMeasure();
         }
 
         public AddFlow AddFlow

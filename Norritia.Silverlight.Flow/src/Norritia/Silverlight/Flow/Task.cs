@@ -73,12 +73,12 @@ namespace Metadata
         private double _HorizontalOffset;
         private double _VerticalOffset;
         AddNodeTask() { }
-        internal AddNodeTask(Norritia.Silverlight.Flow.AddFlow af, Norritia.Silverlight.Flow.Node node)
+        internal AddNodeTask(Norritia.Silverlight.Flow.AddFlow addFlow, Norritia.Silverlight.Flow.Node node)
         {
             Element = node;
             Code = Norritia.Silverlight.Flow.Action.NodeAdd;
             _Node = node;
-            _AddFlow = af;
+            _AddFlow = addFlow;
             var sv = _AddFlow.ScrollViewer;
             // Without a scroll viewer the offsets stay 0 and are never used.
             if (sv != null)
@@ -124,7 +124,7 @@ namespace Metadata
             {
                 var currentScrollHorizontalOffset = sv.HorizontalOffset;
                 var currentScrollVerticalOffset = sv.VerticalOffset;
-                var success = _AddFlow.Children.Remove(_Node);
+                _AddFlow.Children.Remove(_Node);
                 _AddFlow.InvalidateViewPort();
                 _AddFlow.InvalidateMeasure();
                 sv.ScrollToHorizontalOffset(_HorizontalOffset);
@@ -134,7 +134,7 @@ namespace Metadata
             }
             else
             {
-                var success = _AddFlow.Children.Remove(_Node);
+                _AddFlow.Children.Remove(_Node);
                 _AddFlow.InvalidateViewPort();
                 _AddFlow.InvalidateMeasure();
             }
@@ -150,12 +150,12 @@ namespace Metadata
         private int _Index = -1;
 
         RemoveNodeTask() { }
-        internal RemoveNodeTask(Norritia.Silverlight.Flow.AddFlow af, Norritia.Silverlight.Flow.Node node)
+        internal RemoveNodeTask(Norritia.Silverlight.Flow.AddFlow addFlow, Norritia.Silverlight.Flow.Node node)
         {
             Element = node;
             Code = Norritia.Silverlight.Flow.Action.NodeRemove;
             _Node = node;
-            _AddFlow = af;
+            _AddFlow = addFlow;
             // The z-index is captured at construction; Undo reinserts the node at that index in
             // Children.
             _Index = node.ZIndex;
@@ -174,7 +174,7 @@ namespace Metadata
             {
                 var currentScrollHorizontalOffset = sv.HorizontalOffset;
                 var currentScrollVerticalOffset = sv.VerticalOffset;
-                var success = _AddFlow.Children.Remove(_Node);
+                _AddFlow.Children.Remove(_Node);
                 sv.ScrollToHorizontalOffset(_HorizontalOffset);
                 sv.ScrollToVerticalOffset(_VerticalOffset);
                 _HorizontalOffset = currentScrollHorizontalOffset;
@@ -182,7 +182,7 @@ namespace Metadata
             }
             else
             {
-                var success = _AddFlow.Children.Remove(_Node);
+                _AddFlow.Children.Remove(_Node);
             }
             _AddFlow.InvalidateViewPort();
             _AddFlow.InvalidateMeasure();
@@ -224,14 +224,14 @@ namespace Metadata
         /// Hold Points[0] and Points[1], saved on Undo and written back on Redo only for ends whose
         /// node's connection mode is not NoConnection.
         /// </summary>
-        private Point _LinkOgNeighbor;
-        private Point _LinkDtNeighbor;
+        private Point _LinkOrgNeighbor;
+        private Point _LinkDstNeighbor;
         AddLinkTask() { }
-        internal AddLinkTask(Norritia.Silverlight.Flow.AddFlow af, Norritia.Silverlight.Flow.Link link)
+        internal AddLinkTask(Norritia.Silverlight.Flow.AddFlow addFlow, Norritia.Silverlight.Flow.Link link)
         {
             Element = link;
             Code = Norritia.Silverlight.Flow.Action.LinkAdd;
-            _AddFlow = af;
+            _AddFlow = addFlow;
             _Link = link;
             _Org = link.Org;
             _Dst = link.Dst;
@@ -246,27 +246,23 @@ namespace Metadata
         override public void Redo()
         {
             _AddFlow.Children.Add(_Link);
-            Norritia.Silverlight.Flow.Node Org = _Link.Org;
-            Norritia.Silverlight.Flow.Node Dst = _Link.Dst;
             // The link is registered on both end nodes, so moving either node updates it; Undo
             // removes it from both.
-            Org.Links.Add(_Link);
-            Dst.Links.Add(_Link);
+            _Link.Org.Links.Add(_Link);
+            _Link.Dst.Links.Add(_Link);
             if (_Link.Org.OutConnectionMode != Norritia.Silverlight.Flow.Connection.NoConnection)
             {
-                _Link.Points[0] = _LinkOgNeighbor;
+                _Link.Points[0] = _LinkOrgNeighbor;
             }
             if (_Link.Dst.InConnectionMode != Norritia.Silverlight.Flow.Connection.NoConnection)
             {
-                _Link.Points[1] = _LinkDtNeighbor;
+                _Link.Points[1] = _LinkDstNeighbor;
             }
             var sv = _AddFlow.ScrollViewer;
             if (sv != null)
             {
-                var currentScrollHorizontalOffset = sv.HorizontalOffset;
-                var currentScrollVerticalOffset = sv.VerticalOffset;
-                _HorizontalOffset = currentScrollHorizontalOffset;
-                _VerticalOffset = currentScrollVerticalOffset;
+                _HorizontalOffset = sv.HorizontalOffset;
+                _VerticalOffset = sv.VerticalOffset;
             }
             _AddFlow.InvalidateViewPort();
             _AddFlow.InvalidateMeasure();
@@ -281,17 +277,15 @@ namespace Metadata
             // same route.
             if (_Link.Org.OutConnectionMode != Norritia.Silverlight.Flow.Connection.NoConnection)
             {
-                _LinkOgNeighbor = _Link.Points[0];
+                _LinkOrgNeighbor = _Link.Points[0];
             }
             if (_Link.Dst.InConnectionMode != Norritia.Silverlight.Flow.Connection.NoConnection)
             {
-                _LinkDtNeighbor = _Link.Points[1];
+                _LinkDstNeighbor = _Link.Points[1];
             }
             _AddFlow.Children.Remove(_Link);
-            Norritia.Silverlight.Flow.Node Org = _Link.Org;
-            Norritia.Silverlight.Flow.Node Dst = _Link.Dst;
-            Org.Links.Remove(_Link);
-            Dst.Links.Remove(_Link);
+            _Link.Org.Links.Remove(_Link);
+            _Link.Dst.Links.Remove(_Link);
             _AddFlow.InvalidateViewPort();
             _AddFlow.InvalidateMeasure();
         }
