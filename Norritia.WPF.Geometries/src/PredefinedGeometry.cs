@@ -80,18 +80,18 @@ namespace Norritia.WPF.Geometries
       arc2.Point = new Point((rc.Left + rc.Right) / 2, rc.Top);
       circle.Segments.Add(arc2);
       pg.Figures.Add(circle);
-      var upRightDownLeftLine = new PathFigure();
-      upRightDownLeftLine.StartPoint = new Point(cp.X - rayX, cp.Y - rayY);
+      var upLeftDownRightLine = new PathFigure();
+      upLeftDownRightLine.StartPoint = new Point(cp.X - rayX, cp.Y - rayY);
       LineSegment lig1 = new LineSegment();
       lig1.Point = new Point(cp.X + rayX, cp.Y + rayY);
-      upRightDownLeftLine.Segments.Add(lig1);
-      pg.Figures.Add(upRightDownLeftLine);
-      var upLeftDownRightLine = new PathFigure();
-      upLeftDownRightLine.StartPoint = new Point(cp.X + rayX, cp.Y - rayY);
+      upLeftDownRightLine.Segments.Add(lig1);
+      pg.Figures.Add(upLeftDownRightLine);
+      var upRightDownLeftLine = new PathFigure();
+      upRightDownLeftLine.StartPoint = new Point(cp.X + rayX, cp.Y - rayY);
       LineSegment lig2 = new LineSegment();
       lig2.Point = new Point(cp.X - rayX, cp.Y + rayY);
-      upLeftDownRightLine.Segments.Add(lig2);
-      pg.Figures.Add(upLeftDownRightLine);
+      upRightDownLeftLine.Segments.Add(lig2);
+      pg.Figures.Add(upRightDownLeftLine);
       return pg;
     }
 
@@ -155,13 +155,13 @@ namespace Norritia.WPF.Geometries
       ligVert1.Point = new Point(rc.Left + rc.Width / 8, rc.Bottom);
       vert1.Segments.Add(ligVert1);
       g.Figures.Add(vert1);
-      var vert2 = new PathFigure();
+      var horiz = new PathFigure();
       // The second bar is horizontal, 1/8 of the height down, giving the inner storage cross.
-      vert2.StartPoint = new Point(rc.Left, rc.Top + rc.Height / 8);
-      var ligVert2 = new LineSegment();
-      ligVert2.Point = new Point(rc.Right, rc.Top + rc.Height / 8);
-      vert2.Segments.Add(ligVert2);
-      g.Figures.Add(vert2);
+      horiz.StartPoint = new Point(rc.Left, rc.Top + rc.Height / 8);
+      var ligHoriz = new LineSegment();
+      ligHoriz.Point = new Point(rc.Right, rc.Top + rc.Height / 8);
+      horiz.Segments.Add(ligHoriz);
+      g.Figures.Add(horiz);
 
       return g;
     }
@@ -1293,20 +1293,20 @@ namespace Norritia.WPF.Geometries
       arc2.Point = new Point((rc.Left + rc.Right) / 2, rc.Top);
       fig.Segments.Add(arc2);
       g.Figures.Add(fig);
-      var vert2 = new PathFigure();
+      var footTop = new PathFigure();
       // Both lines start at the circle's right edge and fan out to the right corners as the crow's
       // foot.
-      vert2.StartPoint = new Point(w / 2, h / 2);
+      footTop.StartPoint = new Point(w / 2, h / 2);
       var line2 = new LineSegment();
       line2.Point = new Point(w, 0);
-      vert2.Segments.Add(line2);
-      g.Figures.Add(vert2);
-      var vert3 = new PathFigure();
-      vert3.StartPoint = new Point(w / 2, h / 2);
+      footTop.Segments.Add(line2);
+      g.Figures.Add(footTop);
+      var footBottom = new PathFigure();
+      footBottom.StartPoint = new Point(w / 2, h / 2);
       var line3 = new LineSegment();
       line3.Point = new Point(w, h);
-      vert3.Segments.Add(line3);
-      g.Figures.Add(vert3);
+      footBottom.Segments.Add(line3);
+      g.Figures.Add(footBottom);
 
       return g;
     }
