@@ -17,43 +17,43 @@ namespace Support
         {        
             internal List<LayoutState.VertexInfo>[] Partitions;
 
-            private List<LayoutState.VertexInfo> _levelNodes1;                
-            private Int32 _levelCount1;         
-            private Int32 _maxLevelNodeCount1;
+            private List<LayoutState.VertexInfo> _levelNodes;                
+            private Int32 _levelCount;         
+            private Int32 _maxLevelNodeCount;
 
             /// <summary>
-            /// The layering work happens in Initialize1, during construction.
+            /// The layering work happens in Initialize, during construction.
             /// </summary>
-            internal LayerBuilder(List<LayoutState.VertexInfo> node) 
+            internal LayerBuilder(List<LayoutState.VertexInfo> vertices) 
             {
-                this._levelNodes1 = node;
-                this.Initialize1();
+                this._levelNodes = vertices;
+                this.Initialize();
             }
                         
-            internal Int32 CurrentLayer
+            internal Int32 LayerCount
             {
                 get
                 {
                     // Gives the number of levels that the builder found.
-                    return this._levelCount1;
+                    return this._levelCount;
                 }
             }
 
             /// <summary>
             /// Puts every vertex into the partition of its Rank and counts the levels.
             /// </summary>
-            private void Initialize1()
+            private void Initialize()
             {
-                this._levelCount1 = 0;
-                foreach (LayoutState.VertexInfo vertex in this._levelNodes1)
+                this._levelCount = 0;
+                foreach (LayoutState.VertexInfo vertex in this._levelNodes)
                 {
-                    if (vertex.Rank + 1 > this._levelCount1)
-                        this._levelCount1 = vertex.Rank + 1;
+                    if (vertex.Rank + 1 > this._levelCount)
+                        this._levelCount = vertex.Rank + 1;
                 }
-                this.Partitions = new List<LayoutState.VertexInfo>[this._levelCount1];
-                for (Int32 i = 0; i < this._levelCount1; i++)
+                this.Partitions = new List<LayoutState.VertexInfo>[this._levelCount];
+                for (Int32 i = 0; i < this._levelCount; i++)
                     this.Partitions[i] = new List<LayoutState.VertexInfo>();
-                foreach (LayoutState.VertexInfo vertex in this._levelNodes1)
+                foreach (LayoutState.VertexInfo vertex in this._levelNodes)
                     this.Partitions[vertex.Rank].Add(vertex);
             }
         };
@@ -327,7 +327,7 @@ namespace Support
             LayoutState.AssignRanks();
             LayoutState.InsertDummies();
             _allLevelNodes = new LayoutState.LayerBuilder(new List<LayoutState.VertexInfo>(_vertices));
-            _layerCount = _allLevelNodes.CurrentLayer;
+            _layerCount = _allLevelNodes.LayerCount;
             LayoutState.OrderLayers();
             LayoutState.PlaceVertices();
 

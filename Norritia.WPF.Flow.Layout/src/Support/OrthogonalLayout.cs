@@ -14,21 +14,21 @@ namespace Support
         {                       
             internal List<OrthogonalLayout.GridVertex>[] Partitions;
 
-            private List<OrthogonalLayout.GridVertex> _levelNodes2;                
-            private Int32 _levelCount2;         
-            private Int32 _maxLevelNodeCount2;
+            private List<OrthogonalLayout.GridVertex> _levelNodes;                
+            private Int32 _levelCount;         
+            private Int32 _maxLevelNodeCount;
 
-            internal GridLayerBuilder(List<OrthogonalLayout.GridVertex> node) 
+            internal GridLayerBuilder(List<OrthogonalLayout.GridVertex> vertices) 
             {
-                this._levelNodes2 = node;
-                this.Initialize2();
+                this._levelNodes = vertices;
+                this.Initialize();
             }
 
-            internal Int32 CurrentLayer
+            internal Int32 LayerCount
             {
                 get
                 {
-                    return this._levelCount2;
+                    return this._levelCount;
                 }
             }
 
@@ -36,19 +36,19 @@ namespace Support
             /// Puts every vertex into the partition of its Rank and counts the rows and the widest
             /// row.
             /// </summary>
-            private void Initialize2()
+            private void Initialize()
             {
-                this._levelCount2 = 0;
-                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes2)
-                    this._levelCount2 = Math.Max(this._levelCount2, vertex.Rank + 1);
-                this.Partitions = new List<OrthogonalLayout.GridVertex>[this._levelCount2];
-                for (Int32 i = 0; i < this._levelCount2; i++)
+                this._levelCount = 0;
+                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes)
+                    this._levelCount = Math.Max(this._levelCount, vertex.Rank + 1);
+                this.Partitions = new List<OrthogonalLayout.GridVertex>[this._levelCount];
+                for (Int32 i = 0; i < this._levelCount; i++)
                     this.Partitions[i] = new List<OrthogonalLayout.GridVertex>();
-                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes2)
+                foreach (OrthogonalLayout.GridVertex vertex in this._levelNodes)
                     this.Partitions[vertex.Rank].Add(vertex);
-                this._maxLevelNodeCount2 = 0;
+                this._maxLevelNodeCount = 0;
                 foreach (List<OrthogonalLayout.GridVertex> level in this.Partitions)
-                    this._maxLevelNodeCount2 = Math.Max(this._maxLevelNodeCount2, level.Count);
+                    this._maxLevelNodeCount = Math.Max(this._maxLevelNodeCount, level.Count);
             }
         }
 
@@ -222,7 +222,7 @@ namespace Support
             List<OrthogonalLayout.GridVertex> all = new List<OrthogonalLayout.GridVertex>(_realNodes);
             all.AddRange(_virtualNodes);
             _levels = new OrthogonalLayout.GridLayerBuilder(all);
-            _areaHeight = _levels.CurrentLayer;
+            _areaHeight = _levels.LayerCount;
             OrthogonalLayout.OrderRows();
             OrthogonalLayout.AssignColumns();
 
@@ -441,13 +441,13 @@ namespace Support
         /// </summary>
         private static void OrderRows()
         {
-            for (Int32 row = 0; row < _levels.CurrentLayer; row++)
+            for (Int32 row = 0; row < _levels.LayerCount; row++)
                 OrthogonalLayout.SortRow(row, v => _place[v]);
             for (Int32 sweep = 0; sweep < SweepCount; sweep++)
             {
-                for (Int32 row = 1; row < _levels.CurrentLayer; row++)
+                for (Int32 row = 1; row < _levels.LayerCount; row++)
                     OrthogonalLayout.SortRow(row, v => v.InEdges.Count == 0 ? v.Position : v.InEdges.Average(e => e.Source.Position));
-                for (Int32 row = _levels.CurrentLayer - 2; row >= 0; row--)
+                for (Int32 row = _levels.LayerCount - 2; row >= 0; row--)
                     OrthogonalLayout.SortRow(row, v => v.OutEdges.Count == 0 ? v.Position : v.OutEdges.Average(e => e.Target.Position));
             }
         }
@@ -474,9 +474,9 @@ namespace Support
             for (Int32 pass = 0; pass < 2 * SweepCount; pass++)
             {
                 Boolean downward = pass % 2 == 0;
-                for (Int32 k = 0; k < _levels.CurrentLayer; k++)
+                for (Int32 k = 0; k < _levels.LayerCount; k++)
                 {
-                    List<OrthogonalLayout.GridVertex> row = _levels.Partitions[downward ? k : _levels.CurrentLayer - 1 - k];
+                    List<OrthogonalLayout.GridVertex> row = _levels.Partitions[downward ? k : _levels.LayerCount - 1 - k];
                     double[] desired = new double[row.Count];
                     double[] separation = new double[row.Count];
                     for (Int32 j = 0; j < row.Count; j++)
@@ -520,7 +520,7 @@ namespace Support
         /// </summary>
         private static void Route(Size grid)
         {
-            Int32 rows = _levels.CurrentLayer;
+            Int32 rows = _levels.LayerCount;
             double[] halfHeights = new double[rows];
             foreach (OrthogonalLayout.GridVertex vertex in _realNodes)
                 halfHeights[vertex.Row] = Math.Max(halfHeights[vertex.Row], LayoutState.LogicalSize(vertex.Node.Size, _orientation).Height / 2.0);

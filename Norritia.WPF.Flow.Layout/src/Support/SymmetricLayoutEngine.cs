@@ -13,24 +13,24 @@ namespace Support
         private partial class SymmetricLayerBuilder  
         {                       
             internal List<SymmetricLayoutEngine.SymmetricVertex>[] Partitions;
-            private List<SymmetricLayoutEngine.SymmetricVertex> _mLevelNodes1;                
-            private Int32 _levelCnt1;         
-            private Int32 _maxLevelNodeCnt;
+            private List<SymmetricLayoutEngine.SymmetricVertex> _levelNodes;                
+            private Int32 _levelCount;         
+            private Int32 _maxLevelNodeCount;
 
             /// <summary>
             /// The levels are built inside Initialize, during construction.
             /// </summary>
-            internal SymmetricLayerBuilder(List<SymmetricLayoutEngine.SymmetricVertex> node) 
+            internal SymmetricLayerBuilder(List<SymmetricLayoutEngine.SymmetricVertex> vertices) 
             {
-                this._mLevelNodes1 = node;
+                this._levelNodes = vertices;
                 this.Initialize();
             }
             
-            internal Int32 CurrentLayer
+            internal Int32 LayerCount
             {
                 get
                 {
-                    return this._levelCnt1;
+                    return this._levelCount;
                 }
             }            
 
@@ -40,17 +40,17 @@ namespace Support
             /// </summary>
             private void Initialize()
             {
-                this._levelCnt1 = 0;
-                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._mLevelNodes1)
-                    this._levelCnt1 = Math.Max(this._levelCnt1, vertex.Layer + 1);
-                this.Partitions = new List<SymmetricLayoutEngine.SymmetricVertex>[this._levelCnt1];
-                for (Int32 i = 0; i < this._levelCnt1; i++)
+                this._levelCount = 0;
+                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._levelNodes)
+                    this._levelCount = Math.Max(this._levelCount, vertex.Layer + 1);
+                this.Partitions = new List<SymmetricLayoutEngine.SymmetricVertex>[this._levelCount];
+                for (Int32 i = 0; i < this._levelCount; i++)
                     this.Partitions[i] = new List<SymmetricLayoutEngine.SymmetricVertex>();
-                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._mLevelNodes1)
+                foreach (SymmetricLayoutEngine.SymmetricVertex vertex in this._levelNodes)
                     this.Partitions[vertex.Layer].Add(vertex);
-                this._maxLevelNodeCnt = 0;
+                this._maxLevelNodeCount = 0;
                 foreach (List<SymmetricLayoutEngine.SymmetricVertex> level in this.Partitions)
-                    this._maxLevelNodeCnt = Math.Max(this._maxLevelNodeCnt, level.Count);
+                    this._maxLevelNodeCount = Math.Max(this._maxLevelNodeCount, level.Count);
             }
         };
 
@@ -305,10 +305,10 @@ namespace Support
                 }
             }
             _levels = new SymmetricLayoutEngine.SymmetricLayerBuilder(_realNodes);
-            _distribution = new int[_levels.CurrentLayer];
+            _distribution = new int[_levels.LayerCount];
             _startx = _realNodes.Average(v => v.Position.X);
             _starty = _realNodes.Average(v => v.Position.Y);
-            for (Int32 layer = 0; layer < _levels.CurrentLayer; layer++)
+            for (Int32 layer = 0; layer < _levels.LayerCount; layer++)
             {
                 _distribution[layer] = _levels.Partitions[layer].Count;
                 for (Int32 column = 0; column < _distribution[layer]; column++)
