@@ -55,7 +55,7 @@ namespace Support
         };
 
         /// <summary>
-        /// State of one vertex in the force-directed symmetric layout; CanMove is false for nodes
+        /// State of one vertex in the force-directed symmetric layout; CanMoveX is false for nodes
         /// held in place.
         /// </summary>
         private class SymmetricVertex  {                       
@@ -77,8 +77,8 @@ namespace Support
             /// not been read yet.
             /// </summary>
             internal Size BoxSize = Size.Empty;
-            internal Boolean CanMove = true;
-            internal Boolean MoveAllowed = true;
+            internal Boolean CanMoveX = true;
+            internal Boolean CanMoveY = true;
             internal List<SymmetricLayoutEngine.SymmetricVertex> Neighbors = new List<SymmetricLayoutEngine.SymmetricVertex>();
 
             public SymmetricVertex()
@@ -118,13 +118,13 @@ namespace Support
         
         private static double _mainDistance = 50.0;                             // Distance between nodes
         private static Size _mainMarginSizeTopLeft = new Size(20.0, 20.0);      // Margin value
-        private static Boolean _mainRandomDefaultAccepted = false;              // Random default start
+        private static Boolean _randomStart = false;              // Random default start
         /// <summary>
         /// When true, nodes that cannot move keep their position, as set by
         /// unmoveableNodesAccepted.
         /// </summary>
-        private static Boolean _mainLocationNodeAccepted = true;	            // Unmovable nodes
-        private static Boolean _mainSendCondition = false;                      // Event communication switch
+        private static Boolean _unmoveableNodesAccepted = true;	            // Unmovable nodes
+        private static Boolean _sendStepEvent = false;                      // Event communication switch
         
         /// <summary>
         /// Stays Rect.Empty: the layout neither sets nor reads it.
@@ -148,10 +148,10 @@ namespace Support
         private static double _minx;
         private static double _sumx;
         private static double _lastx;
-        private static double _ux;
-        private static double _vx;
+        private static double _shiftX;
+        private static double _shiftY;
         private static double _basicUnit;
-        private static double _stepOrNot;
+        private static double _step;
         private static double _starty;
         private static double _maxy;
         private static double _miny;
@@ -165,7 +165,7 @@ namespace Support
         /// Raised once per step when step events are on; it is static, so handlers stay attached
         /// across calls until they are removed.
         /// </summary>
-        public static event StepEventHandler Step2;
+        public static event StepEventHandler Step;
 
         /// <summary>
         /// Symmetric layout with the default distance and margins.
@@ -200,7 +200,7 @@ namespace Support
         /// <param name="marginSize">Margin size</param>
         /// <param name="unmoveableNodesAccepted">When true, a node that is not IsXMoveable (IsYMoveable) keeps its X (Y)</param>
         /// <param name="randomStart">When true, starts from random places instead of the current ones</param>
-        /// <param name="sendStepEvent">When true, raises Step2 after each step; a handler stops the layout with Cancel</param>
+        /// <param name="sendStepEvent">When true, raises Step after each step; a handler stops the layout with Cancel</param>
         internal static void DoGraph(AddFlow addflow, double distance, Size marginSize, Boolean unmoveableNodesAccepted, Boolean randomStart, Boolean sendStepEvent)
         {
             if (addflow == null)
@@ -211,9 +211,9 @@ namespace Support
 
             _mainDistance = distance;
             _mainMarginSizeTopLeft = marginSize;
-            _mainLocationNodeAccepted = unmoveableNodesAccepted;
-            _mainRandomDefaultAccepted = randomStart;
-            _mainSendCondition = sendStepEvent;
+            _unmoveableNodesAccepted = unmoveableNodesAccepted;
+            _randomStart = randomStart;
+            _sendStepEvent = sendStepEvent;
             _nodes = addflow.Items.OfType<Node>().ToList();
 
             SymmetricLayoutEngine.BuildGraph(addflow);
@@ -225,8 +225,8 @@ namespace Support
         }
 
         /// <summary>
-        /// One vertex per node, neighbours from the links (both directions, once). CanMove tells
-        /// whether X may change and MoveAllowed whether Y may change.
+        /// One vertex per node, neighbours from the links (both directions, once). CanMoveX tells
+        /// whether X may change and CanMoveY whether Y may change.
         /// </summary>
         private static void BuildGraph(AddFlow addflow)
         {
@@ -241,8 +241,8 @@ namespace Support
                 vertex.BoxSize = node.Size;
                 vertex.Location = node.Location;
                 vertex.Mass = 1.0;
-                vertex.CanMove = !_mainLocationNodeAccepted || node.IsXMoveable;
-                vertex.MoveAllowed = !_mainLocationNodeAccepted || node.IsYMoveable;
+                vertex.CanMoveX = !_unmoveableNodesAccepted || node.IsXMoveable;
+                vertex.CanMoveY = !_unmoveableNodesAccepted || node.IsYMoveable;
                 extent += Math.Max(node.Size.Width, node.Size.Height);
                 _realNodes.Add(vertex);
                 map[node] = vertex;
@@ -277,7 +277,7 @@ namespace Support
                 vertex.Displacement = 0.0;
                 vertex.Energy = 0.0;
             }
-            if (!_mainRandomDefaultAccepted)
+            if (!_randomStart)
                 return;
 
             if (_random == null)
@@ -317,9 +317,9 @@ namespace Support
                     vertex.Column = column;
                     double angle = _random.NextDouble() * 2.0 * Math.PI;
                     double radius = (layer + _random.NextDouble()) * BasicUnit;
-                    if (vertex.CanMove)
+                    if (vertex.CanMoveX)
                         vertex.Position.X = _startx + radius * Math.Cos(angle);
-                    if (vertex.MoveAllowed)
+                    if (vertex.CanMoveY)
                         vertex.Position.Y = _starty + radius * Math.Sin(angle);
                 }
             }
@@ -335,7 +335,7 @@ namespace Support
         {
             Int32 n = _realNodes.Count;
             Vector[] forces = new Vector[n];
-            _stepOrNot = MaxStep;
+            _step = MaxStep;
             double lastEnergy = double.MaxValue;
             for (_iterationCount = 0; _iterationCount < MaxIterations; _iterationCount++)
             {
@@ -369,12 +369,12 @@ namespace Support
                 {
                     SymmetricLayoutEngine.SymmetricVertex v = _realNodes[i];
                     Vector move = forces[i] * (SpringFactor / v.Mass);
-                    if (!v.CanMove)
+                    if (!v.CanMoveX)
                         move.X = 0.0;
-                    if (!v.MoveAllowed)
+                    if (!v.CanMoveY)
                         move.Y = 0.0;
-                    if (move.Length > _stepOrNot * UnitScale)
-                        move *= _stepOrNot * UnitScale / move.Length;
+                    if (move.Length > _step * UnitScale)
+                        move *= _step * UnitScale / move.Length;
                     v.Position += move;
                     v.Displacement = move.Length;
                     v.Energy = forces[i].LengthSquared;
@@ -382,15 +382,15 @@ namespace Support
                     largest = Math.Max(largest, v.Displacement);
                 }
                 if (energy < lastEnergy)
-                    _stepOrNot = Math.Min(MaxStep, _stepOrNot / DampingFactor);
+                    _step = Math.Min(MaxStep, _step / DampingFactor);
                 else
-                    _stepOrNot = Math.Max(MinStep, _stepOrNot * DampingFactor);
+                    _step = Math.Max(MinStep, _step * DampingFactor);
                 lastEnergy = energy;
 
-                if (_mainSendCondition && Step2 != null)
+                if (_sendStepEvent && Step != null)
                 {
                     StepEventArgs args = new StepEventArgs(_iterationCount);
-                    Step2(null, args);
+                    Step(null, args);
                     if (args.Cancel != null && args.Cancel.Cancel)
                         break;
                 }
@@ -406,7 +406,7 @@ namespace Support
         /// </summary>
         private static void WriteBack(AddFlow addflow)
         {
-            Boolean held = _realNodes.Any(v => !v.CanMove || !v.MoveAllowed);
+            Boolean held = _realNodes.Any(v => !v.CanMoveX || !v.CanMoveY);
             List<Node> nodes = new List<Node>();
             List<Rect> rects = new List<Rect>();
             _minx = double.MaxValue;
@@ -414,28 +414,28 @@ namespace Support
             foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
             {
                 Point location = new Point(vertex.Position.X * _basicUnit - vertex.BoxSize.Width / 2.0, vertex.Position.Y * _basicUnit - vertex.BoxSize.Height / 2.0);
-                if (!vertex.CanMove)
+                if (!vertex.CanMoveX)
                     location.X = vertex.Location.X;
-                if (!vertex.MoveAllowed)
+                if (!vertex.CanMoveY)
                     location.Y = vertex.Location.Y;
                 vertex.Location = location;
                 _minx = Math.Min(_minx, location.X);
                 _miny = Math.Min(_miny, location.Y);
             }
-            _ux = _mainMarginSizeTopLeft.Width - _minx;
-            _vx = _mainMarginSizeTopLeft.Height - _miny;
+            _shiftX = _mainMarginSizeTopLeft.Width - _minx;
+            _shiftY = _mainMarginSizeTopLeft.Height - _miny;
             if (held)
             {
-                _ux = Math.Max(0.0, _mainMarginSizeTopLeft.Width - _realNodes.Where(v => v.CanMove).Select(v => v.Location.X).DefaultIfEmpty(double.MaxValue).Min());
-                _vx = Math.Max(0.0, _mainMarginSizeTopLeft.Height - _realNodes.Where(v => v.MoveAllowed).Select(v => v.Location.Y).DefaultIfEmpty(double.MaxValue).Min());
+                _shiftX = Math.Max(0.0, _mainMarginSizeTopLeft.Width - _realNodes.Where(v => v.CanMoveX).Select(v => v.Location.X).DefaultIfEmpty(double.MaxValue).Min());
+                _shiftY = Math.Max(0.0, _mainMarginSizeTopLeft.Height - _realNodes.Where(v => v.CanMoveY).Select(v => v.Location.Y).DefaultIfEmpty(double.MaxValue).Min());
             }
             foreach (SymmetricLayoutEngine.SymmetricVertex vertex in _realNodes)
             {
                 Point location = vertex.Location;
-                if (vertex.CanMove)
-                    location.X += _ux;
-                if (vertex.MoveAllowed)
-                    location.Y += _vx;
+                if (vertex.CanMoveX)
+                    location.X += _shiftX;
+                if (vertex.CanMoveY)
+                    location.Y += _shiftY;
                 nodes.Add(vertex.Node);
                 rects.Add(new Rect(location, vertex.BoxSize));
             }
