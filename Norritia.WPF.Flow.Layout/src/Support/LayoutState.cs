@@ -260,7 +260,7 @@ namespace Support
         private static LayoutState.LayerBuilder _allLevelNodes = null;                  // all nodes on different levels
         private static List<LayoutState.VertexInfo> _acyclicInitialRoot = null;         // initial set of root nodes in acyclic digraph
 
-        private static double _unitLength;
+        private static double _layerOffset;
         private static LayoutState.LayerInfo[] _layers;
         private static LayoutState.VertexInfo[] _vertices;
         private static int[] _positions;
@@ -623,15 +623,15 @@ namespace Support
         /// </summary>
         private static void PlaceVertices()
         {
-            _unitLength = 0.0;
+            _layerOffset = 0.0;
             for (Int32 i = 0; i < _layerCount; i++)
             {
                 LayoutState.LayerInfo layer = _layers[i];
                 layer.Height = 0.0;
                 foreach (LayoutState.VertexInfo vertex in layer.Members)
                     layer.Height = Math.Max(layer.Height, vertex.BoxSize.Height);
-                layer.Offset = _unitLength;
-                _unitLength += layer.Height + _mainLayerDistance;
+                layer.Offset = _layerOffset;
+                _layerOffset += layer.Height + _mainLayerDistance;
                 double x = 0.0;
                 for (Int32 j = 0; j < layer.Members.Count; j++)
                 {

@@ -96,7 +96,7 @@ namespace Support
             internal Boolean IsReversed;
             internal Int32 Rank;
             internal List<OrthogonalLayout.GridVertex> Vertices = new List<OrthogonalLayout.GridVertex>();
-            internal List<OrthogonalLayout.GridEdge> Neighbors = new List<OrthogonalLayout.GridEdge>();
+            internal List<OrthogonalLayout.GridEdge> Segments = new List<OrthogonalLayout.GridEdge>();
             // Drawing points
             internal List<Point> Route = new List<Point>();
 
@@ -389,7 +389,7 @@ namespace Support
 
         /// <summary>
         /// Gives each edge that spans several rows a dummy vertex on each row between (its
-        /// Vertices), and splits it into one-row segments (its Neighbors) for the ordering.
+        /// Vertices), and splits it into one-row Segments for the ordering.
         /// </summary>
         private static void InsertDummies()
         {
@@ -429,7 +429,7 @@ namespace Support
                         previous.OutEdges.Add(segment);
                         next.InEdges.Add(segment);
                     }
-                    edge.Neighbors.Add(segment);
+                    edge.Segments.Add(segment);
                     previous = next;
                 }
             }
@@ -530,7 +530,7 @@ namespace Support
                 gaps[row] = new List<OrthogonalLayout.GridEdge>();
             foreach (OrthogonalLayout.GridEdge edge in _edges)
             {
-                foreach (OrthogonalLayout.GridEdge segment in edge.Neighbors)
+                foreach (OrthogonalLayout.GridEdge segment in edge.Segments)
                 {
                     if (segment.Source.Column != segment.Target.Column)
                     {
@@ -604,7 +604,7 @@ namespace Support
             foreach (OrthogonalLayout.GridEdge edge in _edges)
             {
                 edge.Route = new List<Point>();
-                foreach (OrthogonalLayout.GridEdge segment in edge.Neighbors)
+                foreach (OrthogonalLayout.GridEdge segment in edge.Segments)
                 {
                     if (!lines.ContainsKey(segment))
                         continue;
