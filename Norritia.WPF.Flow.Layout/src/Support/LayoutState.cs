@@ -241,13 +241,13 @@ namespace Support
         /// These statics hold the settings of the last call and are overwritten on each layout.
         /// </summary>
         private static Orientation _orientation = Orientation.North;		                // orientation value
-        private static Size _mainMarginSizeTop = new Size(20.0, 20.0);                      // top margin size
-        private static double _mainDistance = 50.0;                                         // distance between nodes
-        private static double _mainLayerDistance = 50.0;                                    // distance between layers
+        private static Size _mainMarginSizeTop = new Size(DefaultMarginSize, DefaultMarginSize); // top margin size
+        private static double _mainDistance = DefaultVertexDistance;                        // distance between nodes
+        private static double _mainLayerDistance = DefaultLayerDistance;                    // distance between layers
         /// <summary>
         /// A value of 0 is the default layer width.
         /// </summary>
-        private static Int32 _mainLayerWidth = 0;                                           // routing control
+        private static Int32 _mainLayerWidth = DefaultLayerWidth;                           // routing control
         private static string _logFile = "AddFlowEng.log";                                  // log file location
 		
         // Local variable

@@ -141,9 +141,9 @@ namespace Support
         /// The grid cell size; positions are whole multiples of it. For example, column 3 at a
         /// width of 20 starts at x 60.
         /// </summary>
-        private static Size _gridSize = new Size(20.0, 20.0);                   // grid size
-        private static Int32 _nodeSizeRatio = 50;                               // node size ratio
-        private static Size _mainMarginSizeTopLeft = new Size(20.0, 20.0);      // Margin value
+        private static Size _gridSize = new Size(DefaultGridSize, DefaultGridSize); // grid size
+        private static Int32 _nodeSizeRatio = DefaultNodeSizeRatio;             // node size ratio
+        private static Size _mainMarginSizeTopLeft = new Size(DefaultMarginSize, DefaultMarginSize); // Margin value
 
         // Local value
         private static List<OrthogonalLayout.GridVertex> _realNodes = new List<OrthogonalLayout.GridVertex>();
@@ -152,7 +152,7 @@ namespace Support
         /// </summary>
         private static List<OrthogonalLayout.GridVertex> _virtualNodes = new List<OrthogonalLayout.GridVertex>();
 
-        static Size _stretchSize = new Size(20.0, 20.0);                        // Stretch value
+        static Size _stretchSize = new Size(DefaultStretchSize, DefaultStretchSize); // Stretch value
         
         static OrthogonalLayout.GridLayerBuilder _levels = null;				// all levels
         static List<OrthogonalLayout.GridVertex> _acyclicRoots = null;          // Initial acyclic root nodes

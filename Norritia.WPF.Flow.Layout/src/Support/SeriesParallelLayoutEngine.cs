@@ -90,9 +90,9 @@ namespace Support
         // Layout parameters
         private static SPDrawingStyle _drawingStyle = SPDrawingStyle.BusOrthogonalDrawing;
         private static Orientation _orientation = Orientation.North;
-        private static double _layerDistance = 50.0;
-        private static double _vertexDistance = 50.0;
-        private static Size _marginSize = new Size(20.0, 20.0);
+        private static double _layerDistance = DefaultLayerDistance;
+        private static double _vertexDistance = DefaultVertexDistance;
+        private static Size _marginSize = new Size(DefaultMarginSize, DefaultMarginSize);
 
         // Local variable
         private static List<SeriesParallelLayoutEngine.SPVertex> _vertices = new List<SeriesParallelLayoutEngine.SPVertex>();

@@ -116,15 +116,15 @@ namespace Support
         
         private static IEnumerable<Node> _nodes = null;                         // node collection
         
-        private static double _mainDistance = 50.0;                             // Distance between nodes
-        private static Size _mainMarginSizeTopLeft = new Size(20.0, 20.0);      // Margin value
-        private static Boolean _randomStart = false;              // Random default start
+        private static double _mainDistance = DefaultDistance;                  // Distance between nodes
+        private static Size _mainMarginSizeTopLeft = new Size(DefaultMarginSize, DefaultMarginSize); // Margin value
+        private static Boolean _randomStart = false;                            // Random default start
         /// <summary>
         /// When true, nodes that cannot move keep their position, as set by
         /// unmoveableNodesAccepted.
         /// </summary>
-        private static Boolean _unmoveableNodesAccepted = true;	            // Unmovable nodes
-        private static Boolean _sendStepEvent = false;                      // Event communication switch
+        private static Boolean _unmoveableNodesAccepted = true;                 // Unmovable nodes
+        private static Boolean _sendStepEvent = false;                          // Event communication switch
         
         /// <summary>
         /// Stays Rect.Empty: the layout neither sets nor reads it.

@@ -52,9 +52,9 @@ namespace Support
         // Layout parameters
         private static Orientation _orientation = Orientation.North;
         private static TreeDrawingStyle _drawingStyle = TreeDrawingStyle.Layered;
-        private static double _layerDistance = 50.0;
-        private static double _vertexDistance = 50.0;
-        private static Size _marginSize = new Size(20.0, 20.0);
+        private static double _layerDistance = DefaultLayerDistance;
+        private static double _vertexDistance = DefaultVertexDistance;
+        private static Size _marginSize = new Size(DefaultMarginSize, DefaultMarginSize);
 
         // Local variable
         private static List<TreeLayoutEngine.TreeVertex> _vertices = new List<TreeLayoutEngine.TreeVertex>();
