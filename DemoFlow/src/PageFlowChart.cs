@@ -15,14 +15,14 @@ namespace DemoFlow
 {
 	public partial class PageFlowChart: UserControl
 	{
-		System.Windows.Media.Effects.DropShadowEffect dse;
+		System.Windows.Media.Effects.DropShadowEffect shadowEffect;
 
 		public PageFlowChart() {
 			// The shadow must exist before CreateDiagram, whose AddNode calls may raise
 			// NodeCreated. One effect instance is shared by every node.
-			dse = new System.Windows.Media.Effects.DropShadowEffect();
-			dse.Color = Colors.Gray;
-			dse.Direction = -45;
+			shadowEffect = new System.Windows.Media.Effects.DropShadowEffect();
+			shadowEffect.Color = Colors.Gray;
+			shadowEffect.Direction = -45;
 
 			// Required to initialize variables
 			InitializeComponent();
@@ -78,7 +78,7 @@ namespace DemoFlow
 
 		private void addflow_NodeCreated(object sender, NodeCreatedEventArgs e) {
 			// Gives each created node the shared gray drop shadow.
-			e.Node.Effect = dse;
+			e.Node.Effect = shadowEffect;
 		}
 
 		private void CreateDiagram() {

@@ -18,9 +18,9 @@ namespace DemoFlow
             // One shared shadow instance is created before InitializeComponent so every node
             // created afterwards, including those from CreateDiagram, can reuse it through
             // addflow_NodeCreated.
-            dse = new DropShadowEffect();
-            dse.Color = Colors.Gray;
-            dse.Direction = -45;
+            shadowEffect = new DropShadowEffect();
+            shadowEffect.Color = Colors.Gray;
+            shadowEffect.Direction = -45;
 
             InitializeComponent();
             CreateDiagram();
@@ -97,7 +97,7 @@ namespace DemoFlow
 
         private void addflow_NodeCreated(object sender, Norritia.Silverlight.Flow.NodeCreatedEventArgs e)
         {
-            e.Node.Effect = dse;
+            e.Node.Effect = shadowEffect;
         }
 
         private void addflow_SelectionChanged(object sender, Norritia.Silverlight.Flow.SelectionChangedEventArgs e)
@@ -326,7 +326,7 @@ namespace DemoFlow
             addflow.AddLink(nodes[14], nodes[13]);
         }
 
-        private DropShadowEffect dse;
+        private DropShadowEffect shadowEffect;
         private Popup popup = new Popup();
     }
 }

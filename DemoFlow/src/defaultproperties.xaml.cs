@@ -13,17 +13,17 @@ namespace DemoFlow
 		/// One effect instance is shared by all three node visuals, so changing it changes every
 		/// shadow.
 		/// </summary>
-		DropShadowEffect dse;
+		DropShadowEffect shadowEffect;
 
 		public DefaultProperties()
 		{
 			InitializeComponent();
 			this.Loaded += new RoutedEventHandler(DefaultProperties_Loaded);
-			dse = new DropShadowEffect();
-			dse.Color = Colors.Silver;
+			shadowEffect = new DropShadowEffect();
+			shadowEffect.Color = Colors.Silver;
 			// The angle is in degrees, counter-clockwise from the right, so 45 casts the shadow up
 			// and to the right.
-			dse.Direction = 45;
+			shadowEffect.Direction = 45;
 		}
 
 		private void DefaultProperties_Loaded(object sender, RoutedEventArgs e)
@@ -77,9 +77,9 @@ namespace DemoFlow
 			addflow.AddCaption(caption);
 
 			// shadow effect in diagram elements
-			node1.Visual.Effect = dse;
-			node2.Visual.Effect = dse;
-			node3.Visual.Effect = dse;
+			node1.Visual.Effect = shadowEffect;
+			node2.Visual.Effect = shadowEffect;
+			node3.Visual.Effect = shadowEffect;
 		}
 	}
 }

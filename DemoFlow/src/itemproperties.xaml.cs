@@ -14,7 +14,7 @@ namespace DemoFlow
         /// <summary>
         /// Node effect
         /// </summary>
-        private DropShadowEffect dse;
+        private DropShadowEffect shadowEffect;
         
         /// <summary>
         /// Constructor.
@@ -28,9 +28,9 @@ namespace DemoFlow
             this.Loaded += this.ItemProperties_Loaded;
 
             // One effect instance is shared by all three nodes.
-            this.dse = new DropShadowEffect();
-            this.dse.Color = Colors.Silver;
-            this.dse.Direction = 45;
+            this.shadowEffect = new DropShadowEffect();
+            this.shadowEffect.Color = Colors.Silver;
+            this.shadowEffect.Direction = 45;
         }
 
         /// <summary>
@@ -97,9 +97,9 @@ namespace DemoFlow
 
             // Visual is used only after AddNode, since the nodes receive their visuals once they
             // are in the diagram.
-            n1.Visual.Effect = this.dse;
-            n2.Visual.Effect = this.dse;
-            n3.Visual.Effect = this.dse;
+            n1.Visual.Effect = this.shadowEffect;
+            n2.Visual.Effect = this.shadowEffect;
+            n3.Visual.Effect = this.shadowEffect;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace DemoFlow {
         /// <summary>
         /// One shared shadow instance is assigned to all three nodes in CreateDiagram.
         /// </summary>
-        System.Windows.Media.Effects.DropShadowEffect dse;
+        System.Windows.Media.Effects.DropShadowEffect shadowEffect;
 
         public StretchingLinks() {
             InitializeComponent();
@@ -21,9 +21,9 @@ namespace DemoFlow {
             // markup exists and is in the visual tree.
             Loaded += StretchingLinks_Loaded;
 
-            dse = new System.Windows.Media.Effects.DropShadowEffect();
-            dse.Color = Colors.Silver;
-            dse.Direction = 45;
+            shadowEffect = new System.Windows.Media.Effects.DropShadowEffect();
+            shadowEffect.Color = Colors.Silver;
+            shadowEffect.Direction = 45;
         }
 
         /// <summary>
@@ -88,9 +88,9 @@ namespace DemoFlow {
             l2.SetPoint(new System.Windows.Point(420, 50), 2);
 
             //effect
-            n1.Visual.Effect = dse;
-            n2.Visual.Effect = dse;
-            n3.Visual.Effect = dse;
+            n1.Visual.Effect = shadowEffect;
+            n2.Visual.Effect = shadowEffect;
+            n3.Visual.Effect = shadowEffect;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace DemoFlow
 	    /// <summary>
 	    /// One shadow instance is shared by every node that sets it.
 	    /// </summary>
-	    DropShadowEffect dse;
+	    DropShadowEffect shadowEffect;
 		/// <summary>
 		/// Value-change notifications for IsStretching and IsResizing. The descriptors keep a
 		/// watched control alive, so the handlers are attached only while the page is loaded.
@@ -34,10 +34,10 @@ namespace DemoFlow
 		{
 			InitializeComponent();
 
-		    dse = new DropShadowEffect ();
-		    dse.Color = Colors.LightBlue;
-		    dse.ShadowDepth = 8;
-		    dse.Direction = -45;
+		    shadowEffect = new DropShadowEffect ();
+		    shadowEffect.Color = Colors.LightBlue;
+		    shadowEffect.ShadowDepth = 8;
+		    shadowEffect.Direction = -45;
 			
 			// AddFlow raises no event for these properties, so value-change notifications on the
 			// dependency properties are used instead.
@@ -144,7 +144,7 @@ namespace DemoFlow
 			node.TextPosition = TextPosition.RightMiddle;
 			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = phoneIcon.Source;
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 			
 			node = new Node (98, 105, 30, 30, "and", addflow);
@@ -157,17 +157,17 @@ namespace DemoFlow
 		
 			node = new Node (7, 219, 74, 35, "Inventory Check", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 					
 			node = new Node (138, 180, 85, 31, "Compile Reference", addflow);
  			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 						
 			node = new Node (138, 264, 85, 29, "Evaluate Reference", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 					
 			node = new Node (164, 320, 32, 32, "or", addflow);
@@ -183,12 +183,12 @@ namespace DemoFlow
 	
 			node = new Node (70, 375, 77, 35, "Order Evaluation", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 			
 			node = new Node (2, 485, 100, 50, "Letter of regret", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			node.TextPosition = TextPosition.RightMiddle;
 			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = mailIcon.Source;
@@ -196,12 +196,12 @@ namespace DemoFlow
 									
 			node = new Node (134, 495, 79, 26, "Billing", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 						
 			node = new Node (135, 554, 78, 25, "Shipping", addflow);
 			node.Fill = Brushes.Gold;						 
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 						
 			node = new Node (92, 667, 74, 61, "Archive", addflow);
@@ -211,7 +211,7 @@ namespace DemoFlow
 			node.TextPosition = TextPosition.RightMiddle;
 			node.ImagePosition = ImagePosition.LeftMiddle;
 			node.Image = archiveIcon.Source;
-			node.Visual.Effect = dse;
+			node.Visual.Effect = shadowEffect;
 			addflow.AddNode (node);
 			
 			// The model is changed here, so only the staff-role nodes below get a black dashed
