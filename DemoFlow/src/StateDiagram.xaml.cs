@@ -27,15 +27,15 @@ namespace DemoFlow
 			// IsStretching and IsResizing as dependency properties without change events. Each
 			// handler runs once when the drag starts and again when it ends. The descriptors keep
 			// a watched control alive, so the handlers are attached only while the page is loaded.
-			dpd = DependencyPropertyDescriptor.FromProperty(AddFlow.IsStretchingProperty, typeof(AddFlow));
-			dpdr = DependencyPropertyDescriptor.FromProperty(AddFlow.IsResizingProperty, typeof(AddFlow));
+			stretchingDescriptor = DependencyPropertyDescriptor.FromProperty(AddFlow.IsStretchingProperty, typeof(AddFlow));
+			resizingDescriptor = DependencyPropertyDescriptor.FromProperty(AddFlow.IsResizingProperty, typeof(AddFlow));
 			
 			// Content is built on Loaded rather than in the constructor, so the control is in the
 			// visual tree before nodes are added.
 			Loaded += StateDiagram_Loaded;
 			Unloaded += StateDiagram_Unloaded;
 		}
-		private DependencyPropertyDescriptor dpd, dpdr;
+		private DependencyPropertyDescriptor stretchingDescriptor, resizingDescriptor;
 		#endregion
 	
 		
@@ -44,16 +44,16 @@ namespace DemoFlow
 		{
 			// FromProperty can return null, so the handler is only attached when a descriptor
 			// exists.
-			if (dpd != null) dpd.AddValueChanged(addflow, IsStretchingChanged);
-			if (dpdr != null) dpdr.AddValueChanged(addflow, IsResizingChanged);
+			if (stretchingDescriptor != null) stretchingDescriptor.AddValueChanged(addflow, IsStretchingChanged);
+			if (resizingDescriptor != null) resizingDescriptor.AddValueChanged(addflow, IsResizingChanged);
 			// create diagram content programmaticaly
 			CreateDiagram(addflow);
 		}
 		
 		private void StateDiagram_Unloaded(object sender, RoutedEventArgs e)
 		{
-			if (dpd != null) dpd.RemoveValueChanged(addflow, IsStretchingChanged);
-			if (dpdr != null) dpdr.RemoveValueChanged(addflow, IsResizingChanged);
+			if (stretchingDescriptor != null) stretchingDescriptor.RemoveValueChanged(addflow, IsStretchingChanged);
+			if (resizingDescriptor != null) resizingDescriptor.RemoveValueChanged(addflow, IsResizingChanged);
 		}
 	
 	
@@ -76,8 +76,8 @@ namespace DemoFlow
 		
 		
 		/// <summary>
-		/// A stretched link is drawn pale violet red during the drag and goes back to the model
-		/// stroke afterwards. Only the first selected item is checked, and nothing changes when
+		/// A stretched link is drawn pale violet red during the drag and gets its own stroke back
+		/// afterwards. Only the first selected item is checked, and nothing changes when
 		/// that item is a node.
 		/// </summary>
 		private void IsStretchingChanged(object sender, EventArgs args)

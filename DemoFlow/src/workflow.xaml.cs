@@ -23,7 +23,7 @@ namespace DemoFlow
 		/// Value-change notifications for IsStretching and IsResizing. The descriptors keep a
 		/// watched control alive, so the handlers are attached only while the page is loaded.
 		/// </summary>
-		DependencyPropertyDescriptor dpd, dpd2;
+		DependencyPropertyDescriptor stretchingDescriptor, resizingDescriptor;
 		/// <summary>
 		/// The strokes that the items being stretched or resized had before they turned red.
 		/// </summary>
@@ -41,8 +41,8 @@ namespace DemoFlow
 			
 			// AddFlow raises no event for these properties, so value-change notifications on the
 			// dependency properties are used instead.
-			dpd = DependencyPropertyDescriptor.FromProperty (AddFlow.IsStretchingProperty, typeof (AddFlow));
-			dpd2 = DependencyPropertyDescriptor.FromProperty (AddFlow.IsResizingProperty, typeof (AddFlow));
+			stretchingDescriptor = DependencyPropertyDescriptor.FromProperty (AddFlow.IsStretchingProperty, typeof (AddFlow));
+			resizingDescriptor = DependencyPropertyDescriptor.FromProperty (AddFlow.IsResizingProperty, typeof (AddFlow));
 		    
 		    Loaded += WorkFlow_Loaded;
 		    Unloaded += WorkFlow_Unloaded;
@@ -50,19 +50,19 @@ namespace DemoFlow
 
 		void WorkFlow_Loaded (object sender, RoutedEventArgs e)
 		{
-			if (dpd != null) 
-				dpd.AddValueChanged (addflow, IsStretchingChanged);
-			if (dpd2 != null) 
-				dpd2.AddValueChanged (addflow, IsResizingChanged);
+			if (stretchingDescriptor != null) 
+				stretchingDescriptor.AddValueChanged (addflow, IsStretchingChanged);
+			if (resizingDescriptor != null) 
+				resizingDescriptor.AddValueChanged (addflow, IsResizingChanged);
 			CreateDiagram (addflow);
 		}
 
 		void WorkFlow_Unloaded (object sender, RoutedEventArgs e)
 		{
-			if (dpd != null) 
-				dpd.RemoveValueChanged (addflow, IsStretchingChanged);
-			if (dpd2 != null) 
-				dpd2.RemoveValueChanged (addflow, IsResizingChanged);
+			if (stretchingDescriptor != null) 
+				stretchingDescriptor.RemoveValueChanged (addflow, IsStretchingChanged);
+			if (resizingDescriptor != null) 
+				resizingDescriptor.RemoveValueChanged (addflow, IsResizingChanged);
 		}
 		
 		/// <summary>
