@@ -521,17 +521,17 @@ namespace Norritia.AlgoFlow
       {
         // The local value is saved as read, so End can put back exactly what was set, including no
         // local value at all.
-        Vertex dummy = new Vertex();
-        dummy.Tag = (object)node.ReadLocalValue(FrameworkElement.TagProperty);
-        node.SetValue(FrameworkElement.TagProperty, dummy);
+        Vertex vertex = new Vertex();
+        vertex.Tag = node.ReadLocalValue(FrameworkElement.TagProperty);
+        node.SetValue(FrameworkElement.TagProperty, vertex);
       }
 
       // save tag of links
       foreach (Link link in links)
       {
-        Edge dummy = new Edge();
-        dummy.Tag = (object)link.ReadLocalValue(FrameworkElement.TagProperty);
-        link.SetValue(FrameworkElement.TagProperty, dummy);
+        Edge edge = new Edge();
+        edge.Tag = link.ReadLocalValue(FrameworkElement.TagProperty);
+        link.SetValue(FrameworkElement.TagProperty, edge);
       }
     }
 
@@ -547,15 +547,15 @@ namespace Norritia.AlgoFlow
       {
         // End must get the same nodes and links that Begin was given; an item not prepared by
         // Begin throws on this cast.
-        Vertex dummy = (Vertex)node.ReadLocalValue(FrameworkElement.TagProperty);
-        node.SetValue(FrameworkElement.TagProperty, dummy.Tag);
+        Vertex vertex = (Vertex)node.ReadLocalValue(FrameworkElement.TagProperty);
+        node.SetValue(FrameworkElement.TagProperty, vertex.Tag);
       }
 
       // return tag of link
       foreach (Link link in links)
       {
-        Edge dummy = (Edge)link.ReadLocalValue(FrameworkElement.TagProperty);
-        link.SetValue(FrameworkElement.TagProperty, dummy.Tag);
+        Edge edge = (Edge)link.ReadLocalValue(FrameworkElement.TagProperty);
+        link.SetValue(FrameworkElement.TagProperty, edge.Tag);
       }
     }
 
@@ -721,26 +721,26 @@ namespace Norritia.AlgoFlow
         if (link.Org != link.Dst && !GetIsVisited(link))
         {
           SetIsVisited(link, true);
-          Node parentNode;
+          Node otherNode;
 
           // find the other node of link
           if (link.Org == node)
           {
-            parentNode = link.Dst;
+            otherNode = link.Dst;
           }
           else
           {
-            parentNode = link.Org;
+            otherNode = link.Org;
           }
 
           // visited check
-          if (GetIsVisited(parentNode))
+          if (GetIsVisited(otherNode))
           {
             isCycle = true;
           }
           else
           {
-            isCycle = VisitIsAcyclicGraph(parentNode);
+            isCycle = VisitIsAcyclicGraph(otherNode);
           }
 
           if (isCycle)
@@ -816,11 +816,11 @@ namespace Norritia.AlgoFlow
           // link is not a self-loop and not visited
           SetIsVisited(link, true);
 
-          Node parentNode = link.Dst;
+          Node otherNode = link.Dst;
           // if the node is not visited, visit the next node
-          if (!GetIsVisited(parentNode))
+          if (!GetIsVisited(otherNode))
           {
-            VisitIsCycleDirected(parentNode, ref postOrderNumber);
+            VisitIsCycleDirected(otherNode, ref postOrderNumber);
           }
         }
       }
@@ -857,19 +857,19 @@ namespace Norritia.AlgoFlow
         if (link.Org != link.Dst && !GetIsVisited(link))
         {
           SetIsVisited(link, true);
-          Node parentNode;
+          Node otherNode;
           if (link.Org == node)
           {
-            parentNode = link.Dst;
+            otherNode = link.Dst;
           }
           else
           {
-            parentNode = link.Org;
+            otherNode = link.Org;
           }
           // not visited nodes, call next Node visit
-          if (!GetIsVisited(parentNode))
+          if (!GetIsVisited(otherNode))
           {
-            VisitConnectedPart(connectedNodes, parentNode);
+            VisitConnectedPart(connectedNodes, otherNode);
           }
         }
       }
@@ -932,18 +932,18 @@ namespace Norritia.AlgoFlow
         // stop the recursion.
         if (link.Org != link.Dst)
         {
-          Node parentNode;
+          Node otherNode;
           if (link.Org == node)
           {
-            parentNode = link.Dst;
+            otherNode = link.Dst;
           }
           else
           {
-            parentNode = link.Org;
+            otherNode = link.Org;
           }
-          if (!GetIsVisited(parentNode))
+          if (!GetIsVisited(otherNode))
           {
-            VisitSeparateConnectedParts(parentNode, connectedPartCount, ref visitedCount);
+            VisitSeparateConnectedParts(otherNode, connectedPartCount, ref visitedCount);
           }
         }
       }
@@ -999,23 +999,23 @@ namespace Norritia.AlgoFlow
       {
         if (link.Org != link.Dst)
         {
-          Node parentNode;
+          Node otherNode;
           if (link.Org == node)
           {
-            parentNode = link.Dst;
+            otherNode = link.Dst;
           }
           else
           {
-            parentNode = link.Org;
+            otherNode = link.Org;
           }
           // VisitOrder 0 marks an unvisited node, which is why ResetVisitOrder runs before the
           // search and why the counter is incremented before the first number is given, so numbers
           // start at 1.
-          if (GetVisitOrder(parentNode) == 0)
+          if (GetVisitOrder(otherNode) == 0)
           {
             // count the child node
             childrenCount++;
-            int visitOrder = VisitArticulation(parentNode, ref visitedCount, articulationNodes, isRoot);
+            int visitOrder = VisitArticulation(otherNode, ref visitedCount, articulationNodes, isRoot);
 
             // keep the minimum value
             if (visitOrder < lowestVisitOrder)
@@ -1035,11 +1035,11 @@ namespace Norritia.AlgoFlow
           }
           else
           {
-            // 'parent node' has already been visited, so 'link' is a backward link
-            // set the minimum value if the 'parent node' is the minimum value
-            if (GetVisitOrder(parentNode) < lowestVisitOrder)
+            // 'other node' has already been visited, so 'link' is a backward link
+            // set the minimum value if the 'other node' is the minimum value
+            if (GetVisitOrder(otherNode) < lowestVisitOrder)
             {
-              lowestVisitOrder = GetVisitOrder(parentNode);
+              lowestVisitOrder = GetVisitOrder(otherNode);
             }
           }
         }
@@ -1106,20 +1106,20 @@ namespace Norritia.AlgoFlow
       {
         if (link.Org != link.Dst)
         {
-          Node parentNode;
+          Node otherNode;
           if (link.Org == node)
           {
-            parentNode = link.Dst;
+            otherNode = link.Dst;
           }
           else
           {
-            parentNode = link.Org;
+            otherNode = link.Org;
           }
           // Articulation points block the search, so each part holds the non-articulation nodes
           // connected without passing through one of them.
-          if (!GetIsVisited(parentNode) && !GetIsArticulation(parentNode))
+          if (!GetIsVisited(otherNode) && !GetIsArticulation(otherNode))
           {
-            VisitSeparateBiconnectedParts(parentNode, ref biconnectedPartCount, ref visitedCount);
+            VisitSeparateBiconnectedParts(otherNode, ref biconnectedPartCount, ref visitedCount);
           }
         }
       }
@@ -1167,20 +1167,20 @@ namespace Norritia.AlgoFlow
         for (int i = 0; i < compareLinks.Count; i++)
         {
           Link link = compareLinks[i];
-          Node node0;
-          // A link in the list has at least one marked end; node0 is the end across from a marked
+          Node farNode;
+          // A link in the list has at least one marked end; farNode is the end across from a marked
           // end.
           if (GetIsMarked(link.Org))
           {
-            node0 = link.Dst;
+            farNode = link.Dst;
           }
           else
           {
-            node0 = link.Org;
+            farNode = link.Org;
           }
 
           // delete in the finished node
-          if (GetIsMarked(node0))
+          if (GetIsMarked(farNode))
           {
             compareLinks.RemoveAt(i);
             i--;
@@ -1194,7 +1194,7 @@ namespace Norritia.AlgoFlow
             minCost = GetCost(link);
             // node carries the far end of the cheapest link so far; it becomes the node whose
             // links are added next round.
-            node = node0;
+            node = farNode;
           }
         }
 
@@ -1231,8 +1231,8 @@ namespace Norritia.AlgoFlow
       ResetDist(nodes);
       ResetStatus(nodes);
       ResetInLink(nodes);
-      List<Node> botNowInList = new List<Node>();
-      botNowInList.Add(root);
+      List<Node> listedNodes = new List<Node>();
+      listedNodes.Add(root);
       SetDist(root, 0);
       // The root keeps a null input link, which is how it is told apart in the final pass.
       SetInLink(root, null);
@@ -1240,59 +1240,59 @@ namespace Norritia.AlgoFlow
 
       // Dijkstra's method: each round takes the listed node with the lowest distance and settles
       // it. Costs are assumed non-negative, since a settled node is never changed again.
-      while (botNowInList.Count > 0)
+      while (listedNodes.Count > 0)
       {
         int minDist = int.MaxValue;
         int min = -1;
-        for (int i = 0; i < botNowInList.Count; i++)
+        for (int i = 0; i < listedNodes.Count; i++)
         {
-          dist = GetDist(botNowInList[i]);
+          dist = GetDist(listedNodes[i]);
           if (dist < minDist)
           {
             min = i;
             minDist = dist;
           }
         }
-        Node botMin = botNowInList[min];
-        botNowInList.RemoveAt(min);
+        Node nearestNode = listedNodes[min];
+        listedNodes.RemoveAt(min);
         // NowInList here marks the node as settled because it is no longer in the list; later
         // links to it fall through both branches below and never change its distance.
-        SetStatus(botMin, ShortedPathStatus.NowInList);
+        SetStatus(nearestNode, ShortedPathStatus.NowInList);
 
         // Update the distance of the nodes connected to the nearest node
-        foreach (Link link in botMin.Links)
+        foreach (Link link in nearestNode.Links)
         {
           if (link.Org != link.Dst)
           {
             // obtain a node connected to a link
-            Node botNext;
-            if (link.Org == botMin)
+            Node nextNode;
+            if (link.Org == nearestNode)
             {
-              botNext = link.Dst;
+              nextNode = link.Dst;
             }
             else
             {
-              botNext = link.Org;
+              nextNode = link.Org;
             }
             // A node reached the first time gets the distance through this link and the link as
             // its input link.
-            if (GetStatus(botNext) == ShortedPathStatus.NotInList)
+            if (GetStatus(nextNode) == ShortedPathStatus.NotInList)
             {
               // The status check before adding keeps each node in the list at most once.
-              botNowInList.Add(botNext);
-              SetStatus(botNext, ShortedPathStatus.NowInList);
-              SetDist(botNext, minDist + GetCost(link));
-              SetInLink(botNext, link);
+              listedNodes.Add(nextNode);
+              SetStatus(nextNode, ShortedPathStatus.NowInList);
+              SetDist(nextNode, minDist + GetCost(link));
+              SetInLink(nextNode, link);
             }
-            else if (GetStatus(botNext) == ShortedPathStatus.NowInList)
+            else if (GetStatus(nextNode) == ShortedPathStatus.NowInList)
             {
-              // For example, botMin at distance 4 and a link of cost 3 give 7; a node listed at 9
-              // is lowered to 7 and its input link replaced.
+              // For example, nearestNode at distance 4 and a link of cost 3 give 7; a node listed at
+              // 9 is lowered to 7 and its input link replaced.
               dist = minDist + GetCost(link);
-              if (dist < GetDist(botNext))
+              if (dist < GetDist(nextNode))
               {
-                SetDist(botNext, dist);
-                SetInLink(botNext, link);
+                SetDist(nextNode, dist);
+                SetInLink(nextNode, link);
               }
             }
           }
