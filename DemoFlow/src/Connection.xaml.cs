@@ -26,7 +26,7 @@ namespace DemoFlow
         /// <summary>
         /// Brushes used to color the parts
         /// </summary>
-        private Brush[] aBrush = new Brush[] { Brushes.Yellow, Brushes.LightSkyBlue, Brushes.Coral, Brushes.GreenYellow, Brushes.Khaki, Brushes.Navy, Brushes.Gold };
+        private Brush[] partBrushes = new Brush[] { Brushes.Yellow, Brushes.LightSkyBlue, Brushes.Coral, Brushes.GreenYellow, Brushes.Khaki, Brushes.Navy, Brushes.Gold };
 
         /// <summary>
         /// Constructor
@@ -42,7 +42,7 @@ namespace DemoFlow
             this.fillBrush = (Brush)XamlReader.Load(XmlReader.Create(new StringReader(@"<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'><LinearGradientBrush.GradientStops><GradientStop Color='White' Offset='0' /><GradientStop Color='Red' Offset='1' /></LinearGradientBrush.GradientStops></LinearGradientBrush>")));
 
             // Apply template
-            (this.addflow as FrameworkElement).ApplyTemplate();
+            this.addflow.ApplyTemplate();
 
             // Create the diagram
             this.CreateDiagram(this.addflow);
@@ -148,11 +148,11 @@ namespace DemoFlow
             Connect.Begin(nodes, links);
             // With several nodes selected, the connected parts of all of them are highlighted
             // together.
-            IEnumerable<Node> slns = this.addflow.SelectedItems.OfType<Node>();
-            foreach (Node nsln in slns)
+            IEnumerable<Node> selectedNodes = this.addflow.SelectedItems.OfType<Node>();
+            foreach (Node selectedNode in selectedNodes)
             {
-                List<Node> path = Connect.GetConnectedPart(nodes, nsln);
-                foreach (Node nd in path)
+                List<Node> connectedNodes = Connect.GetConnectedPart(nodes, selectedNode);
+                foreach (Node nd in connectedNodes)
                 {
                     nd.Fill = this.fillBrush;
                     nd.Stroke = Brushes.Red;
@@ -183,7 +183,7 @@ namespace DemoFlow
 
                 // Only seven brushes exist (indices 0–6). Part 7 and above fall back to silver, so
                 // different parts can share that colour.
-                nd.Fill = part < this.aBrush.Length ? this.aBrush[part] : Brushes.Silver;
+                nd.Fill = part < this.partBrushes.Length ? this.partBrushes[part] : Brushes.Silver;
             }
 
             Connect.End(nodes, links);
@@ -204,9 +204,9 @@ namespace DemoFlow
 
             // Articulation points are nodes whose removal would split their part. In the sample
             // these include 0 and 11.
-            List<Node> arp = Connect.GetArticulationPoints(nodes);
+            List<Node> articulationPoints = Connect.GetArticulationPoints(nodes);
 
-            foreach (Node nd in arp)
+            foreach (Node nd in articulationPoints)
             {
                 nd.Fill = this.fillBrush;
                 nd.Stroke = Brushes.Red;
@@ -236,7 +236,7 @@ namespace DemoFlow
 
                 // The same seven-brush rule applies: biconnected part 7 and above are drawn in
                 // silver.
-                nd.Fill = part < this.aBrush.Length ? this.aBrush[part] : Brushes.Silver;
+                nd.Fill = part < this.partBrushes.Length ? this.partBrushes[part] : Brushes.Silver;
             }
 
             Connect.End(nodes, links);

@@ -22,7 +22,7 @@ namespace DemoFlow
             this.InitializeComponent();
 
             // Apply template
-            (this.addflow as FrameworkElement).ApplyTemplate();
+            this.addflow.ApplyTemplate();
 
             // Create the diagram
             this.CreateDiagram(addflow);

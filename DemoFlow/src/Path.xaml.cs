@@ -31,7 +31,7 @@ namespace DemoFlow
             this.ValidateSomeButtons();
 
             // Apply template
-            (this.addflow as FrameworkElement).ApplyTemplate();
+            this.addflow.ApplyTemplate();
 
             // Create the diagram
             this.CreateDiagram(addflow);
@@ -151,12 +151,12 @@ namespace DemoFlow
             IEnumerable<Node> nodes = this.addflow.Items.OfType<Node>();
             IEnumerable<Link> links = this.addflow.Items.OfType<Link>();
             Connect.Begin(nodes, links);
-            IEnumerable<Node> slns = this.addflow.SelectedItems.OfType<Node>();
-            foreach (Node nsln in slns)
+            IEnumerable<Node> selectedNodes = this.addflow.SelectedItems.OfType<Node>();
+            foreach (Node selectedNode in selectedNodes)
             {
                 // Each selected node overwrites the spanning-tree flags. Red strokes are not
                 // cleared between selections, so trees from several start nodes add up.
-                Connect.FindSpanningTree(nodes, nsln);
+                Connect.FindSpanningTree(nodes, selectedNode);
                 foreach (Link lnk in links)
                 {
                     // Only links the algorithm marked as tree edges are recoloured; the others
@@ -182,12 +182,12 @@ namespace DemoFlow
             IEnumerable<Node> nodes = this.addflow.Items.OfType<Node>();
             IEnumerable<Link> links = this.addflow.Items.OfType<Link>();
             Connect.Begin(nodes, links);
-            IEnumerable<Node> slns = this.addflow.SelectedItems.OfType<Node>();
-            foreach (Node nsln in slns)
+            IEnumerable<Node> selectedNodes = this.addflow.SelectedItems.OfType<Node>();
+            foreach (Node selectedNode in selectedNodes)
             {
                 // Costs set through the double-click dialog feed this search. The red strokes from
                 // several selected start nodes add up in the same way as above.
-                Connect.FindShortestPath(nodes, nsln);
+                Connect.FindShortestPath(nodes, selectedNode);
                 foreach (Link lnk in links)
                 {
                     // The flag read here is the path-tree flag, not the spanning-tree flag used
