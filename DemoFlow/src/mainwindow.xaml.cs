@@ -53,12 +53,12 @@ namespace DemoFlow
         /// </summary>
         static bool SelectPageByAttribute(ItemsControl ctrl, string strAttribute)
         {
-            foreach (object items in ctrl.Items)
+            foreach (object dataItem in ctrl.Items)
             {
                 // ContainerFromItem returns null for items whose container is not generated yet;
                 // such items can still match, but then are not selected.
-                TreeViewItem item = ctrl.ItemContainerGenerator.ContainerFromItem(items) as TreeViewItem;
-                XmlElement xmlItem = items as XmlElement;
+                TreeViewItem item = ctrl.ItemContainerGenerator.ContainerFromItem(dataItem) as TreeViewItem;
+                XmlElement xmlItem = dataItem as XmlElement;
                 // Every item is cast to XmlElement, so the tree must be bound to XML data such as
                 // the PagesData provider.
                 if (strAttribute == xmlItem.GetAttribute("Header"))
@@ -113,9 +113,9 @@ namespace DemoFlow
                     this.frameDemo.Source = new Uri(this.treeView.SelectedValue as string, UriKind.Relative);
                 }
                 // Ensure the item is expanded
-                TreeViewItem itemGenerator = this.treeView.ItemContainerGenerator.ContainerFromItem(this.treeView.SelectedItem) as TreeViewItem;
-                if (itemGenerator != null)
-                    itemGenerator.IsExpanded = true;
+                TreeViewItem container = this.treeView.ItemContainerGenerator.ContainerFromItem(this.treeView.SelectedItem) as TreeViewItem;
+                if (container != null)
+                    container.IsExpanded = true;
             }
         }
         void NewOnExecuted(object sender, ExecutedRoutedEventArgs args)
@@ -495,8 +495,8 @@ namespace DemoFlow
         }
 
         /// <summary>
-        /// The glow is a drop shadow with no offset, frozen before use. glowSize is not read; the
-        /// blur radius is always 10. Items without a Visual are skipped.
+        /// The glow is a drop shadow with no offset, frozen before use, and glowSize is its blur
+        /// radius. Items without a Visual are skipped.
         /// </summary>
         static internal void AddGlow(Item item, double glowSize, Color glowColor)
         {

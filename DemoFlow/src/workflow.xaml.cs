@@ -344,11 +344,11 @@ namespace DemoFlow
 		/// <summary>
 		/// A 1.5 cm margin in device-independent units: 96 / 2.54 * 1.5 = 56.69.
 		/// </summary>
-		const double m = 56.69291338582677;
+		const double margin = 56.69291338582677;
 		/// <summary>
 		/// Twice the margin, for both sides of a page dimension.
 		/// </summary>
-		const double mrc = 113.38582677165354;
+		const double twoMargins = 113.38582677165354;
 		
 	    Drawing drawing;
 	    Rect rcFrame;
@@ -372,7 +372,7 @@ namespace DemoFlow
 			dc.Close ();
 			
 			Rect rc = new Rect (addflow.Origin, addflow.Extent);            
-			rcFrame = new Rect (m, m, pageWidth - mrc, pageHeight - mrc);
+			rcFrame = new Rect (margin, margin, pageWidth - twoMargins, pageHeight - twoMargins);
 			
 			// The pages start at the extent's top-left corner, which can be negative. Truncates
 			// and adds one. For example, a width of 1500 with a frame of 680 gives 3 columns. An
@@ -397,7 +397,7 @@ namespace DemoFlow
 			dc.DrawRectangle (null, new Pen (Brushes.Black, 0.1), rcFrame);
 			// Shifts the diagram so rcOrg lands at the margin. The clip is pushed after the
 			// transform, so it is given in diagram coordinates.
-			dc.PushTransform (new TranslateTransform (m - rcOrg.X, m - rcOrg.Y));
+			dc.PushTransform (new TranslateTransform (margin - rcOrg.X, margin - rcOrg.Y));
 			dc.PushClip (new RectangleGeometry (rcOrg));
 			dc.DrawDrawing (drawing);
 			dc.Close ();
