@@ -185,20 +185,20 @@ namespace DemoFlow
     private void VisualizeChild(DrawingVisual dv, Node node)
     {
       DrawingContext dc = dv.RenderOpen();
-      Brush fontcolor = null;
+      Brush barBrush = null;
       // ReadLocalValue returns UnsetValue when no Tag was set locally, so the cast gives null and
       // no case matches.
       switch (node.ReadLocalValue(FrameworkElement.TagProperty) as String)
       {
-        case "Financial": fontcolor = Brushes.Gold; break;
-        case "Internal": fontcolor = Brushes.LimeGreen; break;
-        case "Learning": fontcolor = Brushes.SteelBlue; break;
-        case "Customer": fontcolor = Brushes.LightSalmon; break;
+        case "Financial": barBrush = Brushes.Gold; break;
+        case "Internal": barBrush = Brushes.LimeGreen; break;
+        case "Learning": barBrush = Brushes.SteelBlue; break;
+        case "Customer": barBrush = Brushes.LightSalmon; break;
       }
       // title bar
       double thickness = node.StrokeThickness == 0 ? 0d : node.StrokeThickness / 2;
       Rect rectangle = new Rect(node.Location.X + thickness, node.Location.Y + thickness, node.Size.Width - 2 * thickness, 15);
-      dc.DrawRectangle(fontcolor, null, rectangle);
+      dc.DrawRectangle(barBrush, null, rectangle);
       dc.Close();
     }
   }

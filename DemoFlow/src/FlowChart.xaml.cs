@@ -57,25 +57,25 @@ namespace DemoFlow {
 
 		// Create the flowchart
 		private void CreateDiagram(AddFlow addflow) {
-			string xaml1 = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
+			string yellowBrushXaml = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
 			"<LinearGradientBrush.GradientStops>" +
 			"<GradientStop Color='White' Offset='0' />" +
 			"<GradientStop Color='Yellow' Offset='1' />" +
 			"</LinearGradientBrush.GradientStops>" +
 			"</LinearGradientBrush>";
-			string xaml2 = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
+			string orangeBrushXaml = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
 			"<LinearGradientBrush.GradientStops>" +
 			"<GradientStop Color='White' Offset='0' />" +
 			"<GradientStop Color='Orange' Offset='1' />" +
 			"</LinearGradientBrush.GradientStops>" +
 			"</LinearGradientBrush>";
-			string xaml3 = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
+			string grayBrushXaml = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
 			"<LinearGradientBrush.GradientStops>" +
 			"<GradientStop Color='White' Offset='0' />" +
 			"<GradientStop Color='Gray' Offset='1' />" +
 			"</LinearGradientBrush.GradientStops>" +
 			"</LinearGradientBrush>";
-			string xaml4 = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
+			string greenBrushXaml = "<LinearGradientBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' StartPoint='0,0' EndPoint='1,1'>" +
 			"<LinearGradientBrush.GradientStops>" +
 			"<GradientStop Color='White' Offset='0' />" +
 			"<GradientStop Color='Green' Offset='1' />" +
@@ -105,22 +105,22 @@ namespace DemoFlow {
 
 			Node node1 = new Node(100, 20, 180, 60, "Timer1:\r\ncalled(every)\r\n2 seconds)", addflow);
 			node1.Geometry = Geometry.Parse("M 50,0 V 40 M 10,0 V 40 M 0 0 H 60 V 40 H 0 Z");
-			node1.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml2))) as Brush;
+			node1.Fill = XamlReader.Load(XmlReader.Create(new StringReader(orangeBrushXaml))) as Brush;
 			addflow.AddNode(node1);
 
 			Node node2 = new Node(120, 120, 140, 60, "Timer1\r\n= true ?", addflow);
 			node2.Geometry = Geometry.Parse("M 0,20 L 30 0 L 60,20 L 30,40 Z");
-			node2.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml1))) as Brush;
+			node2.Fill = XamlReader.Load(XmlReader.Create(new StringReader(yellowBrushXaml))) as Brush;
 			addflow.AddNode(node2);
 
 			Node node3 = new Node(100, 220, 180, 80, "Check if a\r\nprevious(encoding)\r\nsession failed", addflow);
 			node3.Geometry = Geometry.Parse("M 0,20 L 30 0 L 60,20 L 30,40 Z");
-			node3.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml1))) as Brush;
+			node3.Fill = XamlReader.Load(XmlReader.Create(new StringReader(yellowBrushXaml))) as Brush;
 			addflow.AddNode(node3);
 
 			Node node4 = new Node(100, 360, 180, 80, "Check if newly\r\nupdated files", addflow);
 			node4.Geometry = Geometry.Parse("M 0,20 L 30 0 L 60,20 L 30,40 Z");
-			node4.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml1))) as Brush;
+			node4.Fill = XamlReader.Load(XmlReader.Create(new StringReader(yellowBrushXaml))) as Brush;
 			addflow.AddNode(node4);
 
 			Node node5 = new Node(100, 480, 180, 80, 
@@ -128,22 +128,22 @@ namespace DemoFlow {
 				addflow);
 			node5.Text = "Encoding\r\nStep1\r\n...\r\nStep5";
 			node5.Geometry = new RectangleGeometry(new Rect(0, 0, 64, 64));
-			node5.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml4))) as Brush;
+			node5.Fill = XamlReader.Load(XmlReader.Create(new StringReader(greenBrushXaml))) as Brush;
 			addflow.AddNode(node5);
 
 			Node node6 = new Node(400, 160, 140, 60, "Exit Timer1", addflow);
 			node6.Geometry = Geometry.Parse("M 20,40 A 20,20 0 0 1 20,0 H 40 A 20,20 0 0 1 40,40 Z");
-			node6.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml3))) as Brush;
+			node6.Fill = XamlReader.Load(XmlReader.Create(new StringReader(grayBrushXaml))) as Brush;
 			addflow.AddNode(node6);
 
 			Node node7 = new Node(400, 360, 140, 80, "Exit Timer1", addflow);
 			node7.Geometry = Geometry.Parse("M 20,40 A 20,20 0 0 1 20,0 H 40 A 20,20 0 0 1 40,40 Z");
-			node7.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml3))) as Brush;
+			node7.Fill = XamlReader.Load(XmlReader.Create(new StringReader(grayBrushXaml))) as Brush;
 			addflow.AddNode(node7);
 
 			Node nodeExit = new Node(120, 600, 140, 60, "Exit Timer1", addflow);
 			nodeExit.Geometry = Geometry.Parse("M 20,40 A 20,20 0 0 1 20,0 H 40 A 20,20 0 0 1 40,40 Z");
-			nodeExit.Fill = XamlReader.Load(XmlReader.Create(new StringReader(xaml3))) as Brush;
+			nodeExit.Fill = XamlReader.Load(XmlReader.Create(new StringReader(grayBrushXaml))) as Brush;
 			addflow.AddNode(nodeExit);
 
 			AddLink(addflow, node1, node2, 3, 1, "");
@@ -191,7 +191,7 @@ namespace DemoFlow {
 				else
 					y = y + ((int)gridSize.Height - yminus);
 			}
-			return new Point((double)x, (double)y);
+			return new Point(x, y);
 		}
 	}
 }

@@ -61,30 +61,30 @@ namespace DemoFlow {
 			AddNode(addflow, 520, 410, 160, 50, "Louis-Philippe d'Orléans\r\n1725-1785", false);
 			AddNode(addflow, 520, 475, 160, 50, "Louis-Philippe Joseph\r\ndit Philippe Egalité\r\n1743-1793", false);
 			AddNode(addflow, 520, 540, 160, 50, "Louis-Philippe\r\n1773-1830-1848-1850", true);
-			Node[] items = addflow.Items.OfType<Node>().ToArray();
-			AddLink(addflow, items[0], items[1]);
-			AddLink(addflow, items[1], items[2]); 
-			AddLink(addflow, items[2], items[3]);
-			AddLink(addflow, items[3], items[4]);
-			AddLink(addflow, items[4], items[5]);
-			AddLink(addflow, items[5], items[6]);
-			AddLink(addflow, items[6], items[7]);
-			AddLink(addflow, items[7], items[8]);
-			AddLink(addflow, items[8], items[9]);
-			AddLink(addflow, items[7], items[10]);
-			AddLink(addflow, items[7], items[11]);
-			AddLink(addflow, items[2], items[12]);
-			AddLink(addflow, items[12], items[13]);
-			AddLink(addflow, items[13], items[14]);
-			AddLink(addflow, items[14], items[15]);
-			AddLink(addflow, items[15], items[16]);
-			AddLink(addflow, items[16], items[17]);
+			Node[] nodes = addflow.Items.OfType<Node>().ToArray();
+			AddLink(addflow, nodes[0], nodes[1]);
+			AddLink(addflow, nodes[1], nodes[2]); 
+			AddLink(addflow, nodes[2], nodes[3]);
+			AddLink(addflow, nodes[3], nodes[4]);
+			AddLink(addflow, nodes[4], nodes[5]);
+			AddLink(addflow, nodes[5], nodes[6]);
+			AddLink(addflow, nodes[6], nodes[7]);
+			AddLink(addflow, nodes[7], nodes[8]);
+			AddLink(addflow, nodes[8], nodes[9]);
+			AddLink(addflow, nodes[7], nodes[10]);
+			AddLink(addflow, nodes[7], nodes[11]);
+			AddLink(addflow, nodes[2], nodes[12]);
+			AddLink(addflow, nodes[12], nodes[13]);
+			AddLink(addflow, nodes[13], nodes[14]);
+			AddLink(addflow, nodes[14], nodes[15]);
+			AddLink(addflow, nodes[15], nodes[16]);
+			AddLink(addflow, nodes[16], nodes[17]);
 		}
 
 		// Add a node using AddFlow
-		Node AddNode(AddFlow addflow, float left, float top, float width, float height, string text, bool flag) {
+		Node AddNode(AddFlow addflow, float left, float top, float width, float height, string text, bool isKing) {
 			Node node = new Node(left, top, width, height, text, addflow);
-			if(flag) {
+			if(isKing) {
 				// Put the cells of the kings in yellow
 				node.Fill = Brushes.Yellow;
 			}

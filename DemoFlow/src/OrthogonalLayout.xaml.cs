@@ -135,7 +135,7 @@ namespace DemoFlow
                 ygrid = double.Parse(textBoxOFlowYGrid.Text);
                 // The text is parsed as a short, so anything outside -32768 to 32767 is reported
                 // before the layout starts.
-                nodesizeratio = short.Parse(textBox0FlowNodeSizeRatio.Text);
+                nodesizeratio = short.Parse(textBoxOFlowNodeSizeRatio.Text);
             }
             catch (Exception ex)
             {

@@ -74,10 +74,10 @@ namespace DemoFlow
     private void Diagram_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
       // remember location of selected node if any
-      Node[] selnode = addflow.SelectedItems.OfType<Node>().ToArray();
-      if (selnode.Count() > 0)
+      Node[] selectedNodes = addflow.SelectedItems.OfType<Node>().ToArray();
+      if (selectedNodes.Count() > 0)
       {
-        Node node = (Node)selnode[0];
+        Node node = selectedNodes[0];
         this.ptPrior = node.Location;
       }
     }
@@ -98,10 +98,10 @@ namespace DemoFlow
         Node[] nodes = addflow.Items.OfType<Node>().ToArray();
         foreach (Node node in nodes)
           SetIsVisited(node, false);
-        Node[] selnode = addflow.SelectedItems.OfType<Node>().ToArray();
-        if (selnode.Count() > 0)
+        Node[] selectedNodes = addflow.SelectedItems.OfType<Node>().ToArray();
+        if (selectedNodes.Count() > 0)
         {
-          Node node = (Node)selnode[0];
+          Node node = selectedNodes[0];
           Point pt = node.Location;
           dx = pt.X - ptPrior.X;
           dy = node.Location.Y - ptPrior.Y;
@@ -109,7 +109,7 @@ namespace DemoFlow
           // 110, 125 give deltas 10 and then 15.
           ptPrior = node.Location;
         }
-        foreach (Node node in selnode)
+        foreach (Node node in selectedNodes)
           MoveNodesLinkedViaRigidLinks(node, dx, dy);
       }
     }
@@ -160,13 +160,13 @@ namespace DemoFlow
     /// origin. Selected nodes are skipped because the control already moves them. The visited flag
     /// stops cycles from recursing forever.
     /// </summary>
-    private void MoveNodesLinkedViaRigidLinks(Node selnode, double dx, double dy)
+    private void MoveNodesLinkedViaRigidLinks(Node movedNode, double dx, double dy)
     {
-      foreach (Link link in selnode.Links)
+      foreach (Link link in movedNode.Links)
       {
         if (GetIsRigid(link))
         {
-          if (link.Org == selnode)
+          if (link.Org == movedNode)
           {
             Node node = link.Dst;
             if (!node.IsSelected && !GetIsVisited(node))

@@ -92,10 +92,10 @@ namespace DemoFlow
       // in a single chain of n links.
       for (int i = 0; i < maxnodes; i++)
       {
-        int sig = rand.Next(0, 1000);
+        int coin = rand.Next(0, 1000);
         // One sign is shared by both axes, so each step goes down-right or up-left.
-        int sgn = sig < 500 ? 1 : -1;
-        double dx = (double)rand.Next(0, 1000), dy = (double)rand.Next(0, 1000);
+        int sgn = coin < 500 ? 1 : -1;
+        double dx = rand.Next(0, 1000), dy = rand.Next(0, 1000);
 
         x += sgn * dx;
         // An out-of-range step is reflected. For example, x=300, dx=500 and sign -1 give -200,
