@@ -291,28 +291,28 @@ namespace DemoFlow
       addflow.AddNode(300, 300, 40, 40, "13");
       addflow.AddNode(430, 40, 40, 40, "14");
 
-      // rnodes is indexed by the order the nodes were added above, so node "0" is rnodes[0].
+      // nodes is indexed by the order the nodes were added above, so node "0" is nodes[0].
       // Adding, removing or reordering an AddNode call shifts every index used by the links below.
-      var rnodes = addflow.Children.OfType<Node>().ToArray();
-      addflow.AddLink(rnodes[0], rnodes[1]);
-      addflow.AddLink(rnodes[0], rnodes[2]);
-      addflow.AddLink(rnodes[0], rnodes[5]);
-      addflow.AddLink(rnodes[0], rnodes[13]);
-      addflow.AddLink(rnodes[1], rnodes[4]);
-      addflow.AddLink(rnodes[2], rnodes[3]);
-      addflow.AddLink(rnodes[3], rnodes[0]);
-      addflow.AddLink(rnodes[6], rnodes[0]);
-      addflow.AddLink(rnodes[4], rnodes[6]);
-      addflow.AddLink(rnodes[7], rnodes[0]);
-      addflow.AddLink(rnodes[7], rnodes[13]);
-      addflow.AddLink(rnodes[8], rnodes[7]);
-      addflow.AddLink(rnodes[9], rnodes[10]);
-      addflow.AddLink(rnodes[9], rnodes[12]);
-      addflow.AddLink(rnodes[10], rnodes[11]);
-      addflow.AddLink(rnodes[11], rnodes[12]);
-      addflow.AddLink(rnodes[11], rnodes[9]);
-      addflow.AddLink(rnodes[11], rnodes[14]);
-      addflow.AddLink(rnodes[13], rnodes[8]);
+      var nodes = addflow.Children.OfType<Node>().ToArray();
+      addflow.AddLink(nodes[0], nodes[1]);
+      addflow.AddLink(nodes[0], nodes[2]);
+      addflow.AddLink(nodes[0], nodes[5]);
+      addflow.AddLink(nodes[0], nodes[13]);
+      addflow.AddLink(nodes[1], nodes[4]);
+      addflow.AddLink(nodes[2], nodes[3]);
+      addflow.AddLink(nodes[3], nodes[0]);
+      addflow.AddLink(nodes[6], nodes[0]);
+      addflow.AddLink(nodes[4], nodes[6]);
+      addflow.AddLink(nodes[7], nodes[0]);
+      addflow.AddLink(nodes[7], nodes[13]);
+      addflow.AddLink(nodes[8], nodes[7]);
+      addflow.AddLink(nodes[9], nodes[10]);
+      addflow.AddLink(nodes[9], nodes[12]);
+      addflow.AddLink(nodes[10], nodes[11]);
+      addflow.AddLink(nodes[11], nodes[12]);
+      addflow.AddLink(nodes[11], nodes[9]);
+      addflow.AddLink(nodes[11], nodes[14]);
+      addflow.AddLink(nodes[13], nodes[8]);
     }
   }
 }

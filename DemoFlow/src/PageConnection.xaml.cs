@@ -21,7 +21,7 @@ namespace DemoFlow
         /// Palette indexed by part number; parts numbered at or beyond its length fall back to gray
         /// in the two coloring handlers.
         /// </summary>
-        Color[] aColor = 
+        Color[] partColors = 
         {
             Colors.Red, Colors.Orange, Colors.LightGray, Colors.Green, Colors.Brown, Colors.Purple, Colors.Yellow
         };
@@ -112,8 +112,8 @@ namespace DemoFlow
             foreach (Node node in eSelectedNodes)
             {
                 var connectedNodes = Connect.GetConnectedPart(eNodes, node);
-                foreach (Node i in connectedNodes) {                   
-                    EmphasizeNode(i, new SolidColorBrush(Colors.Red), 2);
+                foreach (Node connectedNode in connectedNodes) {                   
+                    EmphasizeNode(connectedNode, new SolidColorBrush(Colors.Red), 2);
                 }
             }
         }
@@ -131,7 +131,7 @@ namespace DemoFlow
                 int numberPart = Connect.GetConnectedPart(node);
                 // A part number of 7 or more, with seven palette colors, is drawn gray, so
                 // distinct parts can share that color.
-                EmphasizeNode(node, numberPart < aColor.Length ? new SolidColorBrush(aColor[numberPart]) : new SolidColorBrush(Colors.Gray), 2);
+                EmphasizeNode(node, numberPart < partColors.Length ? new SolidColorBrush(partColors[numberPart]) : new SolidColorBrush(Colors.Gray), 2);
             }
         }
         private void CommandShowArticulationPointsOnClick(object sender, RoutedEventArgs args)
@@ -143,9 +143,9 @@ namespace DemoFlow
             // Only the cut nodes are outlined; all others keep the black, zero-thickness reset
             // outline.
             var articulationPoints = Connect.GetArticulationPoints(eNodes);
-            foreach (Node i in articulationPoints)
+            foreach (Node articulationPoint in articulationPoints)
             {
-                EmphasizeNode(i, new SolidColorBrush(Colors.Red), 2);
+                EmphasizeNode(articulationPoint, new SolidColorBrush(Colors.Red), 2);
             }
         }
         private void CommandShowBiconnectedPartsOnClick(object sender, RoutedEventArgs args)
@@ -160,7 +160,7 @@ namespace DemoFlow
             foreach (Node node in eNodes)
             {
                 int biconnectedPart = Connect.GetBiconnectedPart(node);
-                EmphasizeNode(node, biconnectedPart < aColor.Length ? new SolidColorBrush(aColor[biconnectedPart]) : new SolidColorBrush(Colors.Gray), 2);
+                EmphasizeNode(node, biconnectedPart < partColors.Length ? new SolidColorBrush(partColors[biconnectedPart]) : new SolidColorBrush(Colors.Gray), 2);
             }
         }
         private void CommandResetOnClick(object sender, RoutedEventArgs args)
@@ -171,17 +171,17 @@ namespace DemoFlow
         private void ResetColors()
         {
             IEnumerable<Node> eNodes = addflow.Children.OfType<Node>();
-            foreach (Node x in eNodes)
+            foreach (Node node in eNodes)
             {
                 // Thickness 0 hides the outline entirely, which is the unhighlighted look.
-                EmphasizeNode(x, new SolidColorBrush(Colors.Black), 0);
+                EmphasizeNode(node, new SolidColorBrush(Colors.Black), 0);
             }
 
             IEnumerable<Link> eLinks = addflow.Children.OfType<Link>();
-            foreach (Link x in eLinks)
+            foreach (Link link in eLinks)
             {
                 // Links are reset to blue although none of the commands here change link colors.
-                EmphasizeLink(x, new SolidColorBrush(Colors.Blue));
+                EmphasizeLink(link, new SolidColorBrush(Colors.Blue));
             }
         }
         private void EmphasizeNode(Node node, Brush brush, double strokeThickness)

@@ -85,12 +85,12 @@ private void addflow_SelectionChanged(object sender, Norritia.Silverlight.Flow.S
                     Node node = selectable as Node;
                     textBoxNodeText.Text = node.Text != null ? node.Text : "";
 
-                    Brush brush = node.Foreground as SolidColorBrush;
+                    SolidColorBrush brush = node.Foreground as SolidColorBrush;
                     // The cast assumes Foreground is a SolidColorBrush. Any colour other than blue
                     // or red maps to index 2, Green.
-                    if (((SolidColorBrush)brush).Color == Colors.Blue)
+                    if (brush.Color == Colors.Blue)
                         comboBoxColor.SelectedIndex = 0;
-                    else if (((SolidColorBrush)brush).Color == Colors.Red)
+                    else if (brush.Color == Colors.Red)
                         comboBoxColor.SelectedIndex = 1;
                     else
                         comboBoxColor.SelectedIndex = 2;

@@ -82,8 +82,8 @@ namespace DemoFlow
 		}
 
 		private void CreateDiagram() {
-			string path1 = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' Fill='White' />";
-			string path2 = "<Polygon xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' Fill='White' Stretch='Fill' Points='0,20 30,0 60,20 30,40'/>";
+			string rectangleXaml = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' Fill='White' />";
+			string decisionXaml = "<Polygon xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' Fill='White' Stretch='Fill' Points='0,20 30,0 60,20 30,40'/>";
 
 			TextBlock title = new TextBlock();
 			Canvas.SetLeft(title, 300);
@@ -95,17 +95,17 @@ namespace DemoFlow
 			addflow.Children.Add(title);
 
 			addflow.NodeStyle = Resources["predefinedProcessStyle"] as Style;
-			addflow.AddNode(100.0, 20.0, 180.0, 60.0, "Timer1:\r\ncalled(every)\r\n2 seconds)", XamlReader.Load(path1));
+			addflow.AddNode(100.0, 20.0, 180.0, 60.0, "Timer1:\r\ncalled(every)\r\n2 seconds)", XamlReader.Load(rectangleXaml));
 			addflow.NodeStyle = Resources["decisionStyle"] as Style;
-			addflow.AddNode(120.0, 120.0, 140.0, 60.0, "Timer1\r\n= true ?", XamlReader.Load(path2));
-			addflow.AddNode(100.0, 220.0, 180.0, 80.0, "Check if a\r\nprevious(encoding)\r\nsession failed", XamlReader.Load(path2));
-			addflow.AddNode(100.0, 360.0, 180.0, 80.0, "Check if newly\r\nupdated files", XamlReader.Load(path2));
+			addflow.AddNode(120.0, 120.0, 140.0, 60.0, "Timer1\r\n= true ?", XamlReader.Load(decisionXaml));
+			addflow.AddNode(100.0, 220.0, 180.0, 80.0, "Check if a\r\nprevious(encoding)\r\nsession failed", XamlReader.Load(decisionXaml));
+			addflow.AddNode(100.0, 360.0, 180.0, 80.0, "Check if newly\r\nupdated files", XamlReader.Load(decisionXaml));
 			addflow.NodeStyle = Resources["processStyle"] as Style;
-			addflow.AddNode(100.0, 480.0, 180.0, 80.0, "Encoding\r\nStep1\r\n...\r\nStep5", XamlReader.Load(path1));
+			addflow.AddNode(100.0, 480.0, 180.0, 80.0, "Encoding\r\nStep1\r\n...\r\nStep5", XamlReader.Load(rectangleXaml));
 			addflow.NodeStyle = Resources["terminatorStyle"] as Style;
-			addflow.AddNode(340.0, 120.0, 140.0, 60.0, "Exit Timer1", XamlReader.Load(path1));
-			addflow.AddNode(340.0, 360.0, 140.0, 80.0, "Exit Timer1", XamlReader.Load(path1));
-			addflow.AddNode(120.0, 600.0, 140.0, 60.0, "Exit Timer1", XamlReader.Load(path1));
+			addflow.AddNode(340.0, 120.0, 140.0, 60.0, "Exit Timer1", XamlReader.Load(rectangleXaml));
+			addflow.AddNode(340.0, 360.0, 140.0, 80.0, "Exit Timer1", XamlReader.Load(rectangleXaml));
+			addflow.AddNode(120.0, 600.0, 140.0, 60.0, "Exit Timer1", XamlReader.Load(rectangleXaml));
 			// Clearing the styles makes nodes added later fall back to the defaults.
 			addflow.NodeStyle = null;
 			addflow.ConnectorStyle = null;

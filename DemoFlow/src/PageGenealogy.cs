@@ -89,12 +89,12 @@ namespace DemoFlow
 		}
 
 		private void CreateDiagram() {
-			string path1 = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' StrokeThickness='2' Fill='White' />";
-			string path2 = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Blue' StrokeThickness='2' Fill='Yellow' />";
+			string defaultShapeXaml = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Black' StrokeThickness='2' Fill='White' />";
+			string kingShapeXaml = "<Rectangle xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Stroke='Blue' StrokeThickness='2' Fill='Yellow' />";
 
-			// Sets the default white, black-bordered shape. Nodes given path2 override it with the
-			// yellow shape that marks a king.
-			addflow.XamlNodeContent = path1;
+			// Sets the default white, black-bordered shape. Nodes given kingShapeXaml override it with
+			// the yellow shape that marks a king.
+			addflow.XamlNodeContent = defaultShapeXaml;
 
 			TextBlock title = new TextBlock {
 				Text = "The Bourbons", Foreground = new SolidColorBrush(Colors.Orange), FontSize = 18.0
@@ -121,23 +121,23 @@ namespace DemoFlow
 			// Rows are 65 apart: a 50-high node plus a 15 gap. Columns are 170 apart: a 160-wide
 			// node plus a 10 gap.
 			addflow.AddNode(350.0, 20.0, 160.0, 50.0, "Antoine de Bourbon\r\n1518-1562");
-			addflow.AddNode(350.0, 85.0, 160.0, 50.0, "Henry IV\r\n1553-1569-1610", XamlReader.Load(path2));
-			addflow.AddNode(350.0, 150.0, 160.0, 50.0, "Louis XIII\r\n1601-1610-1643", XamlReader.Load(path2));
-			addflow.AddNode(180.0, 215.0, 160.0, 50.0, "Louis XIV dit le Grand\r\n1638-1643-1715", XamlReader.Load(path2));
+			addflow.AddNode(350.0, 85.0, 160.0, 50.0, "Henry IV\r\n1553-1569-1610", XamlReader.Load(kingShapeXaml));
+			addflow.AddNode(350.0, 150.0, 160.0, 50.0, "Louis XIII\r\n1601-1610-1643", XamlReader.Load(kingShapeXaml));
+			addflow.AddNode(180.0, 215.0, 160.0, 50.0, "Louis XIV dit le Grand\r\n1638-1643-1715", XamlReader.Load(kingShapeXaml));
 			addflow.AddNode(180.0, 280.0, 160.0, 50.0, "Louis de France\r\nGrand Dauphin\r\n1661-1711");
 			addflow.AddNode(180.0, 345.0, 160.0, 50.0, "Louis de France\r\nDauphin\r\n1682-1712");
-			addflow.AddNode(180.0, 410.0, 160.0, 50.0, "Louis XV\r\n1710-1715-1774", XamlReader.Load(path2));
+			addflow.AddNode(180.0, 410.0, 160.0, 50.0, "Louis XV\r\n1710-1715-1774", XamlReader.Load(kingShapeXaml));
 			addflow.AddNode(180.0, 475.0, 160.0, 50.0, "Louis de France\r\nDauphin\r\n1729-1765");
-			addflow.AddNode(10.0, 540.0, 160.0, 50.0, "Louis XVI\r\n1754-1774-1792-1793", XamlReader.Load(path2));
+			addflow.AddNode(10.0, 540.0, 160.0, 50.0, "Louis XVI\r\n1754-1774-1792-1793", XamlReader.Load(kingShapeXaml));
 			addflow.AddNode(10.0, 600.0, 160.0, 50.0, "Louis XVII\r\n1785-1795?");
-			addflow.AddNode(180.0, 540.0, 160.0, 50.0, "Louis XVIII\r\n1755-1814-1824", XamlReader.Load(path2));
-			addflow.AddNode(350.0, 540.0, 160.0, 50.0, "Charles X\r\n1757-1824-1830-1836", XamlReader.Load(path2));
+			addflow.AddNode(180.0, 540.0, 160.0, 50.0, "Louis XVIII\r\n1755-1814-1824", XamlReader.Load(kingShapeXaml));
+			addflow.AddNode(350.0, 540.0, 160.0, 50.0, "Charles X\r\n1757-1824-1830-1836", XamlReader.Load(kingShapeXaml));
 			addflow.AddNode(520.0, 215.0, 160.0, 50.0, "Philippe d'Orléans\r\n1640-1701");
 			addflow.AddNode(520.0, 280.0, 160.0, 50.0, "Philippe II d'Orléans\r\n1674-1723");
 			addflow.AddNode(520.0, 345.0, 160.0, 50.0, "Louis d'Orléans\r\n1703-1752");
 			addflow.AddNode(520.0, 410.0, 160.0, 50.0, "Louis-Philippe d'Orléans\r\n1725-1785");
 			addflow.AddNode(520.0, 475.0, 160.0, 50.0, "Louis-Philippe Joseph\r\ndit Philippe Egalité\r\n1743-1793");
-			addflow.AddNode(520.0, 540.0, 160.0, 50.0, "Louis-Philippe\r\n1773-1830-1848-1850", XamlReader.Load(path2));
+			addflow.AddNode(520.0, 540.0, 160.0, 50.0, "Louis-Philippe\r\n1773-1830-1848-1850", XamlReader.Load(kingShapeXaml));
 
 			// Indices follow the AddNode order: 0 to 11 are the main line through Charles X, and
 			// 12 to 17 are the Orléans branch.

@@ -124,19 +124,19 @@ namespace DemoFlow
             // Colors are cleared first so red links from an earlier run do not mix with the new
             // result.
             ResetColors();
-            var children1 = addflow.Children.OfType<Node>();
-            var children2 = addflow.Children.OfType<Link>();
-            var source = addflow.SelectedItems.OfType<Node>();
+            var nodes = addflow.Children.OfType<Node>();
+            var links = addflow.Children.OfType<Link>();
+            var sources = addflow.SelectedItems.OfType<Node>();
             // With several selected nodes, each pass recomputes the tree and adds its links to the
             // red set; links marked by earlier passes stay red.
-            foreach (var s in source)
+            foreach (var source in sources)
             {
-                Connect.FindSpanningTree(children1, s);
-                foreach (var child in children2)
+                Connect.FindSpanningTree(nodes, source);
+                foreach (var link in links)
                 {
-                    if (Connect.GetInSpanningTree(child))
+                    if (Connect.GetInSpanningTree(link))
                     {
-                        child.Stroke = new SolidColorBrush(Colors.Red);
+                        link.Stroke = new SolidColorBrush(Colors.Red);
                     }
                 }
             }
@@ -145,19 +145,19 @@ namespace DemoFlow
         private void CommandFindShortestPathOnClick(object sender, System.Windows.RoutedEventArgs args)
         {
             ResetColors();
-            var children1 = addflow.Children.OfType<Node>();
-            var children2 = addflow.Children.OfType<Link>();
-            var source = addflow.SelectedItems.OfType<Node>();
-            foreach (var s in source)
+            var nodes = addflow.Children.OfType<Node>();
+            var links = addflow.Children.OfType<Link>();
+            var sources = addflow.SelectedItems.OfType<Node>();
+            foreach (var source in sources)
             {
                 // Each pass marks the links on the shortest-path tree from this source using the
                 // costs set through the dialog.
-                Connect.FindShortestPath(children1, s);
-                foreach (var child in children2)
+                Connect.FindShortestPath(nodes, source);
+                foreach (var link in links)
                 {
-                    if (Connect.GetInPathTree(child))
+                    if (Connect.GetInPathTree(link))
                     {
-                        child.Stroke = new SolidColorBrush(Colors.Red);
+                        link.Stroke = new SolidColorBrush(Colors.Red);
                     }
                 }
             }
@@ -181,13 +181,13 @@ namespace DemoFlow
                     {
                         // Index 1 relies on the dialog markup order: TextBlock, TextBox, then the
                         // button panel.
-                        if (grid.Children[1] is TextBox text_box)
+                        if (grid.Children[1] is TextBox textBox)
                         {
                             try
                             {
                                 // Non-numeric or out-of-range text throws here and is reported;
                                 // the link cost is then left unchanged.
-                                int cost = int.Parse(text_box.Text);
+                                int cost = int.Parse(textBox.Text);
                                 Connect.SetCost(link, cost);
                                 // A cost of zero is stored but the link label is not updated, so
                                 // an old label can remain.
@@ -278,11 +278,11 @@ namespace DemoFlow
 
         private void ResetColors()
         {
-            var children2 = addflow.Children.OfType<Link>();
-            foreach (var child in children2)
+            var links = addflow.Children.OfType<Link>();
+            foreach (var link in links)
             {
                 // Every link is reset to black, so any custom stroke set elsewhere is lost.
-                child.Stroke = new SolidColorBrush(Colors.Black);
+                link.Stroke = new SolidColorBrush(Colors.Black);
             }
         }
 

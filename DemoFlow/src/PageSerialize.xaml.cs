@@ -336,12 +336,12 @@ namespace DemoFlow
         {
             System.Windows.Media.PointCollection points = new System.Windows.Media.PointCollection();
 
-            TokenizerHelper th = new TokenizerHelper(source, System.Globalization.CultureInfo.InvariantCulture);
-            while (th.NextToken() == true)
+            TokenizerHelper tokenizer = new TokenizerHelper(source, System.Globalization.CultureInfo.InvariantCulture);
+            while (tokenizer.NextToken() == true)
             {
                 System.Windows.Point p = new System.Windows.Point(
-                    Convert.ToDouble(th.GetCurrentToken(), System.Globalization.CultureInfo.InvariantCulture),
-                    Convert.ToDouble(th.NextTokenRequired(), System.Globalization.CultureInfo.InvariantCulture));
+                    Convert.ToDouble(tokenizer.GetCurrentToken(), System.Globalization.CultureInfo.InvariantCulture),
+                    Convert.ToDouble(tokenizer.NextTokenRequired(), System.Globalization.CultureInfo.InvariantCulture));
                 points.Add(p);
             }
 

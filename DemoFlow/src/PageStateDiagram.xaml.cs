@@ -193,52 +193,52 @@ namespace DemoFlow
 
             // Indexes follow creation order: 0 Development, 1 Alpha tests, 2 Design phase, 3 Beta
             // tests, 4 Release.
-            Node[] node1 = addflow.Children.OfType<Node>().ToArray();
+            Node[] nodes = addflow.Children.OfType<Node>().ToArray();
 
-            Link link = addflow.AddLink(node1[0], node1[1], @"End");
+            Link link = addflow.AddLink(nodes[0], nodes[1], @"End");
             // Indexes 1 and 2 place the two intermediate bend points of the link.
             link.SetPoint(new Point(177, 228), 1);
             link.SetPoint(new Point(260, 228), 2);
 
             // Source and destination are the same node, so the two bend points are what make the
             // loop visible.
-            Link link_0 = addflow.AddLink(node1[2], node1[2], @"Test");
+            Link link_0 = addflow.AddLink(nodes[2], nodes[2], @"Test");
             link_0.SetPoint(new Point(331.5, 21), 1);
             link_0.SetPoint(new Point(195, 7.5), 2);
 
-            Link link_1 = addflow.AddLink(node1[1], node1[0], @"Problem");
+            Link link_1 = addflow.AddLink(nodes[1], nodes[0], @"Problem");
             link_1.SetPoint(new Point(250, 300), 1);
             link_1.SetPoint(new Point(213, 300), 2);
 
-            Link link_2 = addflow.AddLink(node1[1], node1[3], @"Stable");
+            Link link_2 = addflow.AddLink(nodes[1], nodes[3], @"Stable");
             link_2.SetPoint(new Point(351, 320), 1);
             link_2.SetPoint(new Point(324, 320), 2);
 
-            addflow.AddLink(node1[3], node1[4], @"Work");
+            addflow.AddLink(nodes[3], nodes[4], @"Work");
 
-            addflow.AddLink(node1[4], node1[0], @"new features");
+            addflow.AddLink(nodes[4], nodes[0], @"new features");
 
-            Link link_3 = addflow.AddLink(node1[4], node1[4], @"bug");
+            Link link_3 = addflow.AddLink(nodes[4], nodes[4], @"bug");
             link_3.SetPoint(new Point(175.5, 564), 1);
             link_3.SetPoint(new Point(58.5, 586.5), 2);
 
-            Link link_4 = addflow.AddLink(node1[2], node1[0], @"Development decision");
+            Link link_4 = addflow.AddLink(nodes[2], nodes[0], @"Development decision");
             link_4.SetPoint(new Point(120, 153), 1);
             link_4.SetPoint(new Point(130, 153), 2);
 
-            Link link_5 = addflow.AddLink(node1[1], node1[1], @"bug");
+            Link link_5 = addflow.AddLink(nodes[1], nodes[1], @"bug");
             link_5.SetPoint(new Point(420, 200), 1);
             link_5.SetPoint(new Point(280, 200), 2);
 
-            Link link_6 = addflow.AddLink(node1[3], node1[3], @"bug");
+            Link link_6 = addflow.AddLink(nodes[3], nodes[3], @"bug");
             link_6.SetPoint(new Point(480, 408), 1);
             link_6.SetPoint(new Point(409.5, 366), 2);
 
-            Link link_7 = addflow.AddLink(node1[1], node1[0], @"new ideas");
+            Link link_7 = addflow.AddLink(nodes[1], nodes[0], @"new ideas");
             link_7.SetPoint(new Point(270, 370), 1);
             link_7.SetPoint(new Point(250, 370), 2);
 
-            Link link_8 = addflow.AddLink(node1[3], node1[0], @"Design problem");
+            Link link_8 = addflow.AddLink(nodes[3], nodes[0], @"Design problem");
             link_8.Stroke = new SolidColorBrush(Colors.Orange);
             link_8.ArrowDstFill = new SolidColorBrush(Colors.Orange);
             // Orange dotted line with a matching arrow marks this transition apart from the

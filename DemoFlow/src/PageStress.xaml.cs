@@ -138,17 +138,17 @@ namespace DemoFlow
             Node prev = addflow.AddNode(left, top, width, height);
             for (int k = 0; k < nodecount; k++)
             {
-                var chorri = rand.Next(0, 1000);
+                var coin = rand.Next(0, 1000);
                 // One sign is chosen per step and applies to both axes, so every move goes
                 // diagonally toward up-left or down-right.
-                var signo = chorri < 500 ? 1 : -1;
+                var sign = coin < 500 ? 1 : -1;
                 var incx = rand.Next(0, 1000);
                 var incy = rand.Next(0, 1000);
                 // A step that leaves the area is reflected back by twice the increment. For
                 // example, left=100, incx=300 gives -200, then 400. The Max calls that follow
                 // catch any case where the reflection still ends below zero.
-                left = left + signo * incx; if (left < 0) left = left + 2 * incx; if (left > xarea) left = left - 2 * incx;
-                top = top + signo * incy; if (top < 0) top = top + 2 * incy; if (top > yarea) top = top - 2 * incy;
+                left = left + sign * incx; if (left < 0) left = left + 2 * incx; if (left > xarea) left = left - 2 * incx;
+                top = top + sign * incy; if (top < 0) top = top + 2 * incy; if (top > yarea) top = top - 2 * incy;
                 left = Math.Max(0, left);
                 top = Math.Max(0, top);
                 width = nodesize;

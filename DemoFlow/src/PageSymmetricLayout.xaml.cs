@@ -79,12 +79,12 @@ namespace DemoFlow
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)
         {
-            double x, y, d;
+            double x, y, vertexDistance;
             try
             {
                 x = double.Parse(textBoxXMargin.Text);
                 y = double.Parse(textBoxYMargin.Text);
-                d = double.Parse(textBoxVertexDistance.Text);
+                vertexDistance = double.Parse(textBoxVertexDistance.Text);
             }
             catch (System.Exception ex)
             {
@@ -105,7 +105,7 @@ namespace DemoFlow
             // Changing the order changes which check box drives which layout option.
             LayoutFlow.SymmetricLayout(this.addflow,
                                      // mandatory parameters
-                                     d, new System.Windows.Size(x, y),
+                                     vertexDistance, new System.Windows.Size(x, y),
                                      // SFlow parameters
                                      unmoveablesAllowed, randomStart, sflowSendStep
                                      );

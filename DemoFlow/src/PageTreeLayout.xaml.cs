@@ -75,13 +75,13 @@ namespace DemoFlow
         /// </summary>
         private void btnLayout_Click(object sender, RoutedEventArgs e)
         {
-            double x, y, d, h;
+            double x, y, vertexDistance, layerDistance;
             try
             {
                 x = double.Parse(textBoxXMargin.Text);
                 y = double.Parse(textBoxYMargin.Text);
-                d = double.Parse(textBoxVertexDistance.Text);
-                h = double.Parse(textBoxLayerDistance.Text);
+                vertexDistance = double.Parse(textBoxVertexDistance.Text);
+                layerDistance = double.Parse(textBoxLayerDistance.Text);
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace DemoFlow
             }
             // Both combo boxes are cast by index. North, South, West, East and Level, Compact must
             // match the order of the library's Orientation and TreeDrawingStyle values.
-            Norritia.Silverlight.Flow.Layout.Orientation o = (Norritia.Silverlight.Flow.Layout.Orientation)comboBoxOrientation.SelectedIndex;
+            Norritia.Silverlight.Flow.Layout.Orientation orientation = (Norritia.Silverlight.Flow.Layout.Orientation)comboBoxOrientation.SelectedIndex;
             TreeDrawingStyle style = (TreeDrawingStyle)comboBoxDrawingStyle.SelectedIndex;
 
             // All moves made by the layout become one undo entry.
@@ -103,7 +103,7 @@ namespace DemoFlow
             {
                 LayoutFlow.TreeLayout( this.addflow,
                                        //mandatory parameters
-                                       h,d,style,o,new System.Windows.Size(x,y)
+                                       layerDistance,vertexDistance,style,orientation,new System.Windows.Size(x,y)
                                        );
             }
             catch (Exception ex)

@@ -23,7 +23,7 @@ namespace DemoFlow
 			textblock.Foreground = System.Windows.Markup.XamlReader.Load(@"<SolidColorBrush xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' Color='Navy'/>") as Brush;
 			pageList.Items.Add(textblock);
 			// Names must be unique; adding the same name twice throws from the dictionary.
-			dictionary.Add(name, page);
+			pagesByName.Add(name, page);
 			RootGrid.Children.Add(page);
 			Grid.SetRow(page, 0);
 			Grid.SetColumn(page, 1);
@@ -52,7 +52,7 @@ namespace DemoFlow
 		private UserControl GetPageByName(string name)
 		{
 			// An unknown name throws here instead of returning null.
-			return dictionary[name];
+			return pagesByName[name];
 		}
 
 		private void pageList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -61,7 +61,7 @@ namespace DemoFlow
 			SelectPage((pageList.SelectedItem as TextBlock).Text);
 		}
 
-		Dictionary<string, UserControl> dictionary = new Dictionary<string, UserControl>();
+		Dictionary<string, UserControl> pagesByName = new Dictionary<string, UserControl>();
 		private UserControl currentPage;
 	}
 }

@@ -27,14 +27,14 @@ namespace DemoFlow
 			// is in place before the first key press.
 			InitializeComponent();
 			CreateDiagram();
-			this.KeyDown += PageStateDiagram_KeyDown;
+			this.KeyDown += PageWorkFlow_KeyDown;
 		}
 
 		#endregion
 
 		#region Private Methods
 
-		void PageStateDiagram_KeyDown(object sender, KeyEventArgs e)
+		void PageWorkFlow_KeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.Key == Key.Delete)
 			{
@@ -100,60 +100,60 @@ namespace DemoFlow
 			// triangle
 			string xamlContentTriangle = "<Polygon xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' " +
 					"Fill='LightSkyBlue' Stroke='Navy' Stretch='Fill' Points='0,20 30,0 60,20 30,40'/>";
-			Uri imageUri = new Uri("../Images/phone.png", UriKind.Relative);
-			Uri image2Uri = new Uri("../Images/mail.png", UriKind.Relative);
-			Uri image3Uri = new Uri("../Images/disc.png", UriKind.Relative);
+			Uri phoneImageUri = new Uri("../Images/phone.png", UriKind.Relative);
+			Uri mailImageUri = new Uri("../Images/mail.png", UriKind.Relative);
+			Uri discImageUri = new Uri("../Images/disc.png", UriKind.Relative);
 
 			// create task nodes
-			Node nodeA = addflow.AddNode(90, 20, 87, 45, "Order Entry", XamlReader.Load(xamlContentRectangle));
+			Node node = addflow.AddNode(90, 20, 87, 45, "Order Entry", XamlReader.Load(xamlContentRectangle));
 			// Task nodes that get an image put their text at the bottom, leaving the image
 			// uncovered above it.
-			nodeA.ImageUri = imageUri;
-			nodeA.TextVerticalAlignment = VerticalAlignment.Bottom;
-			nodeA.IsSelectable = true;
-			nodeA.Style = Resources["nodeTask"] as Style;
+			node.ImageUri = phoneImageUri;
+			node.TextVerticalAlignment = VerticalAlignment.Bottom;
+			node.IsSelectable = true;
+			node.Style = Resources["nodeTask"] as Style;
 
 			// create gateways
-			nodeA = addflow.AddNode(118, 105, 30, 30, "and");
-			nodeA = addflow.AddNode(115, 321, 28, 32, "and");
+			node = addflow.AddNode(118, 105, 30, 30, "and");
+			node = addflow.AddNode(115, 321, 28, 32, "and");
 
 			// create project nodes
-			nodeA = addflow.AddNode(21, 219, 80, 35, "Inventory Check", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
-			nodeA = addflow.AddNode(151, 180, 99, 31, "Compile Reference", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
-			nodeA = addflow.AddNode(151, 264, 99, 29, "Evaluate Reference", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(21, 219, 80, 35, "Inventory Check", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(151, 180, 99, 31, "Compile Reference", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(151, 264, 99, 29, "Evaluate Reference", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
 
 			// create gateway nodes
-			nodeA = addflow.AddNode(184, 320, 32, 32, "or", XamlReader.Load(xamlContentTriangle));
-			nodeA = addflow.AddNode(112, 426, 32, 32, "or", XamlReader.Load(xamlContentTriangle));
+			node = addflow.AddNode(184, 320, 32, 32, "or", XamlReader.Load(xamlContentTriangle));
+			node = addflow.AddNode(112, 426, 32, 32, "or", XamlReader.Load(xamlContentTriangle));
 
 			// create project nodes
-			nodeA = addflow.AddNode(78.5, 375, 100, 35, "Order Evaluation", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(78.5, 375, 100, 35, "Order Evaluation", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
 
 			// create project nodes
-			nodeA = addflow.AddNode(22, 485, 100, 40, "Letter of regret", XamlReader.Load(xamlContentRectangle));
-			nodeA.ImageUri = image2Uri;
-			nodeA.TextVerticalAlignment = VerticalAlignment.Bottom;
-			nodeA.Style = Resources["nodeTask"] as Style;
-			nodeA = addflow.AddNode(155, 495, 80, 25, "Billing", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
-			nodeA = addflow.AddNode(155, 560, 80, 25, "Shipping", XamlReader.Load(xamlContentRectangle));
-			nodeA.Style = Resources["nodeTask"] as Style;
-			nodeA = addflow.AddNode(112, 650, 75, 50, "Archive", XamlReader.Load(xamlContentRectangle));
-			nodeA.ImageUri = image3Uri;
-			nodeA.TextVerticalAlignment = VerticalAlignment.Bottom;
-			nodeA.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(22, 485, 100, 40, "Letter of regret", XamlReader.Load(xamlContentRectangle));
+			node.ImageUri = mailImageUri;
+			node.TextVerticalAlignment = VerticalAlignment.Bottom;
+			node.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(155, 495, 80, 25, "Billing", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(155, 560, 80, 25, "Shipping", XamlReader.Load(xamlContentRectangle));
+			node.Style = Resources["nodeTask"] as Style;
+			node = addflow.AddNode(112, 650, 75, 50, "Archive", XamlReader.Load(xamlContentRectangle));
+			node.ImageUri = discImageUri;
+			node.TextVerticalAlignment = VerticalAlignment.Bottom;
+			node.Style = Resources["nodeTask"] as Style;
 
 			// create role nodes
 			addflow.NodeStyle = Resources["nodeRole"] as Style;
-			nodeA = addflow.AddNode(2, 80, 110, 40, "Jane\r\nINVENTORY MANAGER", XamlReader.Load(xamlContentRectangle));
-			nodeA = addflow.AddNode(220, 41, 72, 50, "Paul\r\nSECRETARY", XamlReader.Load(xamlContentRectangle));
-			nodeA = addflow.AddNode(270, 376, 73, 50, "Lydia\r\nSECRETARY", XamlReader.Load(xamlContentRectangle));
-			nodeA = addflow.AddNode(387, 518, 40, 36, "Bill", XamlReader.Load(xamlContentRectangle));
-			nodeA = addflow.AddNode(27, 580, 63, 40, "Jack\r\nARCHIVER", XamlReader.Load(xamlContentRectangle));
+			node = addflow.AddNode(2, 80, 110, 40, "Jane\r\nINVENTORY MANAGER", XamlReader.Load(xamlContentRectangle));
+			node = addflow.AddNode(220, 41, 72, 50, "Paul\r\nSECRETARY", XamlReader.Load(xamlContentRectangle));
+			node = addflow.AddNode(270, 376, 73, 50, "Lydia\r\nSECRETARY", XamlReader.Load(xamlContentRectangle));
+			node = addflow.AddNode(387, 518, 40, 36, "Bill", XamlReader.Load(xamlContentRectangle));
+			node = addflow.AddNode(27, 580, 63, 40, "Jack\r\nARCHIVER", XamlReader.Load(xamlContentRectangle));
 
 			// default xaml content for new nodes
 			addflow.XamlNodeContent = xamlContentRectangle;
