@@ -58,10 +58,10 @@ namespace DemoFlow
             // nodes[i] is the node with text i.
             var nodes = this.addflow.Items.OfType<Node>().ToArray();
             // One effect instance is shared by all nodes, so changing it later changes every node.
-            var effect_Shadow = new System.Windows.Media.Effects.DropShadowEffect();
-            effect_Shadow.Color = System.Windows.Media.Colors.Navy;
-            effect_Shadow.Direction = 45;
-            foreach (var node in nodes) node.Visual.Effect = effect_Shadow;
+            var shadowEffect = new System.Windows.Media.Effects.DropShadowEffect();
+            shadowEffect.Color = System.Windows.Media.Colors.Navy;
+            shadowEffect.Direction = 45;
+            foreach (var node in nodes) node.Visual.Effect = shadowEffect;
             // Node 0 is both source and target here: 3 and 6 link back into it, so it has in and
             // out links.
             addflow.AddLink(nodes[0], nodes[1]); addflow.AddLink(nodes[0], nodes[2]); addflow.AddLink(nodes[0], nodes[5]); addflow.AddLink(nodes[0], nodes[13]); 

@@ -84,8 +84,8 @@ namespace DemoFlow
 			drawingContext.DrawLine(pen, new Point(70, 300), new Point(200, 350));
 			drawingContext.DrawLine(pen, new Point(170, 300), new Point(40, 350));
 			Typeface typeface = new Typeface("Arial");
-			SolidColorBrush scbr = new SolidColorBrush(Colors.Green);
-			FormattedText ft = new FormattedText("I am not a node!\rI am just a visual.", System.Globalization.CultureInfo.InvariantCulture, System.Windows.FlowDirection.LeftToRight, typeface, 12, scbr);
+			SolidColorBrush textBrush = new SolidColorBrush(Colors.Green);
+			FormattedText ft = new FormattedText("I am not a node!\rI am just a visual.", System.Globalization.CultureInfo.InvariantCulture, System.Windows.FlowDirection.LeftToRight, typeface, 12, textBrush);
 			drawingContext.DrawText(ft, new Point(72, 360));
 			// Nothing is committed to the visual until the context is closed, so the visual must
 			// not be added before this.

@@ -52,12 +52,12 @@ namespace DemoFlow
 
 			// The array follows item order, so index 0 is "Ellipse", 1 is "or" and 2 is
 			// "Document".
-			Node[] node_arr = this.addflow.Items.OfType<Node>().ToArray();
-			Link link = new Link(node_arr[1], node_arr[2], "link2", addflow);
+			Node[] nodes = this.addflow.Items.OfType<Node>().ToArray();
+			Link link = new Link(nodes[1], nodes[2], "link2", addflow);
 			addflow.AddLink(link);
 			link.AddPoint(new System.Windows.Point(330, 250));
 			link.ArrowGeometryDst = PredefinedGeometry.GetLinkArrowGeometry(LinkArrowStyle.Arrow2, 8, 8);
-			link = new Link(node_arr[0], node_arr[1], "link1", addflow);
+			link = new Link(nodes[0], nodes[1], "link1", addflow);
 			addflow.AddLink(link);
 		}
 

@@ -22,11 +22,10 @@ namespace DemoFlow {
 		}
 
 		void addflow_NodeCreated(object sender, NodeCreatedEventArgs e) {
-			Item item = e.Node;
 			DropShadowEffect dropShadow = new DropShadowEffect();
 			dropShadow.Color = Colors.Navy;
 			dropShadow.Direction = 45;
-			item.Visual.Effect = dropShadow;
+			e.Node.Visual.Effect = dropShadow;
 		}
 
 		void addflow_OnDrop(object sender, DragEventArgs e) {

@@ -60,7 +60,7 @@ namespace DemoFlow
 
             CreateDiagram();
             this.KeyDown += new KeyEventHandler(PageBlinkingItems_KeyDown);
-            this.addflow.MouseLeftButtonDown += new MouseButtonEventHandler(Diagram_MouseLeftButtonDown);
+            this.addflow.MouseLeftButtonDown += new MouseButtonEventHandler(addflow_MouseLeftButtonDown);
         }
 
         void PageBlinkingItems_KeyDown(object sender, KeyEventArgs e)
@@ -126,7 +126,7 @@ namespace DemoFlow
         /// <summary>
         /// handle the double click on node and blink the node
         /// </summary>
-        void Diagram_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        void addflow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             DateTime now = DateTime.Now;
 

@@ -26,7 +26,7 @@ namespace DemoFlow
             CreateDiagram();
             // Double-clicking a link opens the cost dialog; the handler only reacts when the first
             // selected item is a link.
-            addflow.MouseLeftButtonDown += this.Diagram_MouseLeftButtonDown;
+            addflow.MouseLeftButtonDown += this.addflow_MouseLeftButtonDown;
             // Run once at startup so the path buttons start disabled while nothing is selected.
             ValidateSomeButtons();
             this.KeyDown += new KeyEventHandler(PagePath_KeyDown);
@@ -105,7 +105,7 @@ namespace DemoFlow
             ValidateSomeButtons();
         }
 
-        private void Diagram_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void addflow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (sender is AddFlow && addflow.SelectedItems != null && addflow.SelectedItems.Count > 0)
             {

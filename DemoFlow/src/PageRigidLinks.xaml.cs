@@ -30,7 +30,7 @@ public PageRigidLinks()
 
             CreateDiagram();
 
-            addflow.MouseLeftButtonDown += Diagram_MouseLeftButtonDown;
+            addflow.MouseLeftButtonDown += addflow_MouseLeftButtonDown;
 
             KeyDown += PageRigidLinks_KeyDown;
         }
@@ -113,7 +113,7 @@ private void btnClear_Click(object sender, RoutedEventArgs e)
 /// Stores where the first selected node was when the press happened. The first drag step's offset
 /// is measured from this point.
 /// </summary>
-private void Diagram_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+private void addflow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Node[] nodes = addflow.SelectedItems.OfType<Node>().ToArray();
 if (nodes.Count() > 0)

@@ -109,15 +109,15 @@ namespace DemoFlow
                 Canvas.SetLeft(this.rectangle, 0);
                 Canvas.SetTop(this.rectangle, 0);
             }
-            TranslateTransform t = new TranslateTransform();
+            TranslateTransform translateTransform = new TranslateTransform();
             // The translation is applied before the parent scale, so dividing by the ratio makes
             // the margin come out at its page size.
-            t.X = this.Margins.Left / ratio;
-            t.Y = this.Margins.Top / ratio;
+            translateTransform.X = this.Margins.Left / ratio;
+            translateTransform.Y = this.Margins.Top / ratio;
             var children = this.addflow.Children.OfType<UIElement>();
             foreach (var child in children)
             {
-                child.RenderTransform = t;
+                child.RenderTransform = translateTransform;
             }
             ScaleTransform scaleTransform = new ScaleTransform();
             scaleTransform.ScaleX = ratio;

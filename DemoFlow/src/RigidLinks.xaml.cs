@@ -21,7 +21,7 @@ namespace DemoFlow
       // so the diagram is built on a templated control.
       addflow.ApplyTemplate();
       CreateDiagram();
-      addflow.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(Diagram_MouseLeftButtonDown);
+      addflow.MouseLeftButtonDown += new System.Windows.Input.MouseButtonEventHandler(addflow_MouseLeftButtonDown);
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ namespace DemoFlow
     /// Only the first selected node is tracked, so the delta follows that node; other selected
     /// nodes are moved by the control itself.
     /// </summary>
-    private void Diagram_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+    private void addflow_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
     {
       // remember location of selected node if any
       Node[] selectedNodes = addflow.SelectedItems.OfType<Node>().ToArray();

@@ -15,7 +15,7 @@ namespace DemoFlow {
 
             // Clearing the flag on every button press re-arms dragging, so each new press can
             // start exactly one drag.
-            initDragDrop = false;
+            dragStarted = false;
         }
         /// <summary>
         /// OnMouseMove
@@ -26,8 +26,8 @@ namespace DemoFlow {
 
             // The flag stops further moves of the same press from starting a second drag after the
             // first one returns.
-            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && !initDragDrop) {
-                initDragDrop = true;
+            if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed && !dragStarted) {
+                dragStarted = true;
 
                 // The content is serialized to a XAML string so the drop target receives markup
                 // rather than a live element that already has a parent.
@@ -40,6 +40,6 @@ namespace DemoFlow {
             }
         }
 
-        private bool initDragDrop;
+        private bool dragStarted;
     }
 }
