@@ -33,16 +33,16 @@ namespace DemoFlow
 		#region Create content
 		private void CreateDiagram(AddFlow addflow)
 		{
-			Image img = new Image();
-			img.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Computer.png"));
-			Image img1 = new Image();
-			img1.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Computer.png"));
-			Image img2 = new Image();
-			img2.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Printer.png"));
-			Image img3 = new Image();
-			img3.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Users.png"));
-			Image img4 = new Image();
-			img4.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Laptop.png"));
+			Image computerImage = new Image();
+			computerImage.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Computer.png"));
+			Image computerImage2 = new Image();
+			computerImage2.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Computer.png"));
+			Image printerImage = new Image();
+			printerImage.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Printer.png"));
+			Image usersImage = new Image();
+			usersImage.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Users.png"));
+			Image laptopImage = new Image();
+			laptopImage.Source = new BitmapImage(new Uri("pack://application:,,,/Images/Laptop.png"));
 			
 			// A unit-rectangle geometry with a transparent fill and stroke leaves only the image
 			// and its text visible.
@@ -68,13 +68,13 @@ namespace DemoFlow
 			// Images are assigned by index, so this relies on Items listing nodes in the order
 			// they were added: Paul, Vera, Chang, then the two unnamed nodes.
 			Node[] nodes = addflow.Items.OfType<Node>().ToArray();
-			nodes[0].Image = img.Source;
-			nodes[1].Image = img1.Source;
-			nodes[2].Image = img2.Source;
+			nodes[0].Image = computerImage.Source;
+			nodes[1].Image = computerImage2.Source;
+			nodes[2].Image = printerImage.Source;
 			// The fourth node gets the laptop image and the fifth gets the users image, which is
 			// not the order the images were loaded in.
-			nodes[3].Image = img4.Source;
-			nodes[4].Image = img3.Source;
+			nodes[3].Image = laptopImage.Source;
+			nodes[4].Image = usersImage.Source;
 			addflow.LinkModel.Stroke = Brushes.Orange;
 			// Set before the links are created, so all five ring links are not stretchable.
 			addflow.LinkModel.IsStretchable = false;
