@@ -37,7 +37,7 @@ namespace Adorners
     {
       if (this.flow.IsCreatingNode)
       {
-        Point start = this.flow.AutoScrollManager.ScrollStep(this.flow, true);
+        this.flow.AutoScrollManager.ScrollStep(this.flow, true);
         this.InvalidateVisual();
       }
     }

@@ -38,7 +38,7 @@ namespace Adorners
 
         private void TimerScrollOnTick(object sender, EventArgs args)
         {
-            Point delta = view.AutoScrollManager.ScrollVariablePos(view, true);
+            view.AutoScrollManager.ScrollStep(view, true);
             this.InvalidateVisual();
         }
 
@@ -72,7 +72,7 @@ namespace Adorners
 
                 // While auto-scroll is active the timer tick repaints, so only a move that doesn't
                 // scroll repaints here.
-                if (!this.view.AutoScrollManager.IsScrollAllowable(this.view, new EventHandler(TimerScrollOnTick)))
+                if (!this.view.AutoScrollManager.TryStart(this.view, new EventHandler(TimerScrollOnTick)))
                 {
                     this.InvalidateVisual();
                 }
@@ -214,7 +214,7 @@ namespace Adorners
                 this.endPoint = e.GetPosition(this);
 
                 // As with captions, the timer tick updates the preview while auto-scroll runs.
-                if (!this.view.AutoScrollManager.IsScrollAllowable(this.view, new EventHandler(TimerScrollOnTick)))
+                if (!this.view.AutoScrollManager.TryStart(this.view, new EventHandler(TimerScrollOnTick)))
                 {
                     this.UpdateAdorner();
                 }
@@ -362,7 +362,7 @@ namespace Adorners
         {
             if (this.view.IsCreatingLink)
             {
-                Point delta = view.AutoScrollManager.ScrollVariablePos(view, false);
+                view.AutoScrollManager.ScrollStep(view, false);
                 this.UpdateAdorner();
             }
         }

@@ -7,9 +7,8 @@ using Norritia.WPF.Flow;
 namespace Adorners
 {
     /// <summary>
-    /// Scrolls the control while a drag goes on outside its viewport. It has three operations, each
-    /// known under several names: start (ca, TryStart, IsScrollAllowable, TryAutoScroll), step
-    /// (cb, ScrollStep, ScrollVariablePos, GetScrollOffset) and stop (cc, StopAutoScroll).
+    /// Scrolls the control while a drag goes on outside its viewport. It has three operations:
+    /// start (TryStart), step (ScrollStep) and stop (Stop).
     /// </summary>
     internal class AutoScrollManager
     {
@@ -44,11 +43,11 @@ namespace Adorners
         /// is no scroll viewer, the timer is stopped and false is returned, so the caller acts
         /// directly.
         /// </summary>
-        internal bool ca(AddFlow addFlow, EventHandler tick)
+        internal bool TryStart(AddFlow addFlow, EventHandler tick)
         {
             if (addFlow.ScrollOwner == null || addFlow.ViewportWidth <= 0 || addFlow.ViewportHeight <= 0)
             {
-                this.cc();
+                this.Stop();
                 return false;
             }
             // The control is scaled and scrolled inside its scroll viewer, so the viewport is
@@ -74,7 +73,7 @@ namespace Adorners
             }
             if (this.horizontalDirection == 0 && this.verticalDirection == 0)
             {
-                this.cc();
+                this.Stop();
                 return false;
             }
             // The handler is attached only when the timer is not running, so repeated calls
@@ -91,32 +90,17 @@ namespace Adorners
             return true;
         }
 
-        internal bool TryStart(AddFlow addFlow, EventHandler tick)
-        {
-            return this.ca(addFlow, tick);
-        }
-
-        internal bool IsScrollAllowable(AddFlow addFlow, EventHandler tick)
-        {
-            return this.ca(addFlow, tick);
-        }
-
-        internal bool TryAutoScroll(AddFlow addFlow, EventHandler tick)
-        {
-            return this.ca(addFlow, tick);
-        }
-
         /// <summary>
         /// Scrolls one step in the current directions and returns the offset accumulated since
         /// auto-scroll began, in diagram units (screen pixels divided by Zoom). With snapToGrid and
         /// GridSnap the step is a whole number of grid cells, at least one. Once the left button
         /// is up, the timer is stopped and nothing more is scrolled.
         /// </summary>
-        internal Point cb(AddFlow addFlow, bool snapToGrid)
+        internal Point ScrollStep(AddFlow addFlow, bool snapToGrid)
         {
             if (Mouse.LeftButton != MouseButtonState.Pressed)
             {
-                this.cc();
+                this.Stop();
                 return this.offset;
             }
             if (this.timerCounter < timerDelay.Length)
@@ -155,25 +139,10 @@ namespace Adorners
             return this.offset;
         }
 
-        internal Point ScrollStep(AddFlow addFlow, bool snapToGrid)
-        {
-            return this.cb(addFlow, snapToGrid);
-        }
-
-        internal Point ScrollVariablePos(AddFlow addFlow, bool snapToGrid)
-        {
-            return this.cb(addFlow, snapToGrid);
-        }
-
-        internal Point GetScrollOffset(AddFlow addFlow, bool snapToGrid)
-        {
-            return this.cb(addFlow, snapToGrid);
-        }
-
         /// <summary>
         /// Stops the timer and detaches the tick handler.
         /// </summary>
-        internal void cc()
+        internal void Stop()
         {
             if (this.timer.IsEnabled)
             {
@@ -184,11 +153,6 @@ namespace Adorners
                 this.timer.Tick -= this.tick;
                 this.tick = null;
             }
-        }
-
-        internal void StopAutoScroll()
-        {
-            this.cc();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Adorners {
 			}
 			// While auto-scroll is active the timer drives the stretch, so the direct stretch is
 			// skipped to avoid moving the handle twice.
-			if(!addFlow.AutoScrollManager.TryAutoScroll(addFlow, new System.EventHandler(TimerScrollOnTick))) {
+			if(!addFlow.AutoScrollManager.TryStart(addFlow, new System.EventHandler(TimerScrollOnTick))) {
 				Stretch(addFlow, p);
 			}
 			// Saved even while scrolling, because the timer offsets from this point.
@@ -95,14 +95,14 @@ namespace Adorners {
 			// The timer can tick after the drag has ended; it stops itself once stretching is
 			// over.
 			if(addFlow.IsStretching) {
-				System.Windows.Point p = addFlow.AutoScrollManager.GetScrollOffset(addFlow, true);
+				System.Windows.Point p = addFlow.AutoScrollManager.ScrollStep(addFlow, true);
 				// Moves from the last drag point by the total scroll offset; a last point of
 				// (100, 50) with offset (20, 0) stretches to (120, 50).
 				System.Windows.Point q = new System.Windows.Point(startPoint.X + p.X, startPoint.Y + p.Y);
 				Stretch(addFlow, q);
 				return;
 			}
-			addFlow.AutoScrollManager.StopAutoScroll();
+			addFlow.AutoScrollManager.Stop();
 		}
 	}
 }

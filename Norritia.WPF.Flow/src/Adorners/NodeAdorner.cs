@@ -175,9 +175,9 @@ namespace Adorners
 							{
 								startSizingPointPosition = this.addFlow.UF(startSizingPointPosition);
 							}
-							// While ca reports auto-scrolling, the timer tick does the resizing
+							// While TryStart reports auto-scrolling, the timer tick does the resizing
 							// and this call skips it.
-							if (!this.addFlow.AutoScrollManager.ca(this.addFlow, new EventHandler(this.TimerScrollOnTick)))
+							if (!this.addFlow.AutoScrollManager.TryStart(this.addFlow, new EventHandler(this.TimerScrollOnTick)))
 							{
 								// The handle's index in resizeHandles is cast to ResizeHandle, so
 								// the list order must match the enum values 0 to 7.
@@ -218,13 +218,13 @@ namespace Adorners
 		{
 			if (this.addFlow.IsResizing)
 			{
-				Point point = this.addFlow.AutoScrollManager.cb(this.addFlow, true);
+				Point point = this.addFlow.AutoScrollManager.ScrollStep(this.addFlow, true);
 				Point point2 = new Point(this.lastPoint.X + point.X, this.lastPoint.Y + point.Y);
 				this.SizeItems(this.addFlow, point2, (ResizeHandle)this.resizeHandles.IndexOf(this.activeResizeHandle));
 				return;
 			}
 			// Once resizing has ended, the tick stops the auto-scroll.
-			this.addFlow.AutoScrollManager.cc();
+			this.addFlow.AutoScrollManager.Stop();
 		}
 
 		private void RotateHandleBeginDrag(object sender, DragStartedEventArgs e)

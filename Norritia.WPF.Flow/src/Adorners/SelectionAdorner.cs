@@ -87,7 +87,7 @@ namespace Adorners
                 this.endPoint = e.GetPosition(this);
                 // When the auto-scroll manager takes the move, the box is updated from the timer
                 // tick instead of here.
-                if (!this.addFlow.AutoScrollManager.ca(this.addFlow, new EventHandler(this.TimerScrollOnTick)))
+                if (!this.addFlow.AutoScrollManager.TryStart(this.addFlow, new EventHandler(this.TimerScrollOnTick)))
                 {
                     this.rd();
                     if (this.addFlow.CanSelectOnMouseMove)
@@ -177,7 +177,7 @@ namespace Adorners
         /// </summary>
         private void TimerScrollOnTick(object sender, EventArgs args)
         {
-            this.addFlow.AutoScrollManager.cb(this.addFlow, false);
+            this.addFlow.AutoScrollManager.ScrollStep(this.addFlow, false);
             this.rd();
             if (this.addFlow.CanSelectOnMouseMove)
             {

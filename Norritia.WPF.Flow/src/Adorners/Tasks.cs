@@ -976,7 +976,7 @@ namespace Adorners
 				currentPoint = e.GetPosition( this );
 				// When auto-scrolling takes over, the rectangle is redrawn from the timer tick
 				// instead of here.
-				if( !addFlow.AutoScrollManager.ca( addFlow, TimerScrollOnTick ) )
+				if( !addFlow.AutoScrollManager.TryStart( addFlow, TimerScrollOnTick ) )
 				{
 					vr();
 				}
@@ -1013,7 +1013,7 @@ namespace Adorners
 
 		void TimerScrollOnTick( object sender, System.EventArgs args )
 		{
-			var scrollPoint = addFlow.AutoScrollManager.cb( addFlow, false );
+			addFlow.AutoScrollManager.ScrollStep( addFlow, false );
 			vr();
 		}
 
