@@ -32,7 +32,7 @@ namespace Adorners
                 Caption caption = base.Item as Caption;
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.JF(caption);
+                base.AddFlow.AttachCaption(caption);
                 // The pre-redo offsets are saved back for the next undo.
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
                 base.AddFlow.SetVerticalOffset(this.savedVerticalOffset);
@@ -53,7 +53,7 @@ namespace Adorners
                 }
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.KF(item);
+                base.AddFlow.DetachCaption(item);
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
                 base.AddFlow.SetVerticalOffset(this.savedVerticalOffset);
                 // The offsets are swapped so a later redo can restore this view.

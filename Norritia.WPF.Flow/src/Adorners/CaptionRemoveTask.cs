@@ -35,7 +35,7 @@ namespace Adorners
                 Caption caption = base.Item as Caption;
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.KF(caption);
+                base.AddFlow.DetachCaption(caption);
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
                 base.AddFlow.SetVerticalOffset(this.savedVerticalOffset);
                 this.savedHorizontalOffset = horizontalOffset;
@@ -50,7 +50,7 @@ namespace Adorners
                 Caption item = base.Item as Caption;
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.JF(item);
+                base.AddFlow.AttachCaption(item);
                 // The z-order is applied after re-adding, because adding assigns a new one.
                 item.ZOrder = this.zOrder;
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);

@@ -38,7 +38,7 @@ namespace Adorners
                 Node node = base.Item as Node;
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.HF(node);
+                base.AddFlow.AttachNode(node);
                 // The current offsets are swapped with the saved ones, so a later undo goes back
                 // to the view seen right before this redo.
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
@@ -61,7 +61,7 @@ namespace Adorners
                 }
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.IF(item);
+                base.AddFlow.DetachNode(item);
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
                 base.AddFlow.SetVerticalOffset(this.savedVerticalOffset);
                 this.savedHorizontalOffset = horizontalOffset;

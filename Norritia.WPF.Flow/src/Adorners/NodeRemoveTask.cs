@@ -39,7 +39,7 @@ namespace Adorners
                 Node node = base.Item as Node;
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
-                base.AddFlow.IF(node);
+                base.AddFlow.DetachNode(node);
                 base.AddFlow.SetHorizontalOffset(this.savedHorizontalOffset);
                 base.AddFlow.SetVerticalOffset(this.savedVerticalOffset);
                 this.savedHorizontalOffset = horizontalOffset;
@@ -55,7 +55,7 @@ namespace Adorners
                 double horizontalOffset = base.AddFlow.HorizontalOffset;
                 double verticalOffset = base.AddFlow.VerticalOffset;
                 // Re-adding gives the node a new z-order, so the saved one is set after the add.
-                base.AddFlow.HF(item);
+                base.AddFlow.AttachNode(item);
                 item.ZOrder = this.zOrder;
                 // The offsets are swapped as in NodeAddTask, so undo and redo can be repeated back
                 // and forth.

@@ -40,7 +40,7 @@ namespace Adorners
 				return;
 
 			var link = Item as Link;
-			AddFlow.LF( link );
+			AddFlow.AttachLink( link );
 
 			var horizontalOffset = AddFlow.HorizontalOffset;
 			var verticalOffset = AddFlow.VerticalOffset;
@@ -63,7 +63,7 @@ namespace Adorners
 			var link = Item as Link;
 			if( link.IsSelected )
 				link.IsSelected = false;
-			AddFlow.MF( link );
+			AddFlow.DetachLink( link );
 		}
 	}
 
@@ -104,7 +104,7 @@ namespace Adorners
 			var link = Item as Link;
 			if( link.IsSelected )
 				link.IsSelected = false;
-			AddFlow.MF( link );
+			AddFlow.DetachLink( link );
 
 			// The current and saved point lists are swapped, so a later undo restores the shape
 			// that was in place before this redo.
@@ -125,7 +125,7 @@ namespace Adorners
 				return;
 
 			var link = Item as Link;
-			AddFlow.LF( link );
+			AddFlow.AttachLink( link );
 
 			// The z-order is restored after the link is added back, since adding it may assign a
 			// new position in the stacking order.

@@ -333,7 +333,7 @@ namespace Norritia.WPF.Flow
         /// <summary>Adds a node and records it for undo.</summary>
         public void AddNode(Node node)
         {
-            this.HF(node);
+            this.AttachNode(node);
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new NodeAddTask(node));
         }
@@ -349,7 +349,7 @@ namespace Norritia.WPF.Flow
         /// <summary>Adds a link, computes its route and records it for undo.</summary>
         public void AddLink(Link link)
         {
-            this.LF(link);
+            this.AttachLink(link);
             link.ps();
             link.qn();
             link.Refresh();
@@ -369,7 +369,7 @@ namespace Norritia.WPF.Flow
         /// <summary>Adds a caption and records it for undo.</summary>
         public void AddCaption(Caption caption)
         {
-            this.JF(caption);
+            this.AttachCaption(caption);
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new CaptionAddTask(caption));
         }
@@ -387,7 +387,7 @@ namespace Norritia.WPF.Flow
             caption.IsSelected = false;
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new CaptionRemoveTask(caption));
-            this.KF(caption);
+            this.DetachCaption(caption);
             if (this.CaptionDeleted != null)
                 this.CaptionDeleted(this, new CaptionDeletedEventArgs(caption));
         }
@@ -411,7 +411,7 @@ namespace Norritia.WPF.Flow
             node.RemoveCaptions();
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new NodeRemoveTask(node));
-            this.IF(node);
+            this.DetachNode(node);
             if (this.NodeDeleted != null)
                 this.NodeDeleted(this, new NodeDeletedEventArgs(node));
         }
@@ -430,7 +430,7 @@ namespace Norritia.WPF.Flow
             link.RemoveCaptions();
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new RemoveLinkTask(link));
-            this.MF(link);
+            this.DetachLink(link);
             if (this.LinkDeleted != null)
                 this.LinkDeleted(this, new LinkDeletedEventArgs(link));
         }
@@ -458,24 +458,24 @@ namespace Norritia.WPF.Flow
             foreach (Item item in this.Items.ToArray())
             {
                 if (item is Link)
-                    this.MF((Link)item);
+                    this.DetachLink((Link)item);
                 else if (item is Node)
-                    this.IF((Node)item);
+                    this.DetachNode((Node)item);
                 else if (item is Caption)
-                    this.KF((Caption)item);
+                    this.DetachCaption((Caption)item);
             }
             this.TaskManager.Clear();
             this.RE();
         }
 
         /// <summary>Inserts a node on top without recording.</summary>
-        internal void HF(Node node)
+        internal void AttachNode(Node node)
         {
             this.InsertItem(node);
         }
 
         /// <summary>Takes a node out without recording.</summary>
-        internal void IF(Node node)
+        internal void DetachNode(Node node)
         {
             if (this.pinAdorner != null && this.pinAdorner.Node == node)
                 this.RemovePinAdorner();
@@ -483,7 +483,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Inserts a caption on top without recording; a node owner places it by its dock style.</summary>
-        internal void JF(Caption caption)
+        internal void AttachCaption(Caption caption)
         {
             this.InsertItem(caption);
             // A caption given its owner before it had a control is not yet in the owner's list: the
@@ -500,7 +500,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Takes a caption out without recording.</summary>
-        internal void KF(Caption caption)
+        internal void DetachCaption(Caption caption)
         {
             if (caption.Owner != null)
                 caption.Owner.Captions.Remove(caption);
@@ -508,7 +508,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Inserts a link on top without recording and registers it on its nodes.</summary>
-        internal void LF(Link link)
+        internal void AttachLink(Link link)
         {
             this.InsertItem(link);
             if (link.Org != null && !link.Org.Links.Contains(link))
@@ -518,7 +518,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Takes a link out without recording and unregisters it from its nodes.</summary>
-        internal void MF(Link link)
+        internal void DetachLink(Link link)
         {
             if (link.Org != null)
                 link.Org.Links.Remove(link);
