@@ -143,7 +143,7 @@ namespace Adorners {
 				}
 				if(changed) {
 					link.ps();
-					addFlow.L = true;
+					addFlow.NeedLayoutUpdate = true;
 					link.Refresh();
 					if(addFlow.TaskManager.IsRecording) {
 						addFlow.TaskManager.SubmitTask(stretchTask);

@@ -461,7 +461,7 @@ namespace Adorners
 			link.dstBounds = savedDstBounds;
 			savedOrgBounds = currentOrgBounds;
 			savedDstBounds = currentDstBounds;
-			AddFlow.L = true;
+			AddFlow.NeedLayoutUpdate = true;
 			link.Refresh();
 			link.ArrangeCaptions();
 			// A selected link is deselected and then reselected so that its handles are rebuilt
@@ -667,7 +667,7 @@ namespace Adorners
 				link.Dst = savedDst;
 				savedDst = currentDst;
 			}
-			flow.L = true;
+			flow.NeedLayoutUpdate = true;
 			if( link.IsSelected )
 			{
 				link.OnDeselected( flow );
@@ -739,7 +739,7 @@ namespace Adorners
 			savedPoints.Clear();
 			foreach( var p in currentPoints )
 				savedPoints.Add( p );
-			AddFlow.L = true;
+			AddFlow.NeedLayoutUpdate = true;
 			link.ArrangeCaptions();
 			if( link.IsSelected )
 			{

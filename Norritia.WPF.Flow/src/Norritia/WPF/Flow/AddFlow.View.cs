@@ -60,7 +60,7 @@ namespace Norritia.WPF.Flow
                 if (this.linksChanged)
                 {
                     this.linksChanged = false;
-                    this.RE();
+                    this.RecomputeGraphRect();
                 }
                 if (this.IsVirtualizing)
                     this.UpdateVirtualizedVisuals();

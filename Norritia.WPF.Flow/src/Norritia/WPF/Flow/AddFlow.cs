@@ -353,7 +353,7 @@ namespace Norritia.WPF.Flow
             link.ps();
             link.qn();
             link.Refresh();
-            this.SE(link, true, true);
+            this.ExtendGraphRect(link, true, true);
             if (this.TaskManager.IsRecording)
                 this.TaskManager.SubmitTask(new AddLinkTask(link));
         }
@@ -465,7 +465,7 @@ namespace Norritia.WPF.Flow
                     this.DetachCaption((Caption)item);
             }
             this.TaskManager.Clear();
-            this.RE();
+            this.RecomputeGraphRect();
         }
 
         /// <summary>Inserts a node on top without recording.</summary>
@@ -533,7 +533,7 @@ namespace Norritia.WPF.Flow
             this.items.Add(item);
             if (!this.IsVirtualizing)
                 this.visual.Children.Add(item.Visual);
-            this.SE(item, true, true);
+            this.ExtendGraphRect(item, true, true);
             item.Refresh();
             this.isChanged = true;
         }
@@ -546,7 +546,7 @@ namespace Norritia.WPF.Flow
             this.visual.Children.Remove(item.Visual);
             item.AddFlow = null;
             this.isChanged = true;
-            this.RE();
+            this.RecomputeGraphRect();
             this.InvalidateMeasure();
         }
 
@@ -731,7 +731,7 @@ namespace Norritia.WPF.Flow
                 if (this.canShowJumps != value)
                 {
                     this.canShowJumps = value;
-                    this.L = true;
+                    this.NeedLayoutUpdate = true;
                     foreach (Link link in this.Items.OfType<Link>())
                         link.Refresh();
                 }
@@ -987,7 +987,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Grows the extent so that it holds the item.</summary>
-        internal void SE(Item item, bool horizontal, bool vertical)
+        internal void ExtendGraphRect(Item item, bool horizontal, bool vertical)
         {
             Rect bounds = GetItemExtent(item);
             if (bounds.IsEmpty)
@@ -999,29 +999,17 @@ namespace Norritia.WPF.Flow
             this.InvalidateMeasure();
         }
 
-        /// <summary>Grows the extent so that it holds the item (same as SE).</summary>
-        internal void SetGraphOrigin(Item item, bool horizontal, bool vertical)
-        {
-            this.SE(item, horizontal, vertical);
-        }
-
         /// <summary>Recomputes the extent from all the items.</summary>
-        internal void RE()
+        internal void RecomputeGraphRect()
         {
             this.graphRect = Rect.Empty;
             foreach (Item item in this.Items)
-                this.SE(item, true, true);
+                this.ExtendGraphRect(item, true, true);
             this.InvalidateMeasure();
         }
 
-        /// <summary>Recomputes the extent from all the items (same as RE).</summary>
-        internal void FitInView()
-        {
-            this.RE();
-        }
-
         /// <summary>Set when links changed: the extent is recomputed on the next measure.</summary>
-        internal bool L
+        internal bool NeedLayoutUpdate
         {
             set
             {
@@ -1033,15 +1021,6 @@ namespace Norritia.WPF.Flow
             }
         }
         private bool linksChanged;
-
-        /// <summary>Same as L.</summary>
-        internal bool NeedLayoutUpdate
-        {
-            set
-            {
-                this.L = value;
-            }
-        }
 
         internal static Rect GetItemExtent(Item item)
         {

@@ -184,18 +184,18 @@ namespace Norritia.WPF.Flow
                   double dy = Bounds.Top - tmpoldrect.Top;
 
                   // A move right or down that pushes the caption past the graph's right or bottom
-                  // edge shifts the graph origin.
+                  // edge extends the graph.
                   if (((dx > 0 && Bounds.Right > this.AddFlow.GraphRect.Right) ||
                        (dy > 0 && Bounds.Bottom > this.AddFlow.GraphRect.Bottom)))
                   {
                      // bouge le repere
-                     this.AddFlow.SetGraphOrigin(this, true, true);
+                     this.AddFlow.ExtendGraphRect(this, true, true);
                   }
                   else if ((dx <= 0 && Bounds.Right - dx >= this.AddFlow.GraphRect.Right) ||
                            (dy <= 0 && Bounds.Bottom - dy >= this.AddFlow.GraphRect.Bottom))
                   {
                      // recentre le graphe
-                     this.AddFlow.FitInView();
+                     this.AddFlow.RecomputeGraphRect();
                   }
 
                   this.AddFlow.TaskManager.EndInternalAction();
@@ -241,13 +241,13 @@ namespace Norritia.WPF.Flow
                        (dy > 0 && Bounds.Bottom > this.AddFlow.GraphRect.Bottom)))
                   {
                      // bouge le repere
-                     this.AddFlow.SetGraphOrigin(this, true, true);
+                     this.AddFlow.ExtendGraphRect(this, true, true);
                   }
                   else if ((dx <= 0 && Bounds.Right - dx >= this.AddFlow.GraphRect.Right) ||
                            (dy <= 0 && Bounds.Bottom - dy >= this.AddFlow.GraphRect.Bottom))
                   {
                      // recentre le graphe
-                     this.AddFlow.FitInView();
+                     this.AddFlow.RecomputeGraphRect();
                   }
                }
             }

@@ -749,7 +749,7 @@ namespace Norritia.WPF.Flow
             this.Refresh();
             if (base.AddFlow != null)
             {
-                base.AddFlow.L = true;
+                base.AddFlow.NeedLayoutUpdate = true;
             }
             this.ArrangeCaptions();
         }

@@ -239,17 +239,17 @@ namespace Norritia.WPF.Flow
                         double dy = base.Bounds.Top - oldBounds.Top;
                         if (((dx > 0.0) && (base.Bounds.Right > base.AddFlow.GraphRect.Right)) || ((dy > 0.0) && (base.Bounds.Bottom > base.AddFlow.GraphRect.Bottom)))
                         {
-                            base.AddFlow.SE(this, true, true);
+                            base.AddFlow.ExtendGraphRect(this, true, true);
                             // This loop, like the one in Size, reads Links without the null check
                             // used above.
                             foreach (Link link2 in this.Links)
                             {
-                                base.AddFlow.SE(link2, true, true);
+                                base.AddFlow.ExtendGraphRect(link2, true, true);
                             }
                         }
                         else if (((dx <= 0.0) && ((base.Bounds.Right - dx) >= base.AddFlow.GraphRect.Right)) || ((dy <= 0.0) && ((base.Bounds.Bottom - dy) >= base.AddFlow.GraphRect.Bottom)))
                         {
-                            base.AddFlow.RE();
+                            base.AddFlow.RecomputeGraphRect();
                         }
                         // This is called even when no action was opened here.
                         base.AddFlow.TaskManager.EndInternalAction();
@@ -310,15 +310,15 @@ namespace Norritia.WPF.Flow
                         double dy = base.Bounds.Top - oldBounds.Top;
                         if (((dx > 0.0) && (base.Bounds.Right > base.AddFlow.GraphRect.Right)) || ((dy > 0.0) && (base.Bounds.Bottom > base.AddFlow.GraphRect.Bottom)))
                         {
-                            base.AddFlow.SE(this, true, true);
+                            base.AddFlow.ExtendGraphRect(this, true, true);
                             foreach (Link link2 in this.Links)
                             {
-                                base.AddFlow.SE(link2, true, true);
+                                base.AddFlow.ExtendGraphRect(link2, true, true);
                             }
                         }
                         else if (((dx <= 0.0) && ((base.Bounds.Right - dx) >= base.AddFlow.GraphRect.Right)) || ((dy <= 0.0) && ((base.Bounds.Bottom - dy) >= base.AddFlow.GraphRect.Bottom)))
                         {
-                            base.AddFlow.RE();
+                            base.AddFlow.RecomputeGraphRect();
                         }
                         // Remeasuring makes the scroll extent take the new size.
                         base.AddFlow.InvalidateMeasure();

@@ -333,7 +333,7 @@ namespace Norritia.WPF.XMLFlow
                     {
                         link.Points.Add(p);
                     }
-                    addflow.L = true;
+                    addflow.NeedLayoutUpdate = true;
                     link.Refresh();
                 }
                 links.Add(link);
