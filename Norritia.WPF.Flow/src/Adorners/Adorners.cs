@@ -26,7 +26,7 @@ namespace Adorners
             this.view = addflow;
 
             if (view.GridSnap)
-                point = view.SnapPoint(point);
+                point = view.SnapToGrid(point);
 
             this.startPoint = point;
             this.endPoint = point;
@@ -68,7 +68,7 @@ namespace Adorners
                 this.endPoint = e.GetPosition(this);
 
                 if (this.view.GridSnap)
-                    this.endPoint = this.view.SnapPoint(this.endPoint);
+                    this.endPoint = this.view.SnapToGrid(this.endPoint);
 
                 // While auto-scroll is active the timer tick repaints, so only a move that doesn't
                 // scroll repaints here.

@@ -173,7 +173,7 @@ namespace Adorners
 							// the final handle position.
 							if (this.addFlow.GridSnap)
 							{
-								startSizingPointPosition = this.addFlow.UF(startSizingPointPosition);
+								startSizingPointPosition = this.addFlow.SnapToGrid(startSizingPointPosition);
 							}
 							// While TryStart reports auto-scrolling, the timer tick does the resizing
 							// and this call skips it.

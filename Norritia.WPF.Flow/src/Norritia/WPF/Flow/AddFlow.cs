@@ -1072,18 +1072,6 @@ namespace Norritia.WPF.Flow
                 return point;
             return new Point(Math.Round(point.X / this.gridSize.Width) * this.gridSize.Width, Math.Round(point.Y / this.gridSize.Height) * this.gridSize.Height);
         }
-
-        /// <summary>Same as SnapToGrid.</summary>
-        internal Point SnapPoint(Point point)
-        {
-            return this.SnapToGrid(point);
-        }
-
-        /// <summary>Same as SnapToGrid.</summary>
-        internal Point UF(Point point)
-        {
-            return this.SnapToGrid(point);
-        }
         #endregion
     }
 }
