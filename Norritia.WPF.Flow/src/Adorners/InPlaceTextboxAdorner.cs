@@ -40,7 +40,7 @@ namespace Adorners {
 		/// takes the text (as the handler left it), the TextEditTask is submitted when the text
 		/// changed, and the item ends its edit. Without commit, CancelEdit is raised; then, as after
 		/// a cancelled AfterEdit, the item cancels its edit and keeps its text. Either way the item's
-		/// EndEdit or CancelEdit closes the editor through View.InvokeEndEdit.
+		/// EndEdit or CancelEdit closes the editor through AddFlow.InvokeEndEdit.
 		/// </summary>
 		internal void EndEdit(Norritia.WPF.Flow.ContentItem item, bool commit) {
 			// Closing the editor can take its focus away and call this again; only the first

@@ -121,11 +121,11 @@ namespace Adorners
 						if (this.addFlow.CanSizeItems)
 						{
 							this.addFlow.IsResizing = true;
-							// Any pending U state is handled through YF before resizing starts;
+							// An open in-place edit is ended with EndInPlaceEdit before resizing starts;
 							// rotation begins the same way.
-							if (this.addFlow.U != null)
+							if (this.addFlow.InPlaceEditor != null)
 							{
-								this.addFlow.YF();
+								this.addFlow.EndInPlaceEdit();
 							}
 							Thumb thumb = sender as Thumb;
 							Point startSizingPointPosition = this.GetStartSizingPointPosition(thumb);
@@ -238,9 +238,9 @@ namespace Adorners
 						if (this.addFlow.CanRotateNode)
 						{
 							this.addFlow.IsRotating = true;
-							if (this.addFlow.U != null)
+							if (this.addFlow.InPlaceEditor != null)
 							{
-								this.addFlow.YF();
+								this.addFlow.EndInPlaceEdit();
 							}
 							// The rotation start point is taken in canvas coordinates so that it
 							// matches the points read during the drag.

@@ -364,8 +364,8 @@ namespace Norritia.WPF.Flow
             if (!this.IsEnabled || this.MouseSelection == MouseSelection.None)
                 return;
             this.Focus();
-            if (this.U != null)
-                this.YF();
+            if (this.InPlaceEditor != null)
+                this.EndInPlaceEdit();
             Point point = e.GetPosition(this);
             AdornerLayer layer = AdornerLayer.GetAdornerLayer(this);
             this.interactionCount++;

@@ -894,7 +894,7 @@ namespace Norritia.WPF.Flow
         public bool IsInPlaceEditing { get; internal set; }
 
         /// <summary>The in-place editor that must be closed before a resize or a rotation, or null.</summary>
-        internal object U
+        internal InPlaceTextboxAdorner InPlaceEditor
         {
             get
             {
@@ -902,20 +902,11 @@ namespace Norritia.WPF.Flow
             }
         }
 
-        /// <summary>Validates and closes the in-place edit held by U.</summary>
-        internal void YF()
+        /// <summary>Validates and closes the in-place edit held by InPlaceEditor.</summary>
+        internal void EndInPlaceEdit()
         {
             if (this.editAdorner != null)
                 this.editAdorner.EndEdit(this.editItem, true);
-        }
-
-        /// <summary>The host of the in-place editor.</summary>
-        internal AddFlow View
-        {
-            get
-            {
-                return this;
-            }
         }
 
         /// <summary>Opens the in-place editor over the item; the editor starts on its Loaded event.</summary>

@@ -342,14 +342,12 @@ namespace Norritia.WPF.Flow
 
         #region ContentItem Edit Management
         /// <summary>
-        /// Does nothing without an AddFlow and View, or while another in-place edit is already
+        /// Does nothing without an AddFlow, or while another in-place edit is already
         /// running, so only one item edits at a time.
         /// </summary>
         public void BeginEdit()
         {
             if (this.AddFlow == null)
-                return;
-            if (this.AddFlow.View == null)
                 return;
             if (this.AddFlow.IsInPlaceEditing)
                 return;
@@ -363,7 +361,7 @@ namespace Norritia.WPF.Flow
             // CancelEdit clear both, so they must stay in step.
             this.IsEditing = true;
             this.AddFlow.IsInPlaceEditing = true;
-            this.AddFlow.View.InvokeEdit(this);
+            this.AddFlow.InvokeEdit(this);
         }
 
         /// <summary>
@@ -374,15 +372,13 @@ namespace Norritia.WPF.Flow
         {
             if (this.AddFlow == null)
                 return;
-            if (this.AddFlow.View == null)
-                return;
             if (!this.IsEditing)
                 return;
 
             this.AddFlow.IsInPlaceEditing = false;
             this.IsEditing = false;
 
-            this.AddFlow.View.InvokeEndEdit();
+            this.AddFlow.InvokeEndEdit();
         }
 
         /// <summary>
@@ -393,15 +389,13 @@ namespace Norritia.WPF.Flow
         {
             if (this.AddFlow == null)
                 return;
-            if (this.AddFlow.View == null)
-                return;
             if (!this.IsEditing)
                 return;
 
             this.AddFlow.IsInPlaceEditing = false;
             this.IsEditing = false;
 
-            this.AddFlow.View.InvokeEndEdit();
+            this.AddFlow.InvokeEndEdit();
         }
         #endregion
 
