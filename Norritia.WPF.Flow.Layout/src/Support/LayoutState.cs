@@ -843,8 +843,8 @@ namespace Support
         /// Moves each node through Location (which records the undo task) and sets the points of
         /// each link: its Org end, the bends, its Dst end. The change of the points is recorded
         /// as a LinkStretchTask, in the action that is open, so that Undo gives the link its old
-        /// route back. The ends are then placed by the link's own rule (ps): on the node's outline
-        /// towards the nearest bend.
+        /// route back. The ends are then placed by the link's own rule (UpdateEnds): on the node's
+        /// outline towards the nearest bend.
         /// </summary>
         internal static void Apply(IList<Node> nodes, IList<Rect> rects, IList<Link> links, IList<List<Point>> routes)
         {
@@ -865,7 +865,7 @@ namespace Support
                     if (j == 0 || route[j] != route[j - 1] || j == route.Count - 1)
                         link.Points.Add(route[j]);
                 }
-                link.ps();
+                link.UpdateEnds();
                 link.Refresh();
             }
         }

@@ -319,12 +319,13 @@ namespace Adorners
                     {
                         // For pin connections the first and last points are set to the pin anchors
                         // after adding, overriding the points computed when the link was built. They
-                        // are set undo-free (pv), so the recorded LinkAdd stays the last action.
+                        // are set undo-free (SetPointUnrecorded), so the recorded LinkAdd stays the
+                        // last action.
                         if (link.Org != null)
                         {
                             if (link.Org.OutConnectionMode == ConnectionMode.Pin)
                             {
-                                link.pv(0, this.orgPoint);
+                                link.SetPointUnrecorded(0, this.orgPoint);
                                 this.view.NeedLayoutUpdate = true;
 
                                 if (link.IsSelected)
@@ -339,7 +340,7 @@ namespace Adorners
                             {
                                 // The last index depends on the current point count, so it is read
                                 // after the add has set the points.
-                                link.pv(link.CountPoints() - 1, this.dstPoint);
+                                link.SetPointUnrecorded(link.CountPoints() - 1, this.dstPoint);
                                 this.view.NeedLayoutUpdate = true;
 
                                 if (link.IsSelected)

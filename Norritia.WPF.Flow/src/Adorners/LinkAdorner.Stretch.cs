@@ -142,7 +142,7 @@ namespace Adorners {
 					changed = true;
 				}
 				if(changed) {
-					link.ps();
+					link.UpdateEnds();
 					addFlow.NeedLayoutUpdate = true;
 					link.Refresh();
 					if(addFlow.TaskManager.IsRecording) {

@@ -171,18 +171,18 @@ namespace Adorners
 			AddFlow = node.AddFlow;
 			savedBounds = bounds;
 			// Only link ends attached to this node are captured, and an end is skipped when the
-			// link's aaa or zz flag is set. A link whose Org and Dst are both this node
-			// contributes two points.
+			// link's IsDstOnPin or IsOrgOnPin flag is set. A link whose Org and Dst are both this
+			// node contributes two points.
 			foreach( var link in node.Links )
 			{
 				if( link.Dst == node )
 				{
-					if( !link.aaa )
+					if( !link.IsDstOnPin )
 						savedEndPoints.Add( link.Points[link.Points.Count - 1] );
 				}
 				if( link.Org == node )
 				{
-					if( !link.zz )
+					if( !link.IsOrgOnPin )
 						savedEndPoints.Add( link.Points[ 0 ] );
 				}
 			}
@@ -211,12 +211,12 @@ namespace Adorners
 			{
 				if( link.Dst == node )
 				{
-					if( !link.aaa )
+					if( !link.IsDstOnPin )
 						endPoints.Add( link.Points[ link.Points.Count - 1 ] );
 				}
 				if( link.Org == node )
 				{
-					if( !link.zz )
+					if( !link.IsOrgOnPin )
 						endPoints.Add( link.Points[ 0 ] );
 				}
 			}
@@ -235,9 +235,9 @@ namespace Adorners
 			// has its adorner updated so its handles follow the new geometry.
 			foreach( Link link in node.Links )
 			{
-				link.ps();
-				if( link.IsSelected && link.oc != null )
-					link.oc.ku( node.AddFlow );
+				link.UpdateEnds();
+				if( link.IsSelected && link.Adorner != null )
+					link.Adorner.ku( node.AddFlow );
 			}
 			// The scroll position saved by the previous call is restored, and the current one is
 			// kept for the next call. This way toggling back and forth also moves the view back

@@ -350,8 +350,8 @@ namespace Norritia.WPF.Flow
         public void AddLink(Link link)
         {
             this.AttachLink(link);
-            link.ps();
-            link.qn();
+            link.UpdateEnds();
+            link.Reroute();
             link.Refresh();
             this.ExtendGraphRect(link, true, true);
             if (this.TaskManager.IsRecording)

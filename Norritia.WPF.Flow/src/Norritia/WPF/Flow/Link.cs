@@ -73,7 +73,7 @@ namespace Norritia.WPF.Flow
             {
                 this.points.Add(this.GetReferencePoint(org, pinOrgIndex));
                 this.points.Add(this.GetReferencePoint(dst, pinDstIndex));
-                this.qn();
+                this.Reroute();
             }
         }
 
@@ -107,8 +107,8 @@ namespace Norritia.WPF.Flow
                         }
                     }
                     this.org = value;
-                    // qn recomputes the ends as well.
-                    this.qn();
+                    // Reroute recomputes the ends as well.
+                    this.Reroute();
                 }
             }
         }
@@ -141,8 +141,8 @@ namespace Norritia.WPF.Flow
                         }
                     }
                     this.dst = value;
-                    // qn recomputes the ends as well.
-                    this.qn();
+                    // Reroute recomputes the ends as well.
+                    this.Reroute();
                 }
             }
         }
@@ -166,8 +166,8 @@ namespace Norritia.WPF.Flow
                         base.AddFlow.TaskManager.SubmitTask(new PinOrgIndexTask(this, this.pinOrgIndex));
                     }
                     this.pinOrgIndex = value;
-                    // qn recomputes the ends as well.
-                    this.qn();
+                    // Reroute recomputes the ends as well.
+                    this.Reroute();
                 }
             }
         }
@@ -191,8 +191,8 @@ namespace Norritia.WPF.Flow
                         base.AddFlow.TaskManager.SubmitTask(new PinDstIndexTask(this, this.pinDstIndex));
                     }
                     this.pinDstIndex = value;
-                    // qn recomputes the ends as well.
-                    this.qn();
+                    // Reroute recomputes the ends as well.
+                    this.Reroute();
                 }
             }
         }
@@ -226,7 +226,7 @@ namespace Norritia.WPF.Flow
                         base.AddFlow.TaskManager.SubmitTask(new LineStyleTask(this, this.lineStyle));
                     }
                     this.lineStyle = value;
-                    this.qn();
+                    this.Reroute();
                     this.Refresh();
                 }
             }
@@ -361,7 +361,7 @@ namespace Norritia.WPF.Flow
         /// True when the origin end is bound to a pin: it follows the pin anchor, so a node layout
         /// task need not save it.
         /// </summary>
-        internal bool zz
+        internal bool IsOrgOnPin
         {
             get
             {
@@ -370,9 +370,9 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>
-        /// The destination counterpart of zz.
+        /// The destination counterpart of IsOrgOnPin.
         /// </summary>
-        internal bool aaa
+        internal bool IsDstOnPin
         {
             get
             {
@@ -383,19 +383,11 @@ namespace Norritia.WPF.Flow
         /// <summary>
         /// The selection adorner, null when the link is not selected.
         /// </summary>
-        internal LinkAdorner oc
-        {
-            get
-            {
-                return this.linkAdorner;
-            }
-        }
-
         internal LinkAdorner Adorner
         {
             get
             {
-                return this.oc;
+                return this.linkAdorner;
             }
         }
 
@@ -419,10 +411,10 @@ namespace Norritia.WPF.Flow
             {
                 base.AddFlow.TaskManager.SubmitTask(new LinkStretchTask(this));
             }
-            this.pv(index, point);
+            this.SetPointUnrecorded(index, point);
             if ((index > 0) && (index < this.points.Count - 1))
             {
-                this.ps();
+                this.UpdateEnds();
             }
         }
 
@@ -441,8 +433,8 @@ namespace Norritia.WPF.Flow
                 base.AddFlow.TaskManager.SubmitTask(new LinkStretchTask(this));
             }
             this.points.Insert(Math.Max(this.points.Count - 1, 0), point);
-            // The ends are aimed again at the new bends (ps ends with OnPointsChanged).
-            this.ps();
+            // The ends are aimed again at the new bends (UpdateEnds ends with OnPointsChanged).
+            this.UpdateEnds();
         }
 
         /// <summary>
@@ -472,7 +464,7 @@ namespace Norritia.WPF.Flow
         /// <summary>
         /// Sets point index without recording, then redraws.
         /// </summary>
-        internal void pv(int index, Point point)
+        internal void SetPointUnrecorded(int index, Point point)
         {
             this.points[index] = point;
             this.OnPointsChanged();
@@ -480,7 +472,7 @@ namespace Norritia.WPF.Flow
 
         /// <summary>
         /// Moves the bends by offset and records the change, so that a link carried along with its
-        /// two nodes keeps its shape. The ends are left to ps.
+        /// two nodes keeps its shape. The ends are left to UpdateEnds.
         /// </summary>
         internal void MoveBends(Vector offset)
         {
@@ -522,7 +514,7 @@ namespace Norritia.WPF.Flow
         /// is clipped at the node outline on the way from the node centre to the next point, and
         /// an Anywhere end keeps its place on the node (see GetEndPoint). Stored bends are kept.
         /// </summary>
-        internal void ps()
+        internal void UpdateEnds()
         {
             if ((this.org == null) || (this.dst == null) || (this.points.Count < 2))
             {
@@ -548,7 +540,7 @@ namespace Norritia.WPF.Flow
         /// GetOrthogonalPoints), and rebuild the corners so that every segment stays horizontal
         /// or vertical.
         /// </summary>
-        internal void qn()
+        internal void Reroute()
         {
             if ((this.org == null) || (this.dst == null))
             {
@@ -597,7 +589,7 @@ namespace Norritia.WPF.Flow
                 }
                 this.points.Add(b);
             }
-            this.ps();
+            this.UpdateEnds();
         }
 
         /// <summary>

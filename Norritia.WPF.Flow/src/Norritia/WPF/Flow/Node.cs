@@ -146,8 +146,8 @@ namespace Norritia.WPF.Flow
                     {
                         foreach (Link link in this.Links)
                         {
-                            link.ps();
-                            link.qn();
+                            link.UpdateEnds();
+                            link.Reroute();
                             link.Refresh();
                         }
                     }
@@ -206,12 +206,12 @@ namespace Norritia.WPF.Flow
                                 {
                                     link.MoveBends(offset);
                                 }
-                                link.ps();
-                                link.qn();
+                                link.UpdateEnds();
+                                link.Reroute();
                                 link.Refresh();
-                                if (link.IsSelected && (link.oc != null))
+                                if (link.IsSelected && (link.Adorner != null))
                                 {
-                                    link.oc.ku(base.AddFlow);
+                                    link.Adorner.ku(base.AddFlow);
                                 }
                             }
                         }
@@ -287,13 +287,13 @@ namespace Norritia.WPF.Flow
                         }
                         foreach (Link link in this.Links)
                         {
-                            link.ps();
+                            link.UpdateEnds();
                             // This loop does not recompute link routes after a resize, unlike the
                             // Location setter.
                             link.Refresh();
-                            if (link.IsSelected && (link.oc != null))
+                            if (link.IsSelected && (link.Adorner != null))
                             {
-                                link.oc.ku(base.AddFlow);
+                                link.Adorner.ku(base.AddFlow);
                             }
                         }
                         this.Refresh();
@@ -354,7 +354,7 @@ namespace Norritia.WPF.Flow
                         Point center = BorderPointExtractor.ia(base.Bounds);
                         foreach (Link link in this.Links)
                         {
-                            link.ps();
+                            link.UpdateEnds();
                             // Ends connected in Center mode stay at the centre, so they need no
                             // rotation.
                             if (this == link.Org)
@@ -379,11 +379,11 @@ namespace Norritia.WPF.Flow
                                 }
                             }
                             // This is called again so link geometry follows the moved end points.
-                            link.ps();
+                            link.UpdateEnds();
                             link.Refresh();
-                            if (link.IsSelected && (link.oc != null))
+                            if (link.IsSelected && (link.Adorner != null))
                             {
-                                link.oc.ku(base.AddFlow);
+                                link.Adorner.ku(base.AddFlow);
                             }
                         }
                         this.Refresh();
@@ -562,12 +562,12 @@ namespace Norritia.WPF.Flow
                         Pin orgPin = link.GetOrgPin();
                         if ((orgPin != null) && (orgPin == pin))
                         {
-                            link.pv(0, center);
+                            link.SetPointUnrecorded(0, center);
                         }
                         Pin dstPin = link.GetDstPin();
                         if ((dstPin != null) && (dstPin == pin))
                         {
-                            link.pv(link.CountPoints() - 1, center);
+                            link.SetPointUnrecorded(link.CountPoints() - 1, center);
                         }
                     }
                 }
@@ -583,8 +583,8 @@ namespace Norritia.WPF.Flow
             {
                 foreach (Link link in this.Links)
                 {
-                    link.ps();
-                    link.qn();
+                    link.UpdateEnds();
+                    link.Reroute();
                 }
             }
         }
