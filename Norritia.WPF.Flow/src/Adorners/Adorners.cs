@@ -330,7 +330,7 @@ namespace Adorners
 
                                 if (link.IsSelected)
                                     if (link.Adorner != null)
-                                        link.Adorner.UpdatePointAdornersVisuals(view);
+                                        link.Adorner.UpdateHandles(view);
                             }
                         }
 
@@ -345,7 +345,7 @@ namespace Adorners
 
                                 if (link.IsSelected)
                                     if (link.Adorner != null)
-                                        link.Adorner.UpdatePointAdornersVisuals(view);
+                                        link.Adorner.UpdateHandles(view);
                             }
                         }
 

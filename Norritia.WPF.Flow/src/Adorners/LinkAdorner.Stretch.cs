@@ -17,7 +17,7 @@ namespace Adorners {
 		private System.Windows.Point stretchPoint;
 		private bool actionOpened;
 		/// <summary>
-		/// One thumb per link point, in point order, placed by ku.
+		/// One thumb per link point, in point order, placed by UpdateHandles.
 		/// </summary>
 		private void CreateHandles(Norritia.WPF.Flow.AddFlow addFlow) {
 			thumbs = new System.Collections.Generic.List<System.Windows.Controls.Primitives.Thumb>();
@@ -30,7 +30,7 @@ namespace Adorners {
 				thumbs.Add(thumb);
 				canvas.Children.Add(thumb);
 			}
-			ku(addFlow);
+			UpdateHandles(addFlow);
 		}
 		/// <summary>
 		/// The link point that the thumb stands for, in diagram coordinates. The link keeps its
@@ -157,7 +157,7 @@ namespace Adorners {
 				addFlow.TaskManager.EndAction();
 				addFlow.TaskManager.EndInternalAction();
 			}
-			ku(addFlow);
+			UpdateHandles(addFlow);
 			if(oldOrg != null) {
 				addFlow.RaiseOrgChanged(new OrgChangedEventArgs(link, oldOrg));
 			}
@@ -312,7 +312,7 @@ namespace Adorners {
 		/// screen size. The thumbs of a link that is not stretchable are shown but disabled, so
 		/// they mark the selection and take no drag.
 		/// </summary>
-		internal void ku(Norritia.WPF.Flow.AddFlow addFlow) {
+		internal void UpdateHandles(Norritia.WPF.Flow.AddFlow addFlow) {
 			if(thumbs == null || addFlow == null) {
 				return;
 			}
@@ -336,9 +336,6 @@ namespace Adorners {
 				System.Windows.Controls.Canvas.SetLeft(thumbs[i], p.X - size / 2d);
 				System.Windows.Controls.Canvas.SetTop(thumbs[i], p.Y - size / 2d);
 			}
-		}
-		internal void UpdatePointAdornersVisuals(Norritia.WPF.Flow.AddFlow addFlow) {
-			ku(addFlow);
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Adorners
 
 		/// <summary>
 		/// Builds the eight resize thumbs in ResizeHandle order, then the rotate thumb, wires the
-		/// handlers that the Unloaded handler detaches and places them with mi.
+		/// handlers that the Unloaded handler detaches and places them with UpdateHandles.
 		/// </summary>
 		private void CreateHandles(AddFlow addFlow)
 		{
@@ -56,7 +56,7 @@ namespace Adorners
 			this.rotateHandle.DragCompleted += new DragCompletedEventHandler(this.RotateHandleEndDrag);
 			this.canvas.Children.Add(this.rotateHandle);
 			this.handlesCreated = true;
-			this.mi(addFlow);
+			this.UpdateHandles(addFlow);
 		}
 
 		/// <summary>
@@ -219,7 +219,7 @@ namespace Adorners
 		private void EndItemsSizing(AddFlow addFlow)
 		{
 			this.CloseAction(addFlow);
-			this.mi(addFlow);
+			this.UpdateHandles(addFlow);
 		}
 
 		/// <summary>
@@ -278,7 +278,7 @@ namespace Adorners
 		private void EndRotateNode(AddFlow addFlow)
 		{
 			this.CloseAction(addFlow);
-			this.mi(addFlow);
+			this.UpdateHandles(addFlow);
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace Adorners
 		/// control, so the handles are divided by Zoom to keep their screen size; they turn with
 		/// the item about its centre.
 		/// </summary>
-		internal void mi(AddFlow addFlow)
+		internal void UpdateHandles(AddFlow addFlow)
 		{
 			if (!this.handlesCreated || this.ContentItem == null || addFlow == null)
 			{
@@ -343,15 +343,10 @@ namespace Adorners
 			Canvas.SetTop(this.rotateHandle, rotatePoint.Y - size / 2);
 		}
 
-		internal void refresh_frame(AddFlow addFlow)
-		{
-			this.mi(addFlow);
-		}
-
 		/// <summary>
-		/// Shows the adorner; ContentItem.ShowAdorner calls it, the names being swapped on purpose.
+		/// Shows the adorner; ContentItem.ShowAdorner calls it.
 		/// </summary>
-		internal void AnimateOut()
+		internal void Show()
 		{
 			this.Visibility = Visibility.Visible;
 		}
@@ -359,7 +354,7 @@ namespace Adorners
 		/// <summary>
 		/// Hides the adorner; ContentItem.HideAdorner calls it.
 		/// </summary>
-		internal void AnimateIn()
+		internal void Hide()
 		{
 			this.Visibility = Visibility.Hidden;
 		}

@@ -230,14 +230,14 @@ namespace Adorners
 			savedBounds = currentBounds;
 			node.Refresh();
 			if( node.IsSelected && node.contentAdorner != null )
-				node.contentAdorner.mi( AddFlow );
+				node.contentAdorner.UpdateHandles( AddFlow );
 			// Every connected link is recomputed after the node moves, and a selected link also
 			// has its adorner updated so its handles follow the new geometry.
 			foreach( Link link in node.Links )
 			{
 				link.UpdateEnds();
 				if( link.IsSelected && link.Adorner != null )
-					link.Adorner.ku( node.AddFlow );
+					link.Adorner.UpdateHandles( node.AddFlow );
 			}
 			// The scroll position saved by the previous call is restored, and the current one is
 			// kept for the next call. This way toggling back and forth also moves the view back
@@ -294,7 +294,7 @@ namespace Adorners
 			savedBounds = currentBounds;
 			caption.Refresh();
 			if( caption.IsSelected && caption.contentAdorner != null )
-				caption.contentAdorner.mi( AddFlow );
+				caption.contentAdorner.UpdateHandles( AddFlow );
 			AddFlow.SetHorizontalOffset( savedHorizontalOffset );
 			AddFlow.SetVerticalOffset( savedVerticalOffset );
 			savedHorizontalOffset = horizontalOffset;

@@ -176,7 +176,7 @@ namespace Norritia.WPF.Flow
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
-                     contentAdorner.refresh_frame(this.AddFlow);
+                     contentAdorner.UpdateHandles(this.AddFlow);
 
                   // dx and dy are the move offsets, e.g. moving from (10,10) to (30,10) gives dx =
                   // 20, dy = 0.
@@ -230,7 +230,7 @@ namespace Norritia.WPF.Flow
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
-                     contentAdorner.refresh_frame(this.AddFlow);
+                     contentAdorner.UpdateHandles(this.AddFlow);
 
                   // Resizing keeps Left and Top, so dx and dy are always zero here and only the
                   // second branch can run.
@@ -276,7 +276,7 @@ namespace Norritia.WPF.Flow
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
-                     contentAdorner.refresh_frame(this.AddFlow);
+                     contentAdorner.UpdateHandles(this.AddFlow);
 
                   this.AddFlow.TaskManager.EndInternalAction();
                }

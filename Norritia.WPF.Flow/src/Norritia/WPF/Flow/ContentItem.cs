@@ -750,15 +750,11 @@ namespace Norritia.WPF.Flow
         }
         #endregion
 
-        /// <summary>
-        /// Name and call are opposite: showing runs AnimateOut and hiding runs AnimateIn; keep the
-        /// pairing as it is.
-        /// </summary>
         internal void ShowAdorner()
         {
             if (this.contentAdorner != null)
             {
-                this.contentAdorner.AnimateOut();
+                this.contentAdorner.Show();
             }
         }
 
@@ -766,7 +762,7 @@ namespace Norritia.WPF.Flow
         {
             if (this.contentAdorner != null)
             {
-                this.contentAdorner.AnimateIn();
+                this.contentAdorner.Hide();
             }
         }
 

@@ -211,7 +211,7 @@ namespace Norritia.WPF.Flow
                                 link.Refresh();
                                 if (link.IsSelected && (link.Adorner != null))
                                 {
-                                    link.Adorner.ku(base.AddFlow);
+                                    link.Adorner.UpdateHandles(base.AddFlow);
                                 }
                             }
                         }
@@ -228,7 +228,7 @@ namespace Norritia.WPF.Flow
                         }
                         if (this.IsSelected && (contentAdorner != null))
                         {
-                            contentAdorner.mi(base.AddFlow);
+                            contentAdorner.UpdateHandles(base.AddFlow);
                         }
                         // A rightward or downward move past GraphRect extends the graph to this
                         // node and its links. A move back from an edge that reached GraphRect
@@ -293,7 +293,7 @@ namespace Norritia.WPF.Flow
                             link.Refresh();
                             if (link.IsSelected && (link.Adorner != null))
                             {
-                                link.Adorner.ku(base.AddFlow);
+                                link.Adorner.UpdateHandles(base.AddFlow);
                             }
                         }
                         this.Refresh();
@@ -301,7 +301,7 @@ namespace Norritia.WPF.Flow
                         this.ArrangeCaptions();
                         if (this.IsSelected && (contentAdorner != null))
                         {
-                            contentAdorner.mi(base.AddFlow);
+                            contentAdorner.UpdateHandles(base.AddFlow);
                         }
                         // A size change keeps Left and Top, so dx and dy are zero here. Only the
                         // shrink branch can match, and only when Right or Bottom was at or past
@@ -383,13 +383,13 @@ namespace Norritia.WPF.Flow
                             link.Refresh();
                             if (link.IsSelected && (link.Adorner != null))
                             {
-                                link.Adorner.ku(base.AddFlow);
+                                link.Adorner.UpdateHandles(base.AddFlow);
                             }
                         }
                         this.Refresh();
                         if (this.IsSelected && (contentAdorner != null))
                         {
-                            contentAdorner.mi(base.AddFlow);
+                            contentAdorner.UpdateHandles(base.AddFlow);
                         }
                         base.AddFlow.TaskManager.EndInternalAction();
                     }
