@@ -46,16 +46,11 @@ namespace Adorners
             return new Point(rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
         }
 
-        internal static Point ia(Rect rect)
-        {
-            return GetCenter(rect);
-        }
-
         /// <summary>
         /// Rotates point about center by angle degrees. y points down on screen, so a positive angle
         /// turns clockwise: (1, 0) about (0, 0) by 90 degrees becomes (0, 1).
         /// </summary>
-        internal static Point hv(Point point, Point center, double angle)
+        internal static Point RotatePoint(Point point, Point center, double angle)
         {
             double rad = angle * (System.Math.PI / 180.0);
             double cos = System.Math.Cos(rad);
@@ -69,9 +64,9 @@ namespace Adorners
         /// Turns a screen delta into the unrotated frame of an item rotated by angle degrees, that
         /// is, rotates it by -angle about the origin.
         /// </summary>
-        internal static Point hw(double dx, double dy, double angle)
+        internal static Point UnrotateDelta(double dx, double dy, double angle)
         {
-            return hv(new Point(dx, dy), new Point(0, 0), -angle);
+            return RotatePoint(new Point(dx, dy), new Point(0, 0), -angle);
         }
         #endregion
     }

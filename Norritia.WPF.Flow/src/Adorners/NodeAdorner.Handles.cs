@@ -244,7 +244,7 @@ namespace Adorners
 			{
 				return;
 			}
-			Point center = BorderPointExtractor.ia(this.ContentItem.Bounds);
+			Point center = BorderPointExtractor.GetCenter(this.ContentItem.Bounds);
 			double previousAngle = Math.Atan2(this.startPoint.Y - center.Y, this.startPoint.X - center.X);
 			double angle = Math.Atan2(point.Y - center.Y, point.X - center.X);
 			double delta = (angle - previousAngle) * 180.0 / Math.PI;
@@ -322,20 +322,20 @@ namespace Adorners
 			}
 			double zoom = addFlow.Zoom > 0 ? addFlow.Zoom : 1.0;
 			Rect bounds = this.ContentItem.Bounds;
-			Point center = BorderPointExtractor.ia(bounds);
+			Point center = BorderPointExtractor.GetCenter(bounds);
 			double rotationAngle = ((IRotatable)this.ContentItem).RotationAngle;
 			double size = (2 * HandleInset + 1) / zoom;
 			Visibility sizeVisibility = addFlow.CanSizeItems ? Visibility.Visible : Visibility.Hidden;
 			foreach (Thumb thumb in this.resizeHandles)
 			{
-				Point point = BorderPointExtractor.hv(this.GetStartSizingPointPosition(thumb), center, rotationAngle);
+				Point point = BorderPointExtractor.RotatePoint(this.GetStartSizingPointPosition(thumb), center, rotationAngle);
 				thumb.Width = size;
 				thumb.Height = size;
 				thumb.Visibility = sizeVisibility;
 				Canvas.SetLeft(thumb, point.X - size / 2);
 				Canvas.SetTop(thumb, point.Y - size / 2);
 			}
-			Point rotatePoint = BorderPointExtractor.hv(new Point(center.X, bounds.Top - RotateHandleDistance / zoom), center, rotationAngle);
+			Point rotatePoint = BorderPointExtractor.RotatePoint(new Point(center.X, bounds.Top - RotateHandleDistance / zoom), center, rotationAngle);
 			this.rotateHandle.Width = size;
 			this.rotateHandle.Height = size;
 			this.rotateHandle.Visibility = (addFlow.CanRotateNode && this.ContentItem.IsRotatable) ? Visibility.Visible : Visibility.Hidden;

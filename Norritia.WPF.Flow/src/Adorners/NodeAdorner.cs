@@ -157,12 +157,12 @@ namespace Adorners
 							if (this.ContentItem != null)
 							{
 								double rotationAngle = ((IRotatable)this.ContentItem).RotationAngle;
-								// On a rotated item the screen-space delta is passed through hw
+								// On a rotated item the screen-space delta is passed through UnrotateDelta
 								// with the angle before it is applied, so the handle follows the
 								// pointer.
 								if (rotationAngle != 0.0)
 								{
-									Point point = BorderPointExtractor.hw(horizontalChange, verticalChange, rotationAngle);
+									Point point = BorderPointExtractor.UnrotateDelta(horizontalChange, verticalChange, rotationAngle);
 									horizontalChange = point.X;
 									verticalChange = point.Y;
 								}

@@ -545,7 +545,7 @@ namespace Norritia.WPF.Flow
                 node = this.Items[i] as Node;
                 if (node == null || !node.IsHitTestVisible)
                     continue;
-                Point local = BorderPointExtractor.hv(point, BorderPointExtractor.ia(node.Bounds), -node.RotationAngle);
+                Point local = BorderPointExtractor.RotatePoint(point, BorderPointExtractor.GetCenter(node.Bounds), -node.RotationAngle);
                 if (node.Bounds.Contains(local))
                     return node;
             }

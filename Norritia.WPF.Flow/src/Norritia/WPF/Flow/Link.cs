@@ -776,7 +776,7 @@ namespace Norritia.WPF.Flow
                 Rect bounds = node.Bounds;
                 Point position = node.PinsLayout[index];
                 Point point = new Point(bounds.Left + bounds.Width / 100.0 * position.X, bounds.Top + bounds.Height / 100.0 * position.Y);
-                anchor = BorderPointExtractor.hv(point, BorderPointExtractor.ia(bounds), node.RotationAngle);
+                anchor = BorderPointExtractor.RotatePoint(point, BorderPointExtractor.GetCenter(bounds), node.RotationAngle);
                 return true;
             }
             return false;
@@ -792,7 +792,7 @@ namespace Norritia.WPF.Flow
             {
                 return anchor;
             }
-            return BorderPointExtractor.ia(node.Bounds);
+            return BorderPointExtractor.GetCenter(node.Bounds);
         }
 
         /// <summary>
@@ -810,7 +810,7 @@ namespace Norritia.WPF.Flow
                 return anchor;
             }
             Rect bounds = node.Bounds;
-            Point center = BorderPointExtractor.ia(bounds);
+            Point center = BorderPointExtractor.GetCenter(bounds);
             if ((bounds.Width <= 0.0) || (bounds.Height <= 0.0))
             {
                 return center;
@@ -823,24 +823,24 @@ namespace Norritia.WPF.Flow
                 Point target = current;
                 if (!lastBounds.IsEmpty && (lastBounds.Width > 0.0) && (lastBounds.Height > 0.0))
                 {
-                    target = BorderPointExtractor.hv(current, BorderPointExtractor.ia(lastBounds), -angle);
+                    target = BorderPointExtractor.RotatePoint(current, BorderPointExtractor.GetCenter(lastBounds), -angle);
                     target = new Point(bounds.Left + (target.X - lastBounds.Left) / lastBounds.Width * bounds.Width, bounds.Top + (target.Y - lastBounds.Top) / lastBounds.Height * bounds.Height);
                 }
                 else
                 {
-                    target = BorderPointExtractor.hv(current, center, -angle);
+                    target = BorderPointExtractor.RotatePoint(current, center, -angle);
                 }
                 point = GetNearestBorderPoint(border, target);
             }
             else if (mode == ConnectionMode.Anywhere)
             {
-                point = GetNearestBorderPoint(border, BorderPointExtractor.hv(toward, center, -angle));
+                point = GetNearestBorderPoint(border, BorderPointExtractor.RotatePoint(toward, center, -angle));
             }
             else
             {
-                point = GetClippedBorderPoint(border, center, BorderPointExtractor.hv(toward, center, -angle));
+                point = GetClippedBorderPoint(border, center, BorderPointExtractor.RotatePoint(toward, center, -angle));
             }
-            return BorderPointExtractor.hv(point, center, angle);
+            return BorderPointExtractor.RotatePoint(point, center, angle);
         }
 
         /// <summary>
@@ -913,7 +913,7 @@ namespace Norritia.WPF.Flow
         private List<Point> GetLoopPoints(bool orthogonal)
         {
             Rect bounds = this.org.Bounds;
-            Point center = BorderPointExtractor.ia(bounds);
+            Point center = BorderPointExtractor.GetCenter(bounds);
             double d = Math.Max(StubLength, Math.Min(bounds.Width, bounds.Height) / 2.0);
             List<Point> bends = new List<Point>();
             bends.Add(new Point(center.X, bounds.Top - d));

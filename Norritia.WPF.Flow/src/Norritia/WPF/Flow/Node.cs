@@ -351,7 +351,7 @@ namespace Norritia.WPF.Flow
                         // centre of the bounds. Example: going from 30 to 75 degrees turns each
                         // end by 45 degrees.
                         double angleChange = this.rotationAngle - oldAngle;
-                        Point center = BorderPointExtractor.ia(base.Bounds);
+                        Point center = BorderPointExtractor.GetCenter(base.Bounds);
                         foreach (Link link in this.Links)
                         {
                             link.UpdateEnds();
@@ -363,7 +363,7 @@ namespace Norritia.WPF.Flow
                                 {
                                     int firstIndex = 0;
                                     Point point = link.Points[firstIndex];
-                                    point = BorderPointExtractor.hv(point, center, angleChange);
+                                    point = BorderPointExtractor.RotatePoint(point, center, angleChange);
                                     link.Points[firstIndex] = point;
                                 }
                             }
@@ -374,7 +374,7 @@ namespace Norritia.WPF.Flow
                                 {
                                     int lastIndex = link.Points.Count - 1;
                                     Point point2 = link.Points[lastIndex];
-                                    point2 = BorderPointExtractor.hv(point2, center, angleChange);
+                                    point2 = BorderPointExtractor.RotatePoint(point2, center, angleChange);
                                     link.Points[lastIndex] = point2;
                                 }
                             }

@@ -187,17 +187,17 @@ namespace Norritia.WPF.Flow
 
 		/// <summary>
 		/// Position is in percent of the node bounds and is rotated with the node's angle about the
-		/// origin from ia. For example, bounds at (0, 0) sized 200 by 100 with Position (50, 50)
+		/// centre of the bounds. For example, bounds at (0, 0) sized 200 by 100 with Position (50, 50)
 		/// give (100, 50) before rotation.
 		/// </summary>
 		internal Point GetAnchorPoint()
 		{
 			Rect bounds = this.Node.Bounds;
-			Point transformOrigin = BorderPointExtractor.ia(bounds);
+			Point transformOrigin = BorderPointExtractor.GetCenter(bounds);
 			double rotationAngle = this.Node.RotationAngle;
 			double pX = bounds.Left + bounds.Width / 100.0 * this.Position.X;
 			double pY = bounds.Top + bounds.Height / 100.0 * this.Position.Y;
-			return BorderPointExtractor.hv(new Point(pX, pY), transformOrigin, rotationAngle);
+			return BorderPointExtractor.RotatePoint(new Point(pX, pY), transformOrigin, rotationAngle);
 		}
 
 		/// <summary>
