@@ -89,10 +89,10 @@ namespace Adorners
                 // tick instead of here.
                 if (!this.addFlow.AutoScrollManager.TryStart(this.addFlow, new EventHandler(this.TimerScrollOnTick)))
                 {
-                    this.rd();
+                    this.UpdateBox();
                     if (this.addFlow.CanSelectOnMouseMove)
                     {
-                        this.re(this.addFlow);
+                        this.SelectItemsInBox(this.addFlow);
                     }
                 }
             }
@@ -102,7 +102,7 @@ namespace Adorners
         {
             // The selection is applied one final time on release, even when CanSelectOnMouseMove
             // is false.
-            this.re(this.addFlow);
+            this.SelectItemsInBox(this.addFlow);
             this.addFlow.IsSelecting = false;
             if (base.IsMouseCaptured)
             {
@@ -133,7 +133,7 @@ namespace Adorners
         /// <summary>
         /// Places the box between startPoint and endPoint, in control coordinates like the canvas.
         /// </summary>
-        private void rd()
+        private void UpdateBox()
         {
             Rect rect = new Rect(this.startPoint, this.endPoint);
             Canvas.SetLeft(this.selectionRectangle, rect.Left);
@@ -148,7 +148,7 @@ namespace Adorners
         /// with MouseSelection.Selection2. Unselectable items are left as they are. A link is
         /// measured by its points.
         /// </summary>
-        private void re(AddFlow addFlow)
+        private void SelectItemsInBox(AddFlow addFlow)
         {
             Rect box = new Rect(this.startPoint, this.endPoint);
             bool captions = addFlow.MouseSelection == MouseSelection.Selection2;
@@ -178,10 +178,10 @@ namespace Adorners
         private void TimerScrollOnTick(object sender, EventArgs args)
         {
             this.addFlow.AutoScrollManager.ScrollStep(this.addFlow, false);
-            this.rd();
+            this.UpdateBox();
             if (this.addFlow.CanSelectOnMouseMove)
             {
-                this.re(this.addFlow);
+                this.SelectItemsInBox(this.addFlow);
             }
         }
     }

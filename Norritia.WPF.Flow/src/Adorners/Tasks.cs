@@ -978,14 +978,14 @@ namespace Adorners
 				// instead of here.
 				if( !addFlow.AutoScrollManager.TryStart( addFlow, TimerScrollOnTick ) )
 				{
-					vr();
+					UpdateBox();
 				}
 			}
 		}
 
 		protected override void OnMouseUp( MouseButtonEventArgs e )
 		{
-			vs( addFlow );
+			ZoomToBox( addFlow );
 			addFlow.IsZooming = false;
 			if( this.IsMouseCaptured )
 				this.ReleaseMouseCapture();
@@ -1014,13 +1014,13 @@ namespace Adorners
 		void TimerScrollOnTick( object sender, System.EventArgs args )
 		{
 			addFlow.AutoScrollManager.ScrollStep( addFlow, false );
-			vr();
+			UpdateBox();
 		}
 
 		/// <summary>
 		/// Places the box between startPoint and currentPoint, in control coordinates.
 		/// </summary>
-		void vr()
+		void UpdateBox()
 		{
 			var rect = new Rect( startPoint, currentPoint );
 			Canvas.SetLeft( zoomingBox, rect.Left );
@@ -1033,7 +1033,7 @@ namespace Adorners
 		/// Zooms so that the box, in diagram coordinates, fills the viewport; a box without width
 		/// or height is ignored.
 		/// </summary>
-		void vs( AddFlow flow )
+		void ZoomToBox( AddFlow flow )
 		{
 			flow.ZoomRectangle( new Rect( startPoint, currentPoint ) );
 		}
