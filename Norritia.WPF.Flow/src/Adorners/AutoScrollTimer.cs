@@ -4,7 +4,11 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 namespace Adorners
 {
-    internal partial class AutoScrollTimer
+    /// <summary>
+    /// The click-to-edit delay: the in-place edit that a double click asks for starts once the
+    /// timer has ticked.
+    /// </summary>
+    internal class AutoScrollTimer
     {
         #region [Fields]
         private DispatcherTimer timer;
@@ -17,10 +21,10 @@ namespace Adorners
         /// Creates the timer with a 510 ms interval but does not start it. Ticks go through a
         /// TimerState that holds the flow and this owner.
         /// </summary>
-        internal AutoScrollTimer(Norritia.WPF.Flow.AddFlow f)
+        internal AutoScrollTimer(Norritia.WPF.Flow.AddFlow flow)
         {
             TimerState state = new TimerState();
-            state.flow = f;
+            state.flow = flow;
             state.owner = this;
             this.flow = state.flow;
             this.timer = new DispatcherTimer();
@@ -39,7 +43,7 @@ namespace Adorners
             this.timer.Start();
         }
 
-        private sealed partial class TimerState
+        private sealed class TimerState
         {
             public Norritia.WPF.Flow.AddFlow flow;
             public AutoScrollTimer owner;
