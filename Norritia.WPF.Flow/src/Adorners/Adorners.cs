@@ -148,7 +148,7 @@ namespace Adorners
         }
     }
 
-    internal partial class LinkDrawAdorner : Adorner
+    internal class LinkDrawAdorner : Adorner
     {
         private PathGeometry geometry;
         private Node fromNode;

@@ -1,6 +1,6 @@
 using Norritia.WPF.Flow;
 namespace Adorners {
-	internal partial class InPlaceTextboxAdorner : System.Windows.Documents.Adorner {
+	internal class InPlaceTextboxAdorner : System.Windows.Documents.Adorner {
 		private Norritia.WPF.Flow.AddFlow addFlow;
 		private System.Windows.Controls.Canvas canvas;
 		private System.Windows.Media.VisualCollection visuals;

@@ -1,7 +1,7 @@
 using System;
 using Norritia.WPF.Flow;
 namespace Adorners {
-	internal partial class LinkCrossingIndex {
+	internal class LinkCrossingIndex {
 		/// <summary>
 		/// Crossing points kept in the order given by CrossingPointComparer.
 		/// </summary>
@@ -10,7 +10,7 @@ namespace Adorners {
 		internal LinkCrossingIndex() {
 			segments = new LinkSegmentList();
 		}
-		private partial class CrossingPoint {
+		private class CrossingPoint {
 			private CrossingKind kind;
 			private System.Windows.Point point;
 			private LinkSegment segment;

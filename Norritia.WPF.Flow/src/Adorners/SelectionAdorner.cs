@@ -11,7 +11,7 @@ using System.Windows.Shapes;
 
 namespace Adorners
 {
-    internal partial class SelectionAdorner : Adorner
+    internal class SelectionAdorner : Adorner
     {
         private Point startPoint;
         private Point endPoint;

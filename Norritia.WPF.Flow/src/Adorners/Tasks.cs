@@ -842,7 +842,7 @@ namespace Adorners
 	}
 
 
-	partial class ToolTipController
+	class ToolTipController
 	{
 		ToolTipContentProviderDelegate contentProvider;
 		object hoveredObject;
@@ -902,7 +902,7 @@ namespace Adorners
 		}
 	}
 
-	partial class ZoomingAdorner : Adorner
+	class ZoomingAdorner : Adorner
 	{
 		Canvas canvas;
 		Point startPoint;

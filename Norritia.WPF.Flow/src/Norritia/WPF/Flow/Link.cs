@@ -21,7 +21,7 @@ namespace Norritia.WPF.Flow
     /// index past the last point moves the last point, the destination end; SetPoint of an inner
     /// point aims the ends at it again, while an end set by SetPoint stays where it is set.
     /// </remarks>
-    public partial class Link : Item
+    public class Link : Item
     {
         private Node org;
         private Node dst;
