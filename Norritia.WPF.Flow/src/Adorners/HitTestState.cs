@@ -12,9 +12,9 @@ namespace Adorners
     /// </summary>
     private Norritia.WPF.Flow.ItemSet itemSet = Norritia.WPF.Flow.ItemSet.SelectableItems;
 
-    public HitTestState(Norritia.WPF.Flow.AddFlow fl)
+    public HitTestState(Norritia.WPF.Flow.AddFlow flow)
     {
-      flow = fl;
+      this.flow = flow;
     }
 
     internal Norritia.WPF.Flow.Item HitItem { get { return hitItem; } set { hitItem = value; } }

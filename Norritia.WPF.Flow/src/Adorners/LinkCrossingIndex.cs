@@ -163,7 +163,6 @@ namespace Adorners {
 			private System.Collections.Generic.List<LinkSegment> segments;
 			internal LinkSegmentList() {
 				segments = new System.Collections.Generic.List<LinkSegment>();
-				segments.Clear();
 			}
 			public override string ToString() {
 				string result = EmbeddedResources.GetString(1846);
