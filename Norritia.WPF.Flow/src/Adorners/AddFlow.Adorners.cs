@@ -61,7 +61,7 @@ namespace Adorners
       {
         if (!this.IsMouseCaptured)
         {
-          bool captured = CaptureMouse();
+          CaptureMouse();
         }
         this.endPoint = e.GetPosition(this);
         // Clamps to zero so the drawn rectangle never reaches negative coordinates.

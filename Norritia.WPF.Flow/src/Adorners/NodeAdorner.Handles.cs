@@ -323,7 +323,7 @@ namespace Adorners
 			double zoom = addFlow.Zoom > 0 ? addFlow.Zoom : 1.0;
 			Rect bounds = this.ContentItem.Bounds;
 			Point center = BorderPointExtractor.GetCenter(bounds);
-			double rotationAngle = ((IRotatable)this.ContentItem).RotationAngle;
+			double rotationAngle = this.ContentItem.RotationAngle;
 			double size = (2 * HandleInset + 1) / zoom;
 			Visibility sizeVisibility = addFlow.CanSizeItems ? Visibility.Visible : Visibility.Hidden;
 			foreach (Thumb thumb in this.resizeHandles)

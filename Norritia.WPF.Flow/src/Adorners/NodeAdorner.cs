@@ -39,14 +39,14 @@ namespace Adorners
 		/// Adorns the AddFlow control rather than the item itself, so handle positions are in the
 		/// control's coordinate space.
 		/// </summary>
-		internal NodeAdorner(AddFlow addFlow, ContentItem item) : base((UIElement)addFlow)
+		internal NodeAdorner(AddFlow addFlow, ContentItem item) : base(addFlow)
 		{
 			this.addFlow = addFlow;
 			this.canvas = new Canvas();
 			// The adorner's only visual child is this canvas; the handles and any other visuals
 			// must go inside it.
-			this.visuals = new VisualCollection((Visual)this);
-			this.visuals.Add((Visual)this.canvas);
+			this.visuals = new VisualCollection(this);
+			this.visuals.Add(this.canvas);
 			this.ContentItem = item;
 			this.CreateHandles(this.addFlow);
 			this.Unloaded += new RoutedEventHandler(this.NodeAdorner_Unloaded);
@@ -156,7 +156,7 @@ namespace Adorners
 							double verticalChange = e.VerticalChange;
 							if (this.ContentItem != null)
 							{
-								double rotationAngle = ((IRotatable)this.ContentItem).RotationAngle;
+								double rotationAngle = this.ContentItem.RotationAngle;
 								// On a rotated item the screen-space delta is passed through UnrotateDelta
 								// with the angle before it is applied, so the handle follows the
 								// pointer.
@@ -244,7 +244,7 @@ namespace Adorners
 							}
 							// The rotation start point is taken in canvas coordinates so that it
 							// matches the points read during the drag.
-							this.lastPoint = Mouse.GetPosition((IInputElement)this.canvas);
+							this.lastPoint = Mouse.GetPosition(this.canvas);
 							this.BeginRotateNode(this.addFlow);
 						}
 					}
@@ -262,7 +262,7 @@ namespace Adorners
 					{
 						if (this.addFlow.CanRotateNode)
 						{
-							Point point = Mouse.GetPosition((IInputElement)this.canvas);
+							Point point = Mouse.GetPosition(this.canvas);
 							this.lastPoint = point;
 							this.RotateNodeBy(this.addFlow, point);
 						}

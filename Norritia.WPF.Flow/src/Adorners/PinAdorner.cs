@@ -21,12 +21,12 @@ namespace Adorners
 
 		private Node node;
 
-		internal PinAdorner(AddFlow addFlow, Node node) : base((UIElement)addFlow)
+		internal PinAdorner(AddFlow addFlow, Node node) : base(addFlow)
 		{
 			this.Node = node;
 			this.canvas = new Canvas();
-			this.visuals = new VisualCollection((Visual)this);
-			this.visuals.Add((Visual)this.canvas);
+			this.visuals = new VisualCollection(this);
+			this.visuals.Add(this.canvas);
 			// Any existing pins are discarded, so each new adorner rebuilds the node's pins from
 			// scratch.
 			node.Pins = null;

@@ -927,7 +927,7 @@ namespace Adorners
 			// mouse moves are received anywhere over the diagram.
 			canvas.Background = Brushes.Transparent;
 			visuals = new VisualCollection( this );
-			var index = visuals.Add( canvas );
+			visuals.Add( canvas );
 			zoomingBox = new Rectangle();
 			zoomingBox.Style = addFlow.FindResource( "ZoomingBox" ) as Style;
 			// The default "ZoomingBox" style has already been applied, so a failure here still
@@ -971,7 +971,7 @@ namespace Adorners
 			{
 				if( !this.IsMouseCaptured )
 				{
-					var captured = this.CaptureMouse();
+					this.CaptureMouse();
 				}
 				currentPoint = e.GetPosition( this );
 				// When auto-scrolling takes over, the rectangle is redrawn from the timer tick

@@ -319,7 +319,7 @@ namespace Norritia.WPF.Flow
 			if( e < 0 )
 				throw new System.IndexOutOfRangeException();
 
-			var started = this.StartAction( (Action)e );
+			this.StartAction( (Action)e );
 		}
 
 		void EndActionCore()
