@@ -340,10 +340,8 @@ namespace Norritia.WPF.Flow {
 			}
 			set {
 				if(text != value) {
-					if(text != value) {
-						text = value;
-						Refresh();
-					}
+					text = value;
+					Refresh();
 				}
 			}
 		}
