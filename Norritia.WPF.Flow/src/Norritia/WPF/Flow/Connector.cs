@@ -37,8 +37,8 @@ namespace Norritia.WPF.Flow
 				// first missing index ends the scan, so a gap hides every later pin.
 				while (true)
 				{
-					string my_string = global::A.h.cq(37) + i.ToString();
-					Pin pin = this.GetTemplateChild(my_string) as Pin;
+					string partName = global::A.h.cq(37) + i.ToString();
+					Pin pin = this.GetTemplateChild(partName) as Pin;
 					
 					if (pin == null)
 						break;
