@@ -349,7 +349,7 @@ namespace Norritia.WPF.Flow
         /// multi-select modifier is held. It then starts exactly one gesture: move, create,
         /// rubberband, pan or zoom.
         /// </summary>
-        private void DoMouseDown(MouseButtonEventArgs A)
+        private void DoMouseDown(MouseButtonEventArgs e)
         {
             dragging = false;
             bool MoveSelectedNode = false;
@@ -370,7 +370,7 @@ namespace Norritia.WPF.Flow
             this.m_parent.IsCreatingNode = false;
             this.m_parent.IsPanning = false;
             this.m_parent.IsSelecting = false;
-            mouseStart = A.GetPosition(this);
+            mouseStart = e.GetPosition(this);
             dragStart = mouseStart;
             if (this.m_parent.GridSnap == true)
             {
@@ -505,7 +505,7 @@ namespace Norritia.WPF.Flow
             {
                 this.m_parent.IsPanning = true;
                 this.CaptureMouse();
-                panStart = A.GetPosition(m_parent.ScrollViewer);
+                panStart = e.GetPosition(m_parent.ScrollViewer);
                 panX = m_parent.ScrollViewer.HorizontalOffset;
                 panY = m_parent.ScrollViewer.VerticalOffset;
                 // The hand cursor appears only when there is content beyond the viewport to pan
@@ -523,12 +523,12 @@ namespace Norritia.WPF.Flow
         #endregion
 
         #region When mouse button is clicked set mouseAdorner and zoomAdorner
-        private void StartRubberband(System.Windows.Point A)
+        private void StartRubberband(System.Windows.Point point)
         {
             System.Windows.Documents.AdornerLayer adornerLayer = System.Windows.Documents.AdornerLayer.GetAdornerLayer(this);
             if (adornerLayer != null)
             {
-                AddFlow.AdornerSelect mouseAdorner = new AddFlow.AdornerSelect(this, A);
+                AddFlow.AdornerSelect mouseAdorner = new AddFlow.AdornerSelect(this, point);
                 if (mouseAdorner != null)
                 {
                     adornerLayer.Add(mouseAdorner);
@@ -536,12 +536,12 @@ namespace Norritia.WPF.Flow
             } // if adornerLayer !=  null
         }
 
-        private void StartZooming(System.Windows.Point A)
+        private void StartZooming(System.Windows.Point point)
         {
             System.Windows.Documents.AdornerLayer adornerLayer = System.Windows.Documents.AdornerLayer.GetAdornerLayer(this);
             if (adornerLayer != null)
             {
-                AddFlow.AdornerZoom zoomAdorner = new AddFlow.AdornerZoom(this, A);
+                AddFlow.AdornerZoom zoomAdorner = new AddFlow.AdornerZoom(this, point);
                 if (zoomAdorner != null)
                 {
                     adornerLayer.Add(zoomAdorner);
@@ -549,12 +549,12 @@ namespace Norritia.WPF.Flow
             } // if adornerLayer !=  null
         }
 
-        private void StartCreating(System.Windows.Point A)
+        private void StartCreating(System.Windows.Point point)
         {
             System.Windows.Documents.AdornerLayer adornerLayer = System.Windows.Documents.AdornerLayer.GetAdornerLayer(this);
             if (adornerLayer != null)
             {
-                AddFlow.AdornerRectangle mouseAdorner = new AddFlow.AdornerRectangle(this, A);
+                AddFlow.AdornerRectangle mouseAdorner = new AddFlow.AdornerRectangle(this, point);
                 if (mouseAdorner != null)
                 {
                     adornerLayer.Add(mouseAdorner);
@@ -564,12 +564,12 @@ namespace Norritia.WPF.Flow
         #endregion
 
         #region DoMouseMove
-        private void DoMouseMove(MouseEventArgs A)
+        private void DoMouseMove(MouseEventArgs e)
         {
             if (m_parent.IsPanning)
             {
                 ScrollViewer scrollView = m_parent.ScrollViewer;
-                System.Windows.Point start = A.GetPosition(scrollView);
+                System.Windows.Point start = e.GetPosition(scrollView);
 
                 // The offset is the inverse of the mouse travel since the press, so the content
                 // follows the pointer: dragging 30 px right lowers HorizontalOffset by 30.
@@ -581,7 +581,7 @@ namespace Norritia.WPF.Flow
             }
             else
             {
-                System.Windows.Point point = A.GetPosition(this);
+                System.Windows.Point point = e.GetPosition(this);
 
                 ItemSet hitmode = m_parent.IsUnselectableItemHitable ? ItemSet.Items : ItemSet.SelectableItems;
                 Item tempMouseHit = this.HitTestSelect(point, hitmode);
@@ -614,7 +614,7 @@ namespace Norritia.WPF.Flow
         #endregion
 
         #region DoMouseUp
-        private void DoMouseUp(MouseButtonEventArgs A)
+        private void DoMouseUp(MouseButtonEventArgs e)
         {
             if (m_parent.IsPanning)
             {
@@ -637,7 +637,7 @@ namespace Norritia.WPF.Flow
                 // allows a double click to arrive first.
                 if (m_parent.CanEditNode && this.dragaction == DragSelectAction.SelectedNodeClick && this.mouseFirstDrag)
                 {
-                    if (A.ClickCount != 2 && this.isSingleClick)
+                    if (e.ClickCount != 2 && this.isSingleClick)
                     {
                         TimerEdit.Start();
                     }
@@ -697,7 +697,7 @@ namespace Norritia.WPF.Flow
         /// zoom to convert screen pixels into diagram units. Example: a 24 px drag at zoom 1.5
         /// moves the nodes by 16 units.
         /// </summary>
-        private void DoMouseMove(System.Windows.Point A)
+        private void DoMouseMove(System.Windows.Point point)
         {
             // Once IsMoveBlocked has answered true for the latest position, further moves are
             // ignored until the next press clears the flag.
@@ -707,14 +707,14 @@ namespace Norritia.WPF.Flow
             }
             if (this.m_parent.GridSnap)
             {
-                A = this.SnapPointToGrid(A);
+                point = this.SnapPointToGrid(point);
             }
             // The first real move only re-anchors dragStart to this point and captures undo state.
             // Because of that, the delta computed below is zero on this call and the nodes do not
             // jump.
             if (!this.m_parent.IsMovingNode)
             {
-                dragStart = A;
+                dragStart = point;
                 this.BeginMoving();
             }
             IEnumerable<Node> nodes = this.m_parent.SelectedItems.OfType<Node>();
@@ -726,11 +726,11 @@ namespace Norritia.WPF.Flow
                 }
             }
             double zoom = this.m_parent.Zoom;
-            double v1 = (A.X - this.dragStart.X) / zoom;
-            double v2 = (A.Y - this.dragStart.Y) / zoom;
+            double v1 = (point.X - this.dragStart.X) / zoom;
+            double v2 = (point.Y - this.dragStart.Y) / zoom;
             // The anchor is advanced now, so each call applies only the increment since the
             // previous call rather than the total offset from the press.
-            this.dragStart = A;
+            this.dragStart = point;
             // rubberbandRect holds the bounds of the moved group from the previous step. The delta
             // is clamped so the group's left and top edges never go below 0. Example: Left = 5 and
             // v1 = -8 gives v1 = -5.
@@ -1039,31 +1039,31 @@ namespace Norritia.WPF.Flow
             }
         }
 
-        internal int GetIndex(DrawingVisual A)
+        internal int GetIndex(DrawingVisual visual)
         {
-            return this.Visual.Children.IndexOf(A);
+            return this.Visual.Children.IndexOf(visual);
         }
 
         /// <summary>
         /// The index must be within the current child range. The visual is removed and re-inserted,
         /// so indices of items in between shift by one.
         /// </summary>
-        internal void SetIndex(DrawingVisual A, int B)
+        internal void SetIndex(DrawingVisual visual, int index)
         {
-            if (B < 0 || B >= this.Visual.Children.Count)
+            if (index < 0 || index >= this.Visual.Children.Count)
             {
                 throw new ArgumentOutOfRangeException();
             }
-            if (GetIndex(A) != B)
+            if (GetIndex(visual) != index)
             {
-                this.MoveVisual(A, B);
+                this.MoveVisual(visual, index);
             }
         }
 
-        private void MoveVisual(DrawingVisual A, int B)
+        private void MoveVisual(DrawingVisual visual, int index)
         {
-            this.Visual.Children.Remove(A);
-            this.Visual.Children.Insert(B, A);
+            this.Visual.Children.Remove(visual);
+            this.Visual.Children.Insert(index, visual);
         }
 
         #endregion
@@ -1370,7 +1370,7 @@ namespace Norritia.WPF.Flow
         /// Only items whose bounds lie fully inside the rectangle get selected.
         /// SelectByRectangleTouch below also takes items that merely overlap it.
         /// </summary>
-        internal void SelectByRectangle(Rect A)
+        internal void SelectByRectangle(Rect rect)
         {
             this.UnselectAll();
             foreach (DrawingVisual v in Visual.Children)
@@ -1379,7 +1379,7 @@ namespace Norritia.WPF.Flow
                 {
                     Item item = v as Item;
                     Rect r = item.ContentBounds;
-                    if (A.Contains(r))
+                    if (rect.Contains(r))
                     {
                         if (item.IsSelectable)
                         {
@@ -1390,7 +1390,7 @@ namespace Norritia.WPF.Flow
             }
         }
 
-        internal void SelectByRectangleTouch(Rect A)
+        internal void SelectByRectangleTouch(Rect rect)
         {
             this.UnselectAll();
             foreach (DrawingVisual v in Visual.Children)
@@ -1399,7 +1399,7 @@ namespace Norritia.WPF.Flow
                 {
                     Item item = v as Item;
                     Rect r = item.ContentBounds;
-                    if (A.IntersectsWith(r))
+                    if (rect.IntersectsWith(r))
                     {
                         if (item.IsSelectable)
                         {
@@ -1417,25 +1417,25 @@ namespace Norritia.WPF.Flow
         /// Example: a 200x100 rect in an 800x600 view gives zoom min(4, 6) = 4. A zero-sized rect
         /// is ignored, which avoids division by zero.
         /// </summary>
-        internal void ZoomToRectangle(Rect A)
+        internal void ZoomToRectangle(Rect rect)
         {
-            if (A.Width == 0 || A.Height == 0)
+            if (rect.Width == 0 || rect.Height == 0)
             {
                 return;
             }
             ScrollViewer sv = this.m_parent.ScrollViewer;
             double w1 = (sv != null) ? sv.ViewportWidth : this.ActualWidth;
             double h1 = (sv != null) ? sv.ViewportHeight : this.ActualHeight;
-            double zoomX = w1 / A.Width;
-            double zoomY = h1 / A.Height;
+            double zoomX = w1 / rect.Width;
+            double zoomY = h1 / rect.Height;
             this.m_parent.Zoom = zoomX > zoomY ? zoomY : zoomX;
             // Layout is forced so the extent reflects the new zoom before scrolling. Otherwise the
             // offsets would be clamped to the old extent.
             this.UpdateLayout();
             if (sv != null)
             {
-                sv.ScrollToHorizontalOffset(A.Left * this.m_parent.Zoom);
-                sv.ScrollToVerticalOffset(A.Top * this.m_parent.Zoom);
+                sv.ScrollToHorizontalOffset(rect.Left * this.m_parent.Zoom);
+                sv.ScrollToVerticalOffset(rect.Top * this.m_parent.Zoom);
             }
         }
         #endregion
@@ -1674,14 +1674,14 @@ namespace Norritia.WPF.Flow
         /// Processes the HitTest requests by the HitTestSelect(Point) and maps
         /// the ItemSet onto the VisualElements
         /// </summary>
-        /// <param name="A">HitTestResult</param>
+        /// <param name="result">HitTestResult</param>
         /// <returns>HitTestResultBehavior</returns>
-        internal System.Windows.Media.HitTestResultBehavior MyHitTestResult(System.Windows.Media.HitTestResult A)
+        internal System.Windows.Media.HitTestResultBehavior MyHitTestResult(System.Windows.Media.HitTestResult result)
         {
             bool hit = false;
-            if (A.VisualHit is Node || A.VisualHit is Link)
+            if (result.VisualHit is Node || result.VisualHit is Link)
             {
-                Item tempitem = A.VisualHit as Item;
+                Item tempitem = result.VisualHit as Item;
                 switch (hitMode)
                 {
                     case ItemSet.SelectableItems:
@@ -1805,9 +1805,9 @@ namespace Norritia.WPF.Flow
         /// then skips the direct move and leaves the timer to drive it. Returns false, and stops
         /// the timer, once the mouse comes back inside or when there is no ScrollViewer.
         /// </summary>
-        internal bool OnTimerScroll(System.EventHandler ToTimerEvent)
-        { // ToTimerEvent =  TimerScrollOnTick handler
-            TimerScrollTick = ToTimerEvent;
+        internal bool OnTimerScroll(System.EventHandler tick)
+        { // tick = TimerScrollOnTick handler
+            TimerScrollTick = tick;
             ScrollViewer scrollViewer = this.m_parent.ScrollViewer;
             if (scrollViewer == null)
                 return false;
@@ -1887,9 +1887,9 @@ namespace Norritia.WPF.Flow
         /// <summary>
         /// ScrollViewer event distributer at timer Tick.
         /// </summary>
-        /// <param name="A">bool - true to align the scroll step to the grid when grid snap is on</param>
+        /// <param name="snapToGrid">bool - true to align the scroll step to the grid when grid snap is on</param>
         /// <returns>Point with changes in X and Y position</returns>
-        internal System.Windows.Point ScrollOnTick(bool A)
+        internal System.Windows.Point ScrollOnTick(bool snapToGrid)
         {
             // Releasing the button outside the control stops auto-scroll on the next tick. The
             // current tick still scrolls once.
@@ -1908,7 +1908,7 @@ namespace Norritia.WPF.Flow
             }
 
             timerDeltaStart = this.deltaSDist;
-            if (A == true)
+            if (snapToGrid == true)
             {
                 if (this.scrollHorisontalDirection != ScrollDirection.None)
                 {
@@ -1975,10 +1975,10 @@ namespace Norritia.WPF.Flow
         #region RefreshDrawing
         // clear the current drawing and returns a new one
         // after that we will be able to redraw the complete drawing
-        internal void RefreshDrawing(Rect A)
+        internal void RefreshDrawing(Rect rect)
         {
             System.Windows.Media.DrawingContext dc = this.Visual.RenderOpen();
-            dc.DrawRectangle(null, null, A);
+            dc.DrawRectangle(null, null, rect);
             dc.Close();
         }
         #endregion
@@ -2077,22 +2077,22 @@ namespace Norritia.WPF.Flow
         #region OTHER DIVERSE FUNCTIONS
 
         #region Transform Points
-        internal static void TransformPoints(PointCollection points, System.Windows.Point A, double _rotationAngle)
+        internal static void TransformPoints(PointCollection points, System.Windows.Point center, double angle)
         {
             for (int i = 0; i < points.Count; i++)
             {
-                points[i] = TransformPoint(points[i], A, _rotationAngle);
+                points[i] = TransformPoint(points[i], center, angle);
             }
         }
 
-        internal static System.Windows.Point TransformPoint(System.Windows.Point point, System.Windows.Point A, double _rotationAngle)
+        internal static System.Windows.Point TransformPoint(System.Windows.Point point, System.Windows.Point center, double angle)
         {
             // Make the point relative to the rotation point
-            point = new System.Windows.Point(point.X - A.X, point.Y - A.Y);
+            point = new System.Windows.Point(point.X - center.X, point.Y - center.Y);
 
             // Rotate it
-            double rad = _rotationAngle * (Math.PI / 180.0);
-            // The point is rotated by converting it to polar form about A. A positive angle turns
+            double rad = angle * (Math.PI / 180.0);
+            // The point is rotated by converting it to polar form about center. A positive angle turns
             // clockwise on screen because y points down. Example: (1,0) by 90 degrees becomes
             // (0,1).
             double a = Math.Atan2(point.Y, point.X);
@@ -2100,21 +2100,21 @@ namespace Norritia.WPF.Flow
             point = new System.Windows.Point(len * Math.Cos(rad + a), len * Math.Sin(rad + a));
 
             // Unadjust it
-            point = new System.Windows.Point(point.X + A.X, point.Y + A.Y);
+            point = new System.Windows.Point(point.X + center.X, point.Y + center.Y);
 
             return point;
         }
         #endregion
 
         #region GetCenter
-        internal static System.Windows.Point GetCenter(System.Windows.Point f1, System.Windows.Point f2)
+        internal static System.Windows.Point GetCenter(System.Windows.Point point1, System.Windows.Point point2)
         {
-            return new System.Windows.Point((f1.X + f2.X) / 2, (f1.Y + f2.Y) / 2);
+            return new System.Windows.Point((point1.X + point2.X) / 2, (point1.Y + point2.Y) / 2);
         }
 
-        internal static System.Windows.Point GetCenter(System.Windows.Rect f)
+        internal static System.Windows.Point GetCenter(System.Windows.Rect rect)
         {
-            return new System.Windows.Point(f.Left + f.Width / 2, f.Top + f.Height / 2);
+            return new System.Windows.Point(rect.Left + rect.Width / 2, rect.Top + rect.Height / 2);
         }
         #endregion
 
