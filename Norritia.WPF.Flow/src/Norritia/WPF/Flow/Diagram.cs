@@ -55,7 +55,7 @@ namespace Norritia.WPF.Flow
         /// The move threshold. It is compared against the distance from the press point on each
         /// axis.
         /// </summary>
-        private static Size moveStartDist = new Size(8, 8); // minimal distance for move event
+        private static Size moveStartDist = new Size(constMoveStartDist, constMoveStartDist); // minimal distance for move event
         const double constMoveStartDist = 8.0;
         Brush gridBrush;
         DragSelectAction dragaction;
