@@ -269,7 +269,7 @@ namespace Adorners
                 if (this.toNode.IsInLinkable == false)
                 {
                     if (this.view.CanFireError)
-                        this.view.FireEvent(ErrorEventType.IncomingLinkError);
+                        this.view.RaiseError(ErrorEventType.IncomingLinkError);
                     return;
                 }
 
@@ -283,7 +283,7 @@ namespace Adorners
                     if (this.view.CanReflexLink == false)
                     {
                         if (this.view.CanFireError)
-                            this.view.FireEvent(ErrorEventType.ReflexiveError);
+                            this.view.RaiseError(ErrorEventType.ReflexiveError);
                         return;
                     }
                 }
@@ -293,7 +293,7 @@ namespace Adorners
                     if (this.fromNode.HasLinkTo(this.toNode) == true)
                     {
                         if (this.view.CanFireError)
-                            this.view.FireEvent(ErrorEventType.MultilinkError);
+                            this.view.RaiseError(ErrorEventType.MultilinkError);
                         return;
                     }
                 }

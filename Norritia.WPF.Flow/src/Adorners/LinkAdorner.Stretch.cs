@@ -190,19 +190,19 @@ namespace Adorners {
 			if(node != link.Org) {
 				if(!node.IsOutLinkable) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.OutgoingLinkError);
+						addFlow.RaiseError(ErrorEventType.OutgoingLinkError);
 					}
 					return false;
 				}
 				if(node == link.Dst && !addFlow.CanReflexLink) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.ReflexiveError);
+						addFlow.RaiseError(ErrorEventType.ReflexiveError);
 					}
 					return false;
 				}
 				if(!addFlow.CanMultiLink && node.HasLinkTo(link.Dst)) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.MultilinkError);
+						addFlow.RaiseError(ErrorEventType.MultilinkError);
 					}
 					return false;
 				}
@@ -247,19 +247,19 @@ namespace Adorners {
 			if(node != link.Dst) {
 				if(!node.IsInLinkable) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.IncomingLinkError);
+						addFlow.RaiseError(ErrorEventType.IncomingLinkError);
 					}
 					return false;
 				}
 				if(node == link.Org && !addFlow.CanReflexLink) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.ReflexiveError);
+						addFlow.RaiseError(ErrorEventType.ReflexiveError);
 					}
 					return false;
 				}
 				if(!addFlow.CanMultiLink && link.Org.HasLinkTo(node)) {
 					if(addFlow.CanFireError) {
-						addFlow.FireEvent(ErrorEventType.MultilinkError);
+						addFlow.RaiseError(ErrorEventType.MultilinkError);
 					}
 					return false;
 				}

@@ -855,7 +855,7 @@ namespace Adorners
 			// ToolTipService gives the delay in milliseconds, and TimeSpan counts 100 ns ticks, so
 			// 10000 ticks make one millisecond. For example, 400 ms gives 4,000,000 ticks.
 			hoverTimer.Interval = new System.TimeSpan( ToolTipService.GetInitialShowDelay( toolTip ) * 10000 );
-			hoverTimer.Tick += HovTimerOnTick;
+			hoverTimer.Tick += HoverTimerOnTick;
 		}
 
 		/// <summary>
@@ -881,7 +881,7 @@ namespace Adorners
 		/// is the item's Tooltip; a content provider, when set, gets the tooltip (its Tag is the
 		/// hovered object) and may replace it. Nothing opens without content.
 		/// </summary>
-		void HovTimerOnTick( object sender, System.EventArgs e )
+		void HoverTimerOnTick( object sender, System.EventArgs e )
 		{
 			hoverTimer.Stop();
 			if( hoveredObject == null )

@@ -218,7 +218,7 @@ namespace Norritia.WPF.Flow
         }
 
         /// <summary>Raises the Error event.</summary>
-        internal void FireEvent(ErrorEventType errorEventType)
+        internal void RaiseError(ErrorEventType errorEventType)
         {
             if (this.Error != null)
                 this.Error(this, new ErrorEventArgs(errorEventType));
