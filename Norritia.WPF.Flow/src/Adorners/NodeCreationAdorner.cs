@@ -19,10 +19,10 @@ namespace Adorners
     /// Snaps the start point before storing it, so with GridSnap on both corners of the preview lie
     /// on the grid. IsCreatingNode is raised here and gates the auto-scroll tick handler.
     /// </summary>
-    internal NodeCreationAdorner(Norritia.WPF.Flow.AddFlow mommy, Point start)
-      : base(mommy)
+    internal NodeCreationAdorner(Norritia.WPF.Flow.AddFlow addFlow, Point start)
+      : base(addFlow)
     {
-      this.flow = mommy;
+      this.flow = addFlow;
       if (this.flow.GridSnap) start = this.flow.SnapToGrid(start);
       this.startPoint = start;
       this.endPoint = start;
