@@ -155,24 +155,24 @@ namespace Norritia.WPF.Flow
                if (value.X < 0 || value.Y < 0)
                   throw new AddFlowException(FlowResources.OutOfArea);
 
-               Rect tmprect = this.Bounds;
-               Rect tmpoldrect = tmprect;
-               tmprect.Location = value;
-               this.Bounds = tmprect;
+               Rect bounds = this.Bounds;
+               Rect oldBounds = bounds;
+               bounds.Location = value;
+               this.Bounds = bounds;
                if (this.AddFlow != null)
                {
-                  TaskManager tm = this.AddFlow.TaskManager;
+                  TaskManager taskManager = this.AddFlow.TaskManager;
 
-                  if (tm.IsRecording == true)
+                  if (taskManager.IsRecording == true)
                   {
                      // If nothing is open, an internal ItemLayout action groups this move for
                      // undo; EndInternalAction is called afterward in every case.
-                     if (tm.HasOpenAction() == false)
-                        tm.BeginInternalAction(Action.ItemLayout);
+                     if (taskManager.HasOpenAction() == false)
+                        taskManager.BeginInternalAction(Action.ItemLayout);
                   }
 
-                  if (tm.IsRecording == true)
-                     tm.SubmitTask(new CaptionLayoutTask(this, tmpoldrect));
+                  if (taskManager.IsRecording == true)
+                     taskManager.SubmitTask(new CaptionLayoutTask(this, oldBounds));
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
@@ -180,8 +180,8 @@ namespace Norritia.WPF.Flow
 
                   // dx and dy are the move offsets, e.g. moving from (10,10) to (30,10) gives dx =
                   // 20, dy = 0.
-                  double dx = Bounds.Left - tmpoldrect.Left;
-                  double dy = Bounds.Top - tmpoldrect.Top;
+                  double dx = Bounds.Left - oldBounds.Left;
+                  double dy = Bounds.Top - oldBounds.Top;
 
                   // A move right or down that pushes the caption past the graph's right or bottom
                   // edge extends the graph.
@@ -218,15 +218,15 @@ namespace Norritia.WPF.Flow
                if (value.Width < 0 || value.Height < 0)
                   throw new AddFlowException(FlowResources.OutOfArea);
 
-               Rect tmprect = Bounds;
-               Rect tmpoldrect = tmprect;
-               tmprect.Size = value;
-               Bounds = tmprect;
+               Rect bounds = Bounds;
+               Rect oldBounds = bounds;
+               bounds.Size = value;
+               Bounds = bounds;
 
                if (this.AddFlow != null)
                {
                   if (this.AddFlow.TaskManager.IsRecording == true)
-                     this.AddFlow.TaskManager.SubmitTask(new CaptionLayoutTask(this, tmpoldrect));
+                     this.AddFlow.TaskManager.SubmitTask(new CaptionLayoutTask(this, oldBounds));
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
@@ -234,8 +234,8 @@ namespace Norritia.WPF.Flow
 
                   // Resizing keeps Left and Top, so dx and dy are always zero here and only the
                   // second branch can run.
-                  double dx = Bounds.Left - tmpoldrect.Left;
-                  double dy = Bounds.Top - tmpoldrect.Top;
+                  double dx = Bounds.Left - oldBounds.Left;
+                  double dy = Bounds.Top - oldBounds.Top;
 
                   if (((dx > 0 && Bounds.Right > this.AddFlow.GraphRect.Right) ||
                        (dy > 0 && Bounds.Bottom > this.AddFlow.GraphRect.Bottom)))
@@ -264,7 +264,7 @@ namespace Norritia.WPF.Flow
          {
             if (rotationAngle != value)
             {
-               double tmpangle = rotationAngle;
+               double oldAngle = rotationAngle;
                rotationAngle = value;
                if (this.AddFlow != null)
                {
@@ -272,7 +272,7 @@ namespace Norritia.WPF.Flow
                   // or not recording is on.
                   this.AddFlow.TaskManager.BeginInternalAction(Action.NodeRotate);
                   if (this.AddFlow.TaskManager.IsRecording == true)
-                     this.AddFlow.TaskManager.SubmitTask(new CaptionRotateTask(this, tmpangle));
+                     this.AddFlow.TaskManager.SubmitTask(new CaptionRotateTask(this, oldAngle));
 
                   Refresh();
                   if (IsSelected && contentAdorner != null)
@@ -351,57 +351,57 @@ namespace Norritia.WPF.Flow
       }
 
       /// <summary>
-      /// Copies the look and behavior flags of the model caption e, or sets the defaults when e is
+      /// Copies the look and behavior flags of the model caption, or sets the defaults when model is
       /// null. The owner is never copied, and every caption starts with an empty list of its own
       /// captions.
       /// </summary>
-      private void Initialize(Caption e)
+      private void Initialize(Caption model)
       {
-         if (e != null)
+         if (model != null)
          {
             // Caption model
-            Bounds = e.Bounds;
+            Bounds = model.Bounds;
             // The model geometry is cloned so that both captions do not share one Geometry object.
-            Geometry = ((e.Geometry != null) ? e.Geometry.Clone() : null);
-            Fill = e.Fill;
-            Stroke = e.Stroke;
-            StrokeThickness = e.StrokeThickness;
-            DashStyle = e.DashStyle;
-            Foreground = e.Foreground;
-            FontFamily = e.FontFamily;
-            FontSize = e.FontSize;
-            FontStyle = e.FontStyle;
-            FontStretch = e.FontStretch;
-            FontWeight = e.FontWeight;
-            FontUnderline = e.FontUnderline;
-            FontStrikethrough = e.FontStrikethrough;
-            TextTrimming = e.TextTrimming;
-            TextPosition = e.TextPosition;
-            TextMargin = e.TextMargin;
-            ImagePosition = e.ImagePosition;
-            ImageMargin = e.ImageMargin;
-            Text = e.Text;
-            Dock = e.Dock;
+            Geometry = ((model.Geometry != null) ? model.Geometry.Clone() : null);
+            Fill = model.Fill;
+            Stroke = model.Stroke;
+            StrokeThickness = model.StrokeThickness;
+            DashStyle = model.DashStyle;
+            Foreground = model.Foreground;
+            FontFamily = model.FontFamily;
+            FontSize = model.FontSize;
+            FontStyle = model.FontStyle;
+            FontStretch = model.FontStretch;
+            FontWeight = model.FontWeight;
+            FontUnderline = model.FontUnderline;
+            FontStrikethrough = model.FontStrikethrough;
+            TextTrimming = model.TextTrimming;
+            TextPosition = model.TextPosition;
+            TextMargin = model.TextMargin;
+            ImagePosition = model.ImagePosition;
+            ImageMargin = model.ImageMargin;
+            Text = model.Text;
+            Dock = model.Dock;
             // AddFlow and Owner are still unset while Initialize runs, so setting Dock and
             // AnchorPositionOnLink here only stores the values.
-            AnchorPositionOnLink = e.AnchorPositionOnLink;
-            TextPosition = e.TextPosition;
-            ImagePosition = e.ImagePosition;
-            TextMargin = e.TextMargin;
-            ImageMargin = e.ImageMargin;
+            AnchorPositionOnLink = model.AnchorPositionOnLink;
+            TextPosition = model.TextPosition;
+            ImagePosition = model.ImagePosition;
+            TextMargin = model.TextMargin;
+            ImageMargin = model.ImageMargin;
 
-            IsHitTestVisible = e.IsHitTestVisible;
-            IsSelectable = e.IsSelectable;
-            IsEditable = e.IsEditable;
-            IsXMoveable = e.IsXMoveable;
-            IsYMoveable = e.IsYMoveable;
-            IsXSizeable = e.IsXSizeable;
-            IsYSizeable = e.IsYSizeable;
-            IsRotatable = e.IsRotatable;
-            IsClipContent = e.IsClipContent;
-            IsImageSizeFitContentArea = e.IsImageSizeFitContentArea;
-            Text = e.Text;
-            Tooltip = e.Tooltip;
+            IsHitTestVisible = model.IsHitTestVisible;
+            IsSelectable = model.IsSelectable;
+            IsEditable = model.IsEditable;
+            IsXMoveable = model.IsXMoveable;
+            IsYMoveable = model.IsYMoveable;
+            IsXSizeable = model.IsXSizeable;
+            IsYSizeable = model.IsYSizeable;
+            IsRotatable = model.IsRotatable;
+            IsClipContent = model.IsClipContent;
+            IsImageSizeFitContentArea = model.IsImageSizeFitContentArea;
+            Text = model.Text;
+            Tooltip = model.Tooltip;
             Captions = new List<Caption>();
          }
          else
